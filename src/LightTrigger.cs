@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class LightTrigger : MonoBehaviour {
+
+    public abstract bool IsOnLight(RPGSceneManager manager);
+
+}

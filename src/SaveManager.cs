@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+public class SaveManager : MonoBehaviour
+{
+    [SerializeField] private RPGSceneManager RPGSceneManager;
+    [SerializeField] private BattleManager battleManager;
+    [SerializeField] private Shop shop;
+    [SerializeField] private PlayerImageManager PlayerImageManager;
+    [SerializeField] private ConfigManager configManager;
+    public List<Sprite> PartySprite = new List<Sprite>();
+    public List<string> PartyName = new List<string>();
+    public List<int> PartyLevel = new List<int>();
+
+    public void SetSaveDataSprite()
+    {
+        PartySprite.Clear();
+        PartyName.Clear();
+        PartyLevel.Clear();
+
+        // party情報
+        for (int i = 0; i < battleManager.Party.Length; i++)
+        {
+            if (battleManager.Party[i] != null)
+            {
+                PartySprite.Add(PlayerImageManager.PlayerImagesSet(battleManager.Party[i]).Battle);
+                PartyName.Add(battleManager.Party[i].charaName);
+                PartyLevel.Add(battleManager.Party[i].BattleParameter.Level);
+            }
+            else
+            {
+                PartySprite.Add(null);
+                PartyName.Add(null);
+                PartyLevel.Add(0);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Every part writes to the same file under its own key. LastSaveTime is set before
+    /// SaveDataOthers so the saved time is the current one.
+    /// </summary>
+    public void SaveDataAll(string fileName)
+    {
+        AudioManager.PlayDecideLargeSE();
+
+        GameManager.LastSaveTime = DateTime.Now;
+        Debug.Log("save");
+        SaveDataIndex(GameManager.SaveDirectory + fileName);
+        SaveDataEventFlag(GameManager.SaveDirectory + fileName);
+        SaveDataDungeon(GameManager.SaveDirectory + fileName);
+        SaveDataMap(GameManager.SaveDirectory + fileName);
+        SaveDataBattleManager(GameManager.SaveDirectory + fileName);
+        SaveDataShop(GameManager.SaveDirectory + fileName);
+        SaveDataOthers(GameManager.SaveDirectory + fileName);
+        SaveDataMenu(GameManager.SaveDirectory + fileName);
+        // The config is saved with the bare file name, not the directory path used above.
+        configManager.SaveData(fileName);
+    }
+    private void SaveDataIndex(string dataDirectory)
+    {
+        ES3.Save(GameManager.MonsterIndexKey, RPGSceneManager.MonsterIndex.EnemyIndexList, dataDirectory);
+        ES3.Save(GameManager.MonsterIndexLookKey, RPGSceneManager.MonsterIndex.EnemyIndexLookList, dataDirectory);
+    }
+
+    private void SaveDataEventFlag(string dataDirectory)
+    {
+        ES3.Save(GameManager.EventFlagKey, RPGSceneManager.EventFlag, dataDirectory);
+    }
+
+    private void SaveDataDungeon(string dataDirectory)
+    {
+        ES3.Save(GameManager.InDugeonKey, RPGSceneManager.InDungeon, dataDirectory);
+        ES3.Save(GameManager.PlayerPosKey, RPGSceneManager.Player.PosFloor, dataDirectory);
+    }
+
+    private void SaveDataMap(string dataDirectory)
+    {
+        // With no map data the key is not written, so an older value in the same file stays.
+        if (RPGSceneManager.MapManager.MapSaveData != null)
+        {
+            ES3.Save(GameManager.MapSaveDataKey, RPGSceneManager.MapManager.MapSaveData, dataDirectory);
+        }
+        ES3.Save(GameManager.LightRudiusKey, RPGSceneManager.MapManager.DungeonLight.LightRudius, dataDirectory);
+    }
+
+    private void SaveDataBattleManager(string dataDirectory)
+    {
+        ES3.Save(GameManager.MoneyKey, battleManager.Money, dataDirectory);
+        ES3.Save(GameManager.PartyKey, battleManager.Party, dataDirectory);
+        ES3.Save(GameManager.ItemsKey, battleManager.Items, dataDirectory);
+        ES3.Save(GameManager.CursedItemsKey, battleManager.CursedItems, dataDirectory);
+        ES3.Save(GameManager.PlayableCharaKey, battleManager.PlayableChara, dataDirectory);
+        ES3.Save(GameManager.FormationFrontThreeKey, battleManager.FormationFrontThree, dataDirectory);
+    }
+
+    private void SaveDataShop(string dataDirectory)
+    {
+        ES3.Save(GameManager.ShopItemsStockKey, shop.ShopItemsStock, dataDirectory);
+    }
+
+    private void SaveDataOthers(string dataDirectory)
+    {
+        ES3.Save(GameManager.IsEasyModeKey, GameManager.IsEasyMode, dataDirectory);
+        ES3.Save(GameManager.ShortCutCommandKey, RPGSceneManager.ShortCutCommand.SpecialCommand, dataDirectory);
+        ES3.Save(GameManager.LastSaveTimeKey, GameManager.LastSaveTime, dataDirectory);
+        ES3.Save(GameManager.TimeCounterKey, GameManager.TimeCounter, dataDirectory);
+        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, dataDirectory);
+    }
+
+    private void SaveDataMenu(string dataDirectory)
+    {
+        ES3.Save(GameManager.PartySpriteKey, PartySprite, dataDirectory);
+        ES3.Save(GameManager.PartyNameKey, PartyName, dataDirectory);
+        ES3.Save(GameManager.PartyLevelKey, PartyLevel, dataDirectory);
+        // LoadDataNum is also written in SaveDataOthers under the same key, with the same value.
+        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, dataDirectory);
+    }
+
+    /// <summary>
+    /// Every key is optional. A missing key keeps the current value, except EventFlag, which is
+    /// reset, and map data, which is loaded as null.
+    /// </summary>
+    public void LoadDataAll(string fileName)
+    {
+        // config
+        configManager.LoadData(fileName);
+
+        string dataDirectory = GameManager.SaveDirectory + fileName;
+
+        if (ES3.KeyExists(GameManager.IsEasyModeKey, dataDirectory))
+        {
+            GameManager.IsEasyMode = ES3.Load<bool>(GameManager.IsEasyModeKey, dataDirectory);
+        }
+
+        if (ES3.KeyExists(GameManager.ShortCutCommandKey, dataDirectory))
+        {
+            RPGSceneManager.ShortCutCommand.SpecialCommand
+                = ES3.Load<SpecialCommand>(GameManager.ShortCutCommandKey, dataDirectory);
+        }
+
+        if (ES3.KeyExists(GameManager.MonsterIndexKey, dataDirectory))
+        {
+            RPGSceneManager.MonsterIndex.EnemyIndexList
+                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.MonsterIndexLookKey, dataDirectory))
+        {
+            RPGSceneManager.MonsterIndex.EnemyIndexLookList
+                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexLookKey, dataDirectory);
+        }
+
+        // RPGScene
+        if (ES3.KeyExists(GameManager.EventFlagKey, dataDirectory))
+        {
+            RPGSceneManager.EventFlag = ES3.Load<EventFlag>(GameManager.EventFlagKey, dataDirectory);
+            if (RPGSceneManager.EventFlag == null)
+            {
+                RPGSceneManager.EventFlag = new EventFlag();
+            }
+        }
+        else
+        {
+            RPGSceneManager.EventFlag = new EventFlag();
+        }
+
+        MapSaveData mapSaveData = null;
+        if (ES3.KeyExists(GameManager.MapSaveDataKey, dataDirectory))
+        {
+            mapSaveData = ES3.Load<MapSaveData>(GameManager.MapSaveDataKey, dataDirectory);
+        }
+        // This runs before the party and dungeon state are restored, and always, even with null
+        // data.
+        RPGSceneManager.MapManager.LoadData(mapSaveData);
+
+        if (ES3.KeyExists(GameManager.MoneyKey, dataDirectory))
+        {
+            battleManager.Money = ES3.Load<int>(GameManager.MoneyKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.PartyKey, dataDirectory))
+        {
+            battleManager.Party = ES3.Load<BattlePlayer[]>(GameManager.PartyKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.ItemsKey, dataDirectory))
+        {
+            battleManager.Items = ES3.Load<List<Item>>(GameManager.ItemsKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.CursedItemsKey, dataDirectory))
+        {
+            battleManager.CursedItems = ES3.Load<List<Item>>(GameManager.CursedItemsKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.PlayableCharaKey, dataDirectory))
+        {
+            battleManager.PlayableChara = ES3.Load<List<BattlePlayer>>(GameManager.PlayableCharaKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.FormationFrontThreeKey, dataDirectory))
+        {
+            battleManager.FormationFrontThree = ES3.Load<bool>(GameManager.FormationFrontThreeKey, dataDirectory);
+        }
+        // Runs after all party-related keys have loaded, so it sees the final Party and
+        // PlayableChara.
+        battleManager.InitParty();
+
+        //ダンジョン関連
+        if (ES3.KeyExists(GameManager.InDugeonKey, dataDirectory))
+        {
+            RPGSceneManager.InDungeon = ES3.Load<bool>(GameManager.InDugeonKey, dataDirectory);
+        }
+        if (RPGSceneManager.InDungeon)
+        {
+            // startPos is never used; without a saved position the player keeps its current
+            // position.
+            var startPos = RPGSceneManager.Player.StartPos;
+            if (ES3.KeyExists(GameManager.PlayerPosKey, dataDirectory))
+            {
+                RPGSceneManager.SetPlayer(ES3.Load<Vector3Int>(GameManager.PlayerPosKey, dataDirectory));
+            }
+            // The map is built from the restored floor and position, and only then is the light
+            // radius and trap visibility applied.
+            RPGSceneManager.MapManager.SetMap(
+                RPGSceneManager.Player.Floor,
+                RPGSceneManager.Player.Pos);
+
+            if (ES3.KeyExists(GameManager.LightRudiusKey, dataDirectory))
+            {
+                RPGSceneManager.MapManager.DungeonLight.LightRudius = ES3.Load<float>(GameManager.LightRudiusKey, dataDirectory);
+            }
+
+            if (RPGSceneManager.MapManager.IsVisibleTrap)
+            {
+                RPGSceneManager.MapManager.VisibleTrap();
+            }
+        }
+
+        if (ES3.KeyExists(GameManager.ShopItemsStockKey, dataDirectory))
+        {
+            shop.ShopItemsStock = ES3.Load<List<Item>>(GameManager.ShopItemsStockKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.TimeCounterKey, dataDirectory))
+        {
+            GameManager.TimeCounter = ES3.Load<double>(GameManager.TimeCounterKey, dataDirectory);
+        }
+        if (ES3.KeyExists(GameManager.LoadDataNumKey, dataDirectory))
+        {
+            GameManager.LoadDataNum = ES3.Load<int>(GameManager.LoadDataNumKey, dataDirectory);
+        }
+
+
+        // 一時データがあったら消す
+        ES3.DeleteFile(GameManager.SaveDirectory + GameManager.SaveFileTemp);
+    }
+
+    /// <summary>
+    /// Resets the run to a single named character and 100 money. Config, shop stock and the monster
+    /// index are not reset here.
+    /// </summary>
+    public void NewGame(string playerName)
+    {
+        RPGSceneManager.EventFlag = new EventFlag();
+        RPGSceneManager.MapManager.LoadData(null);
+        RPGSceneManager.InDungeon = false;
+        battleManager.Money = 100;
+        // Party keeps its length; only its entries are cleared before slot 0 is filled.
+        Array.Clear(battleManager.Party, 0, battleManager.Party.Length);
+        battleManager.Items.Clear();
+        battleManager.CursedItems.Clear();
+        battleManager.PlayableChara.Clear();
+        battleManager.FormationFrontThree = true;
+        GameManager.TimeCounter = 0;
+        GameManager.LoadDataNum = 0;
+        battleManager.Party[0] = RPGSceneManager.PresetCharacters.NewGameCharacter(playerName);
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
