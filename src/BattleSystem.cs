@@ -1618,7 +1618,7 @@ public class BattleSystem : MonoBehaviour
         SystemMessage = CharaName + "は　" + item.NameItem + "を　つかった！";
         RPGSceneManager.BattleSystem.BattleImageController.PlayAnime(party, "PlayerMagic");
 
-        if (item.ItemKind == ItemKind.Normal && item.Magic != null && item.Magic.Battle)
+        if (item.ItemKind == ItemKind.Item && item.Magic != null && item.Magic.Battle)
         {
             yield return MagicFlash(item.Magic.Color, false);
             BattleManager.Items.Remove(item);

@@ -1,4 +1,3 @@
-using Application.Generic;
 using TMPro;
 using UnityEngine;
 

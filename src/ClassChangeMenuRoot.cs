@@ -87,7 +87,7 @@ public class ClassChangeMenuRoot : AllPlayersMenuRoot
             {
                 MenuItems[Index].MoveTargetObj = ErrorMenu;
             }
-            else if (((MenuItemPlayer)MenuItems[Index]).BattlePlayer != null && ((MenuItemPlayer)MenuItems[Index]).BattlePlayer.BattleParameter.Condition != Condition.Default)
+            else if (((MenuItemPlayer)MenuItems[Index]).BattlePlayer != null && ((MenuItemPlayer)MenuItems[Index]).BattlePlayer.BattleParameter.Condition != Condition.ふつう)
             {
                 MenuItems[Index].MoveTargetObj = ErrorMenu;
             }

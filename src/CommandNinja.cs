@@ -53,7 +53,7 @@ public class CommandNinja : SpecialCommand
         {
             // Dead enemies and enemies that already have an ailment are skipped, so an existing
             // ailment is never overwritten.
-            if (TargetList[i] && RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition == Condition.なし)
+            if (TargetList[i] && RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition == Condition.ふつう)
             {
                 bool anim = BattleManager.StatusAttack(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data, conditionHitList[i]);
                 HitList.Add(anim);

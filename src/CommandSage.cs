@@ -83,7 +83,7 @@ public class CommandSage : SpecialCommand
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
             yield return RPGSceneManager.MessageWindow.ShowMessage(targetCharaName + "の　のろいがとけた！", null, true, false);
         }
-        else if (isSageFriend && partyCharaParams.BattleParameter.Condition == Condition.なし)
+        else if (isSageFriend && partyCharaParams.BattleParameter.Condition == Condition.ふつう)
         {
             // 賢者の友情
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);

@@ -165,7 +165,7 @@ public class ConfigManager : MonoBehaviour
     private void SaveDataConfig(string fileName)
     {
         // Both saving and loading put files under "SaveData/", so the two paths must stay matched.
-        string path = "SaveData/" + fileName;
+        string path = GameManager.SaveDirectory + fileName;
         ES3.Save("ControlDeviceKey", ControlDevice, path);
         ES3.Save("RetroGraphicKey", RetroGraphic, path);
         ES3.Save("VolumeBGMKey", VolumeBGM, path);
@@ -188,7 +188,7 @@ public class ConfigManager : MonoBehaviour
     /// </summary>
     private void LoadDataConfig(string fileName)
     {
-        string path = "SaveData/" + fileName;
+        string path = GameManager.SaveDirectory + fileName;
         // Each missing key falls back to its default, and every value passes through its setter,
         // so loaded out-of-range numbers are clamped to 0..7.
         ControlDevice = ES3.Load("ControlDeviceKey", path, DEFAULT_CONTROL_DEVICE);
@@ -215,7 +215,7 @@ public class ConfigManager : MonoBehaviour
     /// <summary>
     /// デフォルト操作ガイドタイプ
     /// </summary>
-    private const ControlDevice DEFAULT_CONTROL_DEVICE = ControlDevice.ゲームパッド;
+    private const ControlDevice DEFAULT_CONTROL_DEVICE = ControlDevice.Retro;
 
     /// <summary>
     /// デフォルトレトロ表現フラグ

@@ -89,7 +89,7 @@ public abstract class EnemyAction : ScriptableObject
         Condition condition)
     {
         // A target that already has a condition cannot get another, except for し.
-        if (targetPlayer.BattleParameter.Condition != Condition.None && condition != Condition.し)
+        if (targetPlayer.BattleParameter.Condition != Condition.ふつう && condition != Condition.し)
         {
             return false;
         }

@@ -81,7 +81,7 @@ public class EnemyParameterBase : ParameterBase
         float rate = 1f;
         switch (MagicType)
         {
-            case MagicType.無:
+            case MagicType.Typeless:
                 switch (EnemyType)
                 {
                     case EnemyType.スライム: rate = 1f; break;

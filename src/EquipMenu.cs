@@ -413,7 +413,7 @@ public class EquipMenu : ItemInventoryMenuRoot
 
             // A cursed item curses only a member with no condition, and leaves the cursed list
             // once it has.
-            if (RPGSceneManager.BattleManager.CursedItems.Contains(EquipItem) && RPGSceneManager.BattleManager.Party[Party].BattleParameter.Condition == Condition.なし)
+            if (RPGSceneManager.BattleManager.CursedItems.Contains(EquipItem) && RPGSceneManager.BattleManager.Party[Party].BattleParameter.Condition == Condition.ふつう)
             {
                 RPGSceneManager.BattleManager.Party[Party].BattleParameter.Condition = Condition.のろい;
                 RPGSceneManager.BattleManager.Party[Party].BattleParameter.CursedItem = EquipKind;
@@ -447,7 +447,7 @@ public class EquipMenu : ItemInventoryMenuRoot
         ItemLists.RemoveAt(ItemLists.Count - 1);
         ItemLists.Reverse();
 
-        ItemList list = new ItemList(lastMenuItem, 1);
+        ItemList list = new ItemList(lastMenuItem, 1, null);
 
         ItemLists.Add(list);
     }

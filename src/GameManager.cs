@@ -9,7 +9,7 @@ public class GameManager : MonoBehaviour
     public static bool IsTrial = true;
     public static int FloorNumTrial = 3;
     public static bool IsEasyMode = false;
-    public static ControlDevice ControlDevice = ControlDevice.ゲームパッド;
+    public static ControlDevice ControlDevice = ControlDevice.Retro;
     public static bool RetroGraphic = false;
     /// <summary>
     /// The volumes are 0 to 7 steps, mapped to 0.0 to 1.0 by dividing by 7; e.g. 3 gives about
@@ -98,6 +98,32 @@ public class GameManager : MonoBehaviour
 
     public const string CHUDAN_FILE_NAME = "SaveFileTemp.es3";                          // 中断セーブファイル名
     public const string CONFIG_FILE_NAME = "SaveFileConfig.es3";                        // コンフィグセーブファイル名
+    public const string SaveDirectory = "SaveData/";                                   // セーブファイルのフォルダ
+    public const string SaveFileTemp = CHUDAN_FILE_NAME;
+
+    // セーブデータのキー
+    public const string MonsterIndexKey = "MonsterIndexKey";
+    public const string MonsterIndexLookKey = "MonsterIndexLookKey";
+    public const string EventFlagKey = "EventFlagKey";
+    public const string InDugeonKey = "InDugeonKey";
+    public const string PlayerPosKey = "PlayerPosKey";
+    public const string MapSaveDataKey = "MapSaveDataKey";
+    public const string LightRudiusKey = "LightRudiusKey";
+    public const string MoneyKey = "MoneyKey";
+    public const string PartyKey = "PartyKey";
+    public const string ItemsKey = "ItemsKey";
+    public const string CursedItemsKey = "CursedItemsKey";
+    public const string PlayableCharaKey = "PlayableCharaKey";
+    public const string FormationFrontThreeKey = "FormationFrontThreeKey";
+    public const string ShopItemsStockKey = "ShopItemsStockKey";
+    public const string IsEasyModeKey = "IsEasyModeKey";
+    public const string ShortCutCommandKey = "ShortCutCommandKey";
+    public const string LastSaveTimeKey = "LastSaveTimeKey";
+    public const string TimeCounterKey = "TimeCounterKey";
+    public const string LoadDataNumKey = "LoadDataNumKey";
+    public const string PartySpriteKey = "PartySpriteKey";
+    public const string PartyNameKey = "PartyNameKey";
+    public const string PartyLevelKey = "PartyLevelKey";
 
     public static int LoadDataNum = 0;
     public static double TimeCounter;                                                   // タイムカウンター

@@ -17,7 +17,7 @@ public class MenuItemMonster : MenuItem
         }
         else
         {
-            numText.text = color + ":" + count.ToString().ConvertToFullWidth();
+            numText.text = color + ":" + StringWidthConverter.ConvertToFullWidth(count.ToString());
         }
     }
 }

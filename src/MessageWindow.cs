@@ -106,7 +106,7 @@ public class MessageWindow : MonoBehaviour
     /// textList wins over text when both are given; an empty list shows nothing and only plays the
     /// chime.
     /// </summary>
-    public IEnumerator ShowMessage(string text = "", List<string> textList = null, bool playSE = true,bool playSEAll=false)
+    public IEnumerator ShowMessage(string text = "", List<string> textList = null, bool playSE = true,bool playSEAll=false, bool isEnableAutoPrefix = true)
     {
         if (playSE)
         {
@@ -133,7 +133,8 @@ public class MessageWindow : MonoBehaviour
             {
                 AudioManager.PlaySE(MessageSE);
             }
-            Text.text = Localize.Get(tList[i]);
+            // isEnableAutoPrefix false shows text the caller already took from Localize as it is.
+            Text.text = isEnableAutoPrefix ? Localize.Get(tList[i]) : tList[i];
 
             // The arrow shows on every page but the last.
             nextIcon.gameObject.SetActive(i != (tList.Count - 1));

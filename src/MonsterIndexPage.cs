@@ -72,12 +72,12 @@ public class MonsterIndexPage : MonoBehaviour
                     weakPointText.text += (": ？\r\n");
                 }
             }
-            // None and Kokuon get no row, keeping these rows in step with the full view below.
+            // ふつう and Kokuon get no row, keeping these rows in step with the full view below.
             for (i = 0; i < System.Enum.GetValues(typeof(Condition)).Length; i++)
             {
                 switch ((Condition)i)
                 {
-                    case Condition.None:
+                    case Condition.ふつう:
                         continue;
                     case Condition.Kokuon:
                         continue;
@@ -155,7 +155,7 @@ public class MonsterIndexPage : MonoBehaviour
         {
             switch ((Condition)i)
             {
-                case Condition.None:
+                case Condition.ふつう:
                     continue;
                 case Condition.Kokuon:
                     continue;

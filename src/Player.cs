@@ -126,7 +126,7 @@ public class Player : CharacterBase
                 SetCamera();
                 break;
             }
-            PosFloat += dir * speed * Time.deltaTime;
+            PosFloat += (Vector3)dir * speed * Time.deltaTime;
                         
             SetCamera();
             // 1フレーム後にまた来る

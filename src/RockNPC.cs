@@ -31,7 +31,7 @@ public class RockNPC : NPC
                     TargetPosIntOld = TargetPosInt;
                     break;
                 }
-                PosFloat += PlayerDirection * speed * Time.deltaTime;
+                PosFloat += (Vector3)PlayerDirection * speed * Time.deltaTime;
 
                 // 1フレーム後にまた来る
                 yield return null;

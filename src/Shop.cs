@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using TMPro;
-using Application.Generic;
 
 /// <summary>
 /// Shop stock: items in ShopItemsDefault never run out, and ShopItemsStock holds one entry per copy

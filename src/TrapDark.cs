@@ -18,7 +18,7 @@ public class TrapDark : Trap
         foreach (var chara in manager.BattleManager.Party)
         {
             // Only members with no condition and no guard against darkness are affected.
-            if (chara != null && chara.BattleParameter.Condition == Condition.Null && !chara.BattleParameter.IsGuardCondition(Condition.くらやみ))
+            if (chara != null && chara.BattleParameter.Condition == Condition.ふつう && !chara.BattleParameter.IsGuardCondition(Condition.くらやみ))
             {
                 messageList.Add(Localize.Get("TRAP_MESSAGE15").Replace("{name}", chara.charaName));
                 chara.BattleParameter.Condition = Condition.くらやみ;

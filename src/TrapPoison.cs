@@ -30,7 +30,7 @@ public class TrapPoison : Trap
         {
             party = Random.Range(0, 5);
 
-            if (manager.BattleManager.Party[party] != null && manager.BattleManager.Party[party].BattleParameter.Condition == Condition.なし)
+            if (manager.BattleManager.Party[party] != null && manager.BattleManager.Party[party].BattleParameter.Condition == Condition.ふつう)
             {
                 isTrigered = true;
                 break;

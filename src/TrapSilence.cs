@@ -26,7 +26,7 @@ public class TrapSilence : Trap
 
             // Members already in any condition are skipped, so silence never replaces poison or a
             // curse.
-            if (data != null && data.BattleParameter.Condition == Condition.なし && !data.BattleParameter.IsGuardCondition(Condition.ちんもく))
+            if (data != null && data.BattleParameter.Condition == Condition.ふつう && !data.BattleParameter.IsGuardCondition(Condition.ちんもく))
             {
                 messageList.Add(Localize.Get("TRAP_MESSAGE16").Replace("{name}", data.charaName));
 

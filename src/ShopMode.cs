@@ -1,0 +1,8 @@
+/// <summary>
+/// 店で買うか売るか。
+/// </summary>
+public enum ShopMode
+{
+    buy,
+    sell,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// 寺院でえらんだ治療。
+/// </summary>
+public enum TempleType
+{
+    Dead,
+    Poisoned,
+    Stoned,
+    Cursed,
+}
