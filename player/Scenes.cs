@@ -156,6 +156,9 @@ public static class Scenes
             menu.gameObject.SetActive(false);
         }
 
+        // The PlayerInput's event list: Menu opens the battle log.
+        root.GetComponent<PlayerInput>().AddActionListener(RPGSceneManager.INPUT_MENU, root.GetComponentInChildren<MessageLog>(true).OnMenu);
+
         // Then the data, then wake the scene.
         GameData.Fill(root);
         root.SetActive(true);
