@@ -134,6 +134,7 @@ public static class Scenes
         BuildLoadMenu(r, configManager);
         BuildTown(r, rpg);
         BuildMainMenu(r, rpg, configManager);
+        MessageLog messageLog = Add<MessageLog>("MessageLog", r);
 
         // Every other reference; a menu made by the filler gets a first page.
         FillReferences(root, SingletonTypes());
@@ -157,7 +158,7 @@ public static class Scenes
         }
 
         // The PlayerInput's event list: Menu opens the battle log.
-        root.GetComponent<PlayerInput>().AddActionListener(RPGSceneManager.INPUT_MENU, root.GetComponentInChildren<MessageLog>(true).OnMenu);
+        root.GetComponent<PlayerInput>().AddActionListener(RPGSceneManager.INPUT_MENU, messageLog.OnMenu);
 
         // Then the data, then wake the scene.
         GameData.Fill(root);
