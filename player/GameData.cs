@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static SceneKit;
 
 /// <summary>
-/// The game data the Unity assets held: items, spells, skills, commands, races, classes, images and
-/// enemies, made once per process as ScriptableObjects (they outlive scene loads, and ES3 finds
+/// The game data the Unity assets held: items, spells, skills, commands, races, classes and
+/// images, made once per process as ScriptableObjects (they outlive scene loads, and ES3 finds
 /// them again by type and name). Fill hands them to the data-holding components of a scene.
 /// </summary>
 internal static partial class GameData
@@ -15,7 +16,6 @@ internal static partial class GameData
     internal static GameObject Effect;
     static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
     static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
-    static readonly List<BattleParameter> equipPreviews = new List<BattleParameter>();
 
     internal static List<Skill> MageMagicSkills, PriestMagicSkills, HeroMagicSkills;
     internal static Dictionary<string, Skill> Skills;
@@ -34,7 +34,6 @@ internal static partial class GameData
         }
         clips.Clear();
         sprites.Clear();
-        equipPreviews.Clear();
         prefabRoot = new GameObject("GameDataPrefabs");
         prefabRoot.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(prefabRoot);
@@ -50,7 +49,6 @@ internal static partial class GameData
         MakeItems();
         MakeRacesAndClasses();
         MakeImages();
-        MakeEnemies();
     }
 
     // ---- helpers ----
@@ -60,27 +58,6 @@ internal static partial class GameData
         T asset = ScriptableObject.CreateInstance<T>();
         asset.name = name;
         return asset;
-    }
-
-    /// <summary>
-    /// Sets a field by name, private ones and base classes' included; an int goes into an enum.
-    /// </summary>
-    internal static void Set(object obj, string field, object value)
-    {
-        for (Type type = obj.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                if (value is int && info.FieldType.IsEnum)
-                {
-                    value = Enum.ToObject(info.FieldType, value);
-                }
-                info.SetValue(obj, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(obj.GetType().Name, field);
     }
 
     internal static AudioClip Clip(string name)
@@ -109,22 +86,19 @@ internal static partial class GameData
     /// </summary>
     static void Complete(object obj)
     {
-        for (Type type = obj.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
+        foreach (FieldInfo info in SerializedFields(obj.GetType()))
         {
-            foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (info.GetValue(obj) as UnityEngine.Object != null)
             {
-                if (info.GetValue(obj) as UnityEngine.Object != null || (!info.IsPublic && info.GetCustomAttribute<SerializeField>() == null))
-                {
-                    continue;
-                }
-                if (info.FieldType == typeof(AudioClip))
-                {
-                    info.SetValue(obj, Clip(info.Name));
-                }
-                else if (info.FieldType == typeof(GameObject) && obj is ScriptableObject)
-                {
-                    info.SetValue(obj, Effect);
-                }
+                continue;
+            }
+            if (info.FieldType == typeof(AudioClip))
+            {
+                info.SetValue(obj, Clip(info.Name));
+            }
+            else if (info.FieldType == typeof(GameObject) && obj is ScriptableObject)
+            {
+                info.SetValue(obj, Effect);
             }
         }
     }
@@ -197,20 +171,6 @@ internal static partial class GameData
             Set(m, "itemLight", ItemLight);
             Set(m, "magicLight", MagicLight);
         });
-        Each<MonsterIndex>(root, m => m.EnemyList = Copy(Enemies));
-        int equipMenus = 0;
-        Each<EquipMenu>(root, m =>
-        {
-            // A scratch stat block per equipment page, for the preview.
-            if (equipPreviews.Count <= equipMenus)
-            {
-                equipPreviews.Add(Asset<BattleParameter>("EquipPreview" + equipMenus));
-            }
-            Set(m, "TempBattleBattleParameter", equipPreviews[equipMenus++]);
-        });
-        Each<CharaRaceMenuRoot>(root, m => m.skillDescription = RaceSkillDescriptions());
-        Each<CharaClassMenuRoot>(root, m => m.skillDescription = ClassSkillDescriptions());
-        Each<BonusPointMenuRoot>(root, m => m.pointDescription = Copy(PointDescriptions));
         FillPresets(root);
         // Sprites and sounds of the scene and of its prefab templates.
         foreach (GameObject holder in new[] { root, Prefabs.Root.gameObject })

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static SceneKit;
 
 /// <summary>
-/// The data tables: one line per command, skill, spell, item, race, class and enemy.
+/// The data tables: one line per command, skill, spell, item, race and class.
 /// </summary>
 internal static partial class GameData
 {
@@ -21,9 +22,6 @@ internal static partial class GameData
     internal static List<Item> ShopDefault, ShopStock;
     internal static Item BraveItem, LifeOrb, Lamp, ItemMayoke, ItemMap, ItemLight;
     internal static Armor Shuurengi;
-    internal static List<Enemy> Enemies;
-    internal static List<EnemyGroup> EnemyGroups;
-    internal static List<EncounterEnemies> Encounters;
 
     // ---- commands ----
 
@@ -143,10 +141,11 @@ internal static partial class GameData
         typeof(SingleRecoveryMagic), typeof(StatusRecoveryMagic), typeof(StatusRecoveryAllMagic), typeof(StatusUp),
         typeof(TeleportMagic), typeof(ToushiMagic), typeof(UnlockMagic),
     };
-    // Kinds that do nothing in battle.
+    // Kinds whose BattleAction does nothing.
     static readonly HashSet<Type> FieldOnlyKinds = new HashSet<Type>
     {
-        typeof(LiftMagic), typeof(LightMagic), typeof(MapMagic), typeof(MayokeMagic), typeof(ToushiMagic), typeof(UnlockMagic),
+        typeof(LiftMagic), typeof(LightMagic), typeof(MapMagic), typeof(MayokeMagic), typeof(StatusUp), typeof(ToushiMagic),
+        typeof(UnlockMagic),
     };
 
     const BattleTarget E = BattleTarget.Enemy, P = BattleTarget.Party, N = BattleTarget.None;
@@ -182,7 +181,8 @@ internal static partial class GameData
 
     static void MakeMagic()
     {
-        // Slot i is spell level i / 3 + 1.
+        // Slot i is spell level i / 3 + 1. Every Magic kind but BookMagic has a slot: a book's
+        // BookMagic teaches a slot's spell (ItemListManager), so it is no spell of its own.
         MageMagic = new Magic[]
         {
             Spell<SingleAttackMagic>("ヒノコ", MagicType.ほのお, E, FN, "てき１たいに　ほのおの　ダメージ", "{name}を　ほのおが　つつむ！", "minDamage", 4, "maxDamage", 10),
@@ -501,38 +501,6 @@ internal static partial class GameData
         };
     }
 
-    // Shown by the guild's race, class and bonus point menus, one per item.
-    static List<string> RaceSkillDescriptions()
-    {
-        List<string> list = new List<string>();
-        foreach (RaceParameter race in RaceParameters)
-        {
-            list.Add("しゅぞくスキル『" + race.RaceCommand.CommandName + "』\n" + race.RaceCommand.DescriptionBattle);
-        }
-        return list;
-    }
-
-    static List<string> ClassSkillDescriptions()
-    {
-        List<string> list = new List<string>();
-        for (int i = 1; i < ClassParameters.Count; i++)
-        {
-            list.Add("しょくぎょうスキル『" + ClassParameters[i].ClassCommand.CommandName + "』\n" + ClassParameters[i].ClassCommand.DescriptionBattle);
-        }
-        return list;
-    }
-
-    static readonly string[] PointDescriptions =
-    {
-        "ちから：こうげきの　つよさ",
-        "みのまもり：ＨＰの　ふえかた",
-        "すばやさ：こうどうの　はやさと　こうげきかいすう",
-        "かしこさ：まほうの　おぼえやすさ",
-        "しんこう：きせきの　おぼえやすさ",
-        "うんのよさ：いろいろな　ことに　えいきょうする",
-        "ポイントを　すべて　つかうと　つぎへ　すすめる",
-    };
-
     // ---- images ----
 
     /// <summary>
@@ -560,72 +528,8 @@ internal static partial class GameData
             PlayerImages unknown = NewImages((Race)race + "_？？？");
             for (int job = 0; job < Images[race].Length; job++)
             {
-                Images[race][job] = job < ClassParameters.Count && job < Images[race].Length - 1 ? NewImages((Race)race + "_" + (ClassJob)job) : unknown;
+                Images[race][job] = job < ClassParameters.Count ? NewImages((Race)race + "_" + (ClassJob)job) : unknown;
             }
         }
-    }
-
-    // ---- enemies ----
-
-    static Enemy NewEnemy(string name, EnemyType type, int level, int hp, int str, int vit, int agi, int luc, int defense, int exp, int money, Item drop, params EnemyAction[] actions)
-    {
-        Enemy enemy = Asset<Enemy>(name);
-        enemy.Name = name;
-        enemy.Sprite = Blank(name, 64f);
-        enemy.Money = money;
-        enemy.Data = new EnemyParameterBase { level = level, MaxHP = hp, str = str, vit = vit, agi = agi, iq = 3, pie = 3, luc = luc, defense = defense, Exp = exp, EnemyType = type };
-        enemy.Data.HP = hp;
-        enemy.Action = new List<EnemyAction>(actions);
-        enemy.DropItemList[0] = drop;
-        return enemy;
-    }
-
-    static EnemyGroup NewGroup(Enemy enemy, int min, int max)
-    {
-        EnemyGroup group = Asset<EnemyGroup>(enemy.Name + "Group");
-        group.Enemy = enemy;
-        List<Vector3> positions = new List<Vector3>();
-        for (int i = 0; i < max; i++)
-        {
-            positions.Add(new Vector3((i - (max - 1) / 2f) * 2f, 0f, i));
-        }
-        Set(group, "EnemiesPosition", positions);
-        Set(group, "minNum", min);
-        Set(group, "maxNum", max);
-        Set(group, "_row", max);
-        return group;
-    }
-
-    static EncounterEnemies NewEncounter(string name, params EnemyGroup[] groups)
-    {
-        EncounterEnemies encounter = Asset<EncounterEnemies>(name);
-        encounter.EnemyGroups = new List<EnemyGroup>(groups);
-        encounter.Enemies = new List<Enemy>();
-        encounter.EnemiesPosition = new List<Vector3>();
-        foreach (EnemyGroup group in groups)
-        {
-            encounter.Enemies.Add(group.Enemy);
-            encounter.EnemiesPosition.Add(Vector3.zero);
-        }
-        return encounter;
-    }
-
-    static void MakeEnemies()
-    {
-        EnemyAction attack = Asset<EnemyAttack>("EnemyAttack");
-        EnemyAction defense = Asset<EnemyDefense>("EnemyDefense");
-        Complete(defense);
-        Enemies = new List<Enemy>
-        {
-            NewEnemy("スライム", EnemyType.スライム, 1, 6, 5, 4, 4, 3, 1, 10, 5, NormalItems[0], attack),
-            NewEnemy("コウモリ", EnemyType.ひこう, 1, 5, 4, 3, 8, 5, 1, 8, 4, NormalItems[3], attack),
-            NewEnemy("ゴブリン", EnemyType.ひとがた, 2, 10, 7, 6, 6, 4, 2, 20, 12, NormalItems[1], attack, defense),
-        };
-        EnemyGroups = new List<EnemyGroup> { NewGroup(Enemies[0], 1, 3), NewGroup(Enemies[1], 1, 2), NewGroup(Enemies[2], 1, 2) };
-        Encounters = new List<EncounterEnemies>
-        {
-            NewEncounter("スライムのむれ", EnemyGroups[0]),
-            NewEncounter("ゴブリンとコウモリ", EnemyGroups[2], EnemyGroups[1]),
-        };
     }
 }

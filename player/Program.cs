@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -88,58 +89,42 @@ public static class Program
         return Vector2.zero;
     }
 
+    // Keys that press one action for a frame.
+    static readonly Dictionary<char, string> Actions = new Dictionary<char, string>
+    {
+        { 'z', "Decide" }, { 'x', "Cancel" }, { 'm', "Menu" }, { 'v', "Look" }, { 'q', "Left" }, { 'e', "Right" }
+    };
+
     static void RunKey(char key, char next)
     {
         if (IsDirection(key))
         {
             StandInKeyboard.Press("Move", Direction(key));
         }
-        else
+        else if (Actions.TryGetValue(key, out string action))
         {
-            switch (key)
-            {
-                case 'z':
-                    StandInKeyboard.Press("Decide");
-                    break;
-                case 'x':
-                    StandInKeyboard.Press("Cancel");
-                    break;
-                case 'X':
-                    // Cancel held long enough to show the shortcut window, then released.
-                    StandInKeyboard.Hold("Cancel");
-                    Engine.RunSeconds(1f);
-                    StandInKeyboard.Release("Cancel");
-                    break;
-                case 'c':
-                    // Cancel held, then a direction pressed while it is held; alone it does nothing.
-                    if (!IsDirection(next))
-                    {
-                        return;
-                    }
-                    StandInKeyboard.Hold("Cancel");
-                    Engine.RunSeconds(0.1f);
-                    StandInKeyboard.Press("Move", Direction(next));
-                    Engine.Frame();
-                    StandInKeyboard.Release("Cancel");
-                    break;
-                case 'm':
-                    StandInKeyboard.Press("Menu");
-                    break;
-                case 'v':
-                    StandInKeyboard.Press("Look");
-                    break;
-                case 'q':
-                    StandInKeyboard.Press("Left");
-                    break;
-                case 'e':
-                    StandInKeyboard.Press("Right");
-                    break;
-                case '.':
-                    break;
-                default:
-                    // Spaces and unknown keys do nothing.
-                    return;
-            }
+            StandInKeyboard.Press(action);
+        }
+        else if (key == 'X')
+        {
+            // Cancel held long enough to show the shortcut window, then released.
+            StandInKeyboard.Hold("Cancel");
+            Engine.RunSeconds(1f);
+            StandInKeyboard.Release("Cancel");
+        }
+        else if (key == 'c' && IsDirection(next))
+        {
+            // Cancel held, then a direction pressed while it is held.
+            StandInKeyboard.Hold("Cancel");
+            Engine.RunSeconds(0.1f);
+            StandInKeyboard.Press("Move", Direction(next));
+            Engine.Frame();
+            StandInKeyboard.Release("Cancel");
+        }
+        else if (key != '.')
+        {
+            // Spaces and unknown keys do nothing; '.' only lets time pass.
+            return;
         }
         Settle();
     }

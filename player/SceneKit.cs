@@ -35,30 +35,26 @@ public static class SceneKit
     }
 
     /// <summary>
-    /// Sets a field by name, private and inherited ones included (the inspector's work).
+    /// Sets a field by name, private and inherited ones included (the inspector's work); an int
+    /// goes into an enum.
     /// </summary>
     public static void Set(object target, string field, object value)
     {
-        Field(target.GetType(), field).SetValue(target, value);
-    }
-
-    public static object Get(object target, string field)
-    {
-        return Field(target.GetType(), field).GetValue(target);
-    }
-
-    static FieldInfo Field(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
-            FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public
+            FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public
                 | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
+            if (info != null)
             {
-                return field;
+                if (value is int && info.FieldType.IsEnum)
+                {
+                    value = Enum.ToObject(info.FieldType, value);
+                }
+                info.SetValue(target, value);
+                return;
             }
         }
-        throw new MissingFieldException(type.Name, name);
+        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     /// <summary>
@@ -279,11 +275,12 @@ public static class SceneKit
     }
 
     /// <summary>
-    /// Fields Unity serializes: public or [SerializeField], not static, const, readonly or [NonSerialized].
+    /// Fields Unity serializes, declared by the game's classes: public or [SerializeField], not
+    /// static, const, readonly or [NonSerialized].
     /// </summary>
-    static IEnumerable<FieldInfo> SerializedFields(Type type)
+    public static IEnumerable<FieldInfo> SerializedFields(Type type)
     {
-        for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        for (Type t = type; t != null && t.Assembly == typeof(RPGSceneManager).Assembly; t = t.BaseType)
         {
             foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public
                 | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -61,8 +61,8 @@ public static class Scenes
     // Letters of the name entry pages: 50 cells each, the 51st row confirms.
     public static readonly string[] NameLetters =
     {
-        "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもやゆよらりるれろわをんゃゅょっー",
-        "アイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヲンャュョッー",
+        "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもやゆよらりるれろわをんゃゅょっ",
+        "アイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヲンャュョッ",
         "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwx",
     };
 
@@ -138,14 +138,6 @@ public static class Scenes
 
         // Every other reference; a menu made by the filler gets a first page.
         FillReferences(root, SingletonTypes());
-        foreach (Menu menu in root.GetComponentsInChildren<Menu>(true))
-        {
-            if (menu.FirstMenuRoot == null)
-            {
-                menu.FirstMenuRoot = Page<MenuRoot>(menu, "FirstMenuGroup");
-                Row(menu.FirstMenuRoot, "もどる", MenuItem.Kind.BackMenu);
-            }
-        }
         // Menus and their pages are hidden until opened.
         foreach (MenuRoot page in root.GetComponentsInChildren<MenuRoot>(true))
         {
@@ -275,7 +267,7 @@ public static class Scenes
     /// <summary>
     /// One save slot row: Decide loads (load menu) or saves (save menu) the slot's file.
     /// </summary>
-    static SaveDataMenuItem SaveSlot(MenuRoot page, string dataName, string text, MenuRoot confirm, bool load)
+    static void SaveSlot(MenuRoot page, string dataName, string text, MenuRoot confirm, bool load)
     {
         MenuItem item = Row(page, text, MenuItem.Kind.Event, confirm);
         SaveDataMenuItem slot = item.gameObject.AddComponent<SaveDataMenuItem>();
@@ -298,7 +290,6 @@ public static class Scenes
         Set(slot, "playerParamMenus", members);
         Set(slot, "nowTimeText", Label(exist.transform, "NowTime"));
         Set(slot, "playTimeText", Label(exist.transform, "PlayTime"));
-        return slot;
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Animator and AnimatorStateInfo: not Unity's code.
-// There are no animation clips: every state lasts stateLength seconds and then counts as ended.
+// There are no animation clips: every state lasts StateLength seconds.
 using System;
 using System.Collections.Generic;
 
@@ -7,13 +7,11 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        // Stand-in only: how long each state's animation lasts, in seconds at speed 1.
-        public float stateLength = 0.5f;
+        // How long each state's animation lasts, in seconds.
+        private const float StateLength = 0.5f;
 
         // Run-time state: a copy made by Instantiate starts afresh.
         [NonSerialized] private string stateName;
-        [NonSerialized] private float stateTime;
-        [NonSerialized] private float lastUpdateTime;
         [NonSerialized] private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] private readonly HashSet<string> triggers = new HashSet<string>();
 
@@ -24,12 +22,9 @@ namespace UnityEngine
             Play(stateName, -1, 0f);
         }
 
-        // Starts the state at normalizedTime (0 = its start).
         public void Play(string stateName, int layer, float normalizedTime)
         {
             this.stateName = stateName;
-            stateTime = normalizedTime * stateLength;
-            lastUpdateTime = Time.time;
         }
 
         // With no state machine to consume it, the trigger stays set.
@@ -45,25 +40,18 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            // The state's clock runs with game time scaled by speed since the last read or Play.
-            stateTime += (Time.time - lastUpdateTime) * speed;
-            lastUpdateTime = Time.time;
-            return new AnimatorStateInfo(stateLength, stateLength > 0f ? stateTime / stateLength : 1f);
+            return new AnimatorStateInfo(StateLength);
         }
     }
 
     public struct AnimatorStateInfo
     {
-        // The state's duration in seconds.
+        // The state's duration in seconds: code that waits this long sees the animation end.
         public float length { get; }
 
-        // Time into the state in loops: 1 or more once the animation has come to its end.
-        public float normalizedTime { get; }
-
-        public AnimatorStateInfo(float length, float normalizedTime)
+        public AnimatorStateInfo(float length)
         {
             this.length = length;
-            this.normalizedTime = normalizedTime;
         }
     }
 }

@@ -113,16 +113,16 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // Stand-in only: the folder the resources are read from.
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // The folder the game's resources are copied to.
+        static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         static readonly Dictionary<string, TextAsset> loaded = new Dictionary<string, TextAsset>();
 
-        // A TextAsset from Root/path.* (the extension is left out, as in Unity); null when there is none.
+        // A TextAsset from root/path.* (the extension is left out, as in Unity); null when there is none.
         // The same asset is handed back until Engine.Reset forgets it.
         public static Object Load(string path)
         {
-            string full = Path.Combine(Root, path);
+            string full = Path.Combine(root, path);
             if (loaded.TryGetValue(full, out TextAsset asset) && asset != null)
             {
                 return asset;
@@ -143,11 +143,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
         }
     }
 }

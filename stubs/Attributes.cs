@@ -20,25 +20,18 @@ namespace UnityEngine
     {
     }
 
+    // Inspector hints only: nothing reads them.
     public sealed class TextAreaAttribute : PropertyAttribute
     {
-        public readonly int minLines;
-        public readonly int maxLines;
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 
     public sealed class MinAttribute : PropertyAttribute
     {
-        public readonly float min;
-
         public MinAttribute(float min)
         {
-            this.min = min;
         }
     }
 }

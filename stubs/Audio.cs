@@ -32,7 +32,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
-        public bool loop { get; set; }
 
         // True from Play (or a scheduled start) until the clip ends, and while a one-shot sounds.
         public bool isPlaying
@@ -40,7 +39,7 @@ namespace UnityEngine
             get
             {
                 double now = AudioSettings.dspTime;
-                bool clipPlaying = playingClip != null && (loop || now < playStart + playingClip.Seconds);
+                bool clipPlaying = playingClip != null && now < playStart + playingClip.Seconds;
                 return clipPlaying || now < oneShotEnd;
             }
         }

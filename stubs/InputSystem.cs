@@ -4,38 +4,28 @@ using System.Collections.Generic;
 
 namespace UnityEngine.InputSystem
 {
+    // Listeners are only called when an action is performed.
     public enum InputActionPhase
     {
-        Disabled,
-        Waiting,
-        Started,
-        Performed,
-        Canceled
+        Performed
     }
 
     /// <summary>
     /// The control that drove an action; here always a key of the stand-in keyboard.
     /// </summary>
-    public abstract class InputControl
+    public sealed class InputControl
     {
-        public abstract string path { get; }
+        private readonly string path;
+
+        internal InputControl(string actionName)
+        {
+            path = "/StandInKeyboard/" + actionName;
+        }
 
         public override string ToString()
         {
             return path;
         }
-    }
-
-    internal sealed class StandInKey : InputControl
-    {
-        private readonly string actionName;
-
-        public StandInKey(string actionName)
-        {
-            this.actionName = actionName;
-        }
-
-        public override string path => "/StandInKeyboard/" + actionName;
     }
 
     /// <summary>
@@ -152,8 +142,8 @@ namespace UnityEngine.InputSystem
     {
         private static readonly List<PlayerInput> withListeners = new List<PlayerInput>();
 
-        private InputActionMap actionMap;
-        private readonly List<KeyValuePair<string, Action<InputAction.CallbackContext>>> listeners
+        [NonSerialized] private InputActionMap actionMap;
+        [NonSerialized] private readonly List<KeyValuePair<string, Action<InputAction.CallbackContext>>> listeners
             = new List<KeyValuePair<string, Action<InputAction.CallbackContext>>>();
 
         public InputActionMap currentActionMap
@@ -237,13 +227,13 @@ namespace UnityEngine.InputSystem
     {
         private readonly InputActionMap map;
         private readonly string name;
-        private readonly StandInKey key;
+        private readonly InputControl key;
 
         internal InputAction(InputActionMap map, string name)
         {
             this.map = map;
             this.name = name;
-            key = new StandInKey(name);
+            key = new InputControl(name);
         }
 
         internal InputControl Control => key;
@@ -264,23 +254,15 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>
-        /// Vector2 gives the key's value (the direction for "Move"); float gives 1 while pressed.
+        /// Vector2 gives the key's value (the direction for "Move").
         /// </summary>
         public TValue ReadValue<TValue>() where TValue : struct
         {
-            if (!IsPressed())
+            if (!IsPressed() || typeof(TValue) != typeof(Vector2))
             {
                 return default;
             }
-            if (typeof(TValue) == typeof(Vector2))
-            {
-                return (TValue)(object)StandInKeyboard.Value(name);
-            }
-            if (typeof(TValue) == typeof(float))
-            {
-                return (TValue)(object)1f;
-            }
-            return default;
+            return (TValue)(object)StandInKeyboard.Value(name);
         }
 
         public struct CallbackContext

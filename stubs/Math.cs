@@ -145,16 +145,14 @@ namespace UnityEngine
         }
     }
 
-    // An axis-aligned box given by its centre and size.
+    // An axis-aligned box; only its size is kept.
     [Serializable]
     public struct Bounds
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; }
 
-        public Bounds(Vector3 center, Vector3 size)
+        public Bounds(Vector3 size)
         {
-            this.center = center;
             this.size = size;
         }
     }

@@ -152,10 +152,6 @@ namespace UnityEngine
         [NonSerialized] Transform transformComponent;
         [NonSerialized] string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components) : this(name, true)
         {
             foreach (Type type in components)
@@ -450,12 +446,7 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 
@@ -468,31 +459,19 @@ namespace UnityEngine
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
-        Vector3 localPositionValue;
-        Vector3 localScaleValue = new Vector3(1f, 1f, 1f);
-        Quaternion localRotationValue = Quaternion.identity;
+        public Vector3 localPosition { get; set; }
 
-        public Vector3 localPosition
-        {
-            get => localPositionValue;
-            set => localPositionValue = value;
-        }
-
-        public Vector3 localScale
-        {
-            get => localScaleValue;
-            set => localScaleValue = value;
-        }
+        public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
 
         // Scale of the whole chain of parents (no rotation is ever applied by the game).
         internal Vector3 lossyScale
         {
             get
             {
-                Vector3 scale = localScaleValue;
+                Vector3 scale = localScale;
                 for (Transform t = parentTransform; t != null; t = t.parentTransform)
                 {
-                    scale = new Vector3(scale.x * t.localScaleValue.x, scale.y * t.localScaleValue.y, scale.z * t.localScaleValue.z);
+                    scale = new Vector3(scale.x * t.localScale.x, scale.y * t.localScale.y, scale.z * t.localScale.z);
                 }
                 return scale;
             }
@@ -504,22 +483,22 @@ namespace UnityEngine
             {
                 if (parentTransform == null)
                 {
-                    return localPositionValue;
+                    return localPosition;
                 }
                 Vector3 scale = parentTransform.lossyScale;
                 Vector3 origin = parentTransform.position;
-                return new Vector3(origin.x + localPositionValue.x * scale.x, origin.y + localPositionValue.y * scale.y, origin.z + localPositionValue.z * scale.z);
+                return new Vector3(origin.x + localPosition.x * scale.x, origin.y + localPosition.y * scale.y, origin.z + localPosition.z * scale.z);
             }
             set
             {
                 if (parentTransform == null)
                 {
-                    localPositionValue = value;
+                    localPosition = value;
                     return;
                 }
                 Vector3 scale = parentTransform.lossyScale;
                 Vector3 origin = parentTransform.position;
-                localPositionValue = new Vector3(Divide(value.x - origin.x, scale.x), Divide(value.y - origin.y, scale.y), Divide(value.z - origin.z, scale.z));
+                localPosition = new Vector3(Divide(value.x - origin.x, scale.x), Divide(value.y - origin.y, scale.y), Divide(value.z - origin.z, scale.z));
             }
         }
 
@@ -593,9 +572,8 @@ namespace UnityEngine
                 replacement.children.Add(child);
             }
             children.Clear();
-            replacement.localPositionValue = localPositionValue;
-            replacement.localScaleValue = localScaleValue;
-            replacement.localRotationValue = localRotationValue;
+            replacement.localPosition = localPosition;
+            replacement.localScale = localScale;
         }
 
         public int childCount => children.Count;
@@ -608,13 +586,7 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        Vector2 sizeDeltaValue;
-
-        public Vector2 sizeDelta
-        {
-            get => sizeDeltaValue;
-            set => sizeDeltaValue = value;
-        }
+        public Vector2 sizeDelta { get; set; }
 
         // Anchors and pivot are taken as centred, so the anchored position is the local x/y.
         public Vector2 anchoredPosition

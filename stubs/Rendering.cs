@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's renderers, Sprite, Camera, Canvas, UI.Image and the camera effects: not Unity's code.
+// Stand-in for UnityEngine's renderers, Sprite, Camera, Canvas, UI.Image, SortingGroup, VideoPlayer and the camera effects: not Unity's code.
 // Nothing is drawn: these keep what the scripts set and read.
 using System.Collections.Generic;
 
@@ -20,14 +20,14 @@ namespace UnityEngine
     {
         public float pixelsPerUnit { get; }
 
-        // The sprite's box in world units, centred on its pivot.
+        // The sprite's box in world units.
         public Bounds bounds { get; }
 
         public Sprite(string name, float pixelWidth, float pixelHeight, float pixelsPerUnit = 100f)
         {
             this.name = name;
             this.pixelsPerUnit = pixelsPerUnit;
-            bounds = new Bounds(Vector3.zero, new Vector3(pixelWidth / pixelsPerUnit, pixelHeight / pixelsPerUnit, 0f));
+            bounds = new Bounds(new Vector3(pixelWidth / pixelsPerUnit, pixelHeight / pixelsPerUnit, 0f));
         }
     }
 
@@ -125,7 +125,7 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         // The volume of each audio track; there is no sound.
-        private readonly Dictionary<ushort, float> trackVolumes = new Dictionary<ushort, float>();
+        [System.NonSerialized] private readonly Dictionary<ushort, float> trackVolumes = new Dictionary<ushort, float>();
 
         public void SetDirectAudioVolume(ushort trackIndex, float volume)
         {

@@ -221,16 +221,6 @@ namespace UnityEngine
                 }
                 return made;
             }
-            if (value is IDictionary dictionary)
-            {
-                IDictionary made = (IDictionary)Activator.CreateInstance(type);
-                foreach (DictionaryEntry entry in dictionary)
-                {
-                    object item = CopyValue(entry.Value, copies, depth + 1);
-                    made[CopyValue(entry.Key, copies, depth + 1)] = item == skip ? null : item;
-                }
-                return made;
-            }
             if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList made = (IList)Activator.CreateInstance(type);

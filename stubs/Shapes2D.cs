@@ -9,35 +9,11 @@ namespace Shapes2D
     [Serializable]
     public class ShapeSettings
     {
-        [SerializeField] private float startAngleValue;
-        [SerializeField] private float endAngleValue = 360f;
-        [SerializeField] private Color outlineColorValue = Color.black;
-        [SerializeField] private float outlineSizeValue;
-
         // The pie's opening, in degrees.
-        public float startAngle
-        {
-            get => startAngleValue;
-            set => startAngleValue = value;
-        }
-
-        public float endAngle
-        {
-            get => endAngleValue;
-            set => endAngleValue = value;
-        }
-
-        public Color outlineColor
-        {
-            get => outlineColorValue;
-            set => outlineColorValue = value;
-        }
-
-        public float outlineSize
-        {
-            get => outlineSizeValue;
-            set => outlineSizeValue = value;
-        }
+        public float startAngle { get; set; }
+        public float endAngle { get; set; } = 360f;
+        public Color outlineColor { get; set; } = Color.black;
+        public float outlineSize { get; set; }
     }
 
     public class Shape : MonoBehaviour

@@ -10,13 +10,7 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : EventSystems.UIBehaviour
     {
-        Color colorValue = Color.white;
-
-        public Color color
-        {
-            get => colorValue;
-            set => colorValue = value;
-        }
+        public Color color { get; set; } = Color.white;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -28,13 +22,7 @@ namespace TMPro
 {
     public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
-        string textValue = "";
-
-        public string text
-        {
-            get => textValue;
-            set => textValue = value;
-        }
+        public string text { get; set; } = "";
     }
 
     public class TextMeshProUGUI : TMP_Text

@@ -5,22 +5,21 @@ namespace UnityEngine
 {
     public abstract class GridLayout : Behaviour
     {
-        // The grid whose cell size and gap place the cells.
+        // The grid whose cell gap places the cells.
         internal abstract Grid LayoutGrid { get; }
 
-        // The world position of a cell's lower left corner: each cell steps by its size plus the
-        // gap from the grid's position (the grid is neither rotated nor scaled).
+        // The world position of a cell's lower left corner: each cell steps by its size (1 by 1,
+        // Unity's default) plus the gap from the grid's position (the grid is neither rotated nor scaled).
         public Vector3 CellToWorld(Vector3Int cellPosition)
         {
             Grid grid = LayoutGrid;
-            Vector3 step = grid.cellSize + grid.cellGap;
+            Vector3 step = new Vector3(1f, 1f, 0f) + grid.cellGap;
             return grid.transform.position + new Vector3(cellPosition.x * step.x, cellPosition.y * step.y, cellPosition.z * step.z);
         }
     }
 
     public sealed class Grid : GridLayout
     {
-        public Vector3 cellSize { get; set; } = new Vector3(1f, 1f, 0f);
         public Vector3 cellGap { get; set; }
 
         internal override Grid LayoutGrid => this;
@@ -30,11 +29,6 @@ namespace UnityEngine
 namespace UnityEngine.Tilemaps
 {
     public abstract class TileBase : ScriptableObject
-    {
-    }
-
-    // The plain tile asset the start makes its maps from.
-    public class Tile : TileBase
     {
     }
 

@@ -49,7 +49,6 @@ namespace UnityEngine
         }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
-        public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
@@ -180,21 +179,9 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y}, {z})";
     }
 
+    // Rotations are not modelled (nothing in the game turns): identity is the one value the scripts pass.
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+        public static Quaternion identity => default;
     }
 }

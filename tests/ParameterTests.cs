@@ -1,13 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Party member rules of BattleParameterBase, driven through the game's own callers.
 /// </summary>
-public class ParameterTests
+public class ParameterTests : GameTest
 {
     // The scene parts the callers look up: "RPGScene" and "InitParameterManager".
     RPGSceneManager scene;
@@ -16,21 +16,11 @@ public class ParameterTests
     ClassParameter classParameter;
     RaceParameter raceParameter;
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
     static T Make<T>(string name) where T : ScriptableObject
     {
         T asset = ScriptableObject.CreateInstance<T>();
         asset.name = name;
         return asset;
-    }
-
-    static TMPro.TextMeshProUGUI Text(string name)
-    {
-        return new GameObject(name).AddComponent<TMPro.TextMeshProUGUI>();
     }
 
     static List<Skill> Skills(int count)
@@ -43,9 +33,8 @@ public class ParameterTests
         return list;
     }
 
-    public ParameterTests()
+    public ParameterTests() : base(false)
     {
-        Engine.Reset();
         Random.InitState(1);
 
         // The scene manager's own start (load menu, town loop) is not part of these rules.
@@ -157,27 +146,27 @@ public class ParameterTests
         // The next battle's level-up screen for party slot 0: Exp += 50, ExpReflesh, one screen.
         battleManager.Party[0] = member;
         var battleSystem = new GameObject("BattleSystem").AddComponent<BattleSystem>();
-        Set(battleSystem, "systemMessage", Text("message"));
+        Set(battleSystem, "systemMessage", Label(null, "message"));
         scene.BattleSystem = battleSystem;
         var input = new GameObject("Input").AddComponent<UnityEngine.InputSystem.PlayerInput>();
         Set(scene, "playerInput", input);
         new GameObject("AudioSE").AddComponent<AudioSource>();
         var levelUp = new GameObject("LevelUp").AddComponent<BattleLevelUpManager>();
-        var lvText = Text("lv");
+        var lvText = Label(null, "lv");
         Set(levelUp, "lvText", lvText);
-        Set(levelUp, "hpBeforeText", Text("hpBefore"));
-        Set(levelUp, "hpAfterText", Text("hpAfter"));
+        Set(levelUp, "hpBeforeText", Label(null, "hpBefore"));
+        Set(levelUp, "hpAfterText", Label(null, "hpAfter"));
         var paramBefore = new TMPro.TextMeshProUGUI[6];
         var paramAfter = new TMPro.TextMeshProUGUI[6];
         for (int i = 0; i < 6; i++)
         {
-            paramBefore[i] = Text("before" + i);
-            paramAfter[i] = Text("after" + i);
+            paramBefore[i] = Label(null, "before" + i);
+            paramAfter[i] = Label(null, "after" + i);
         }
         Set(levelUp, "paramBeforeText", paramBefore);
         Set(levelUp, "paramAfterText", paramAfter);
         Set(levelUp, "newSkill", new GameObject("newSkill"));
-        Set(levelUp, "newSkillText", Text("newSkillText"));
+        Set(levelUp, "newSkillText", Label(null, "newSkillText"));
 
         battleManager.StartCoroutine(levelUp.LevelUpJudgeCo(50));
         Engine.RunSeconds(1f);

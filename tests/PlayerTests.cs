@@ -7,83 +7,8 @@ using Xunit;
 /// <summary>
 /// The start's jobs, driven through the built scenes with the stand-in keyboard.
 /// </summary>
-public class PlayerTests : IDisposable
+public class PlayerTests : GameTest
 {
-    readonly string dataPath;
-
-    public PlayerTests()
-    {
-        Engine.Reset();
-        dataPath = Path.Combine(Path.GetTempPath(), "player-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataPath);
-        GameManager.IsEasyMode = false;
-        Program.Start(dataPath);
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Directory.Delete(dataPath, true);
-    }
-
-    static void Keys(string line)
-    {
-        Program.RunLine(line);
-    }
-
-    static T Find<T>() where T : Component
-    {
-        return GameObject.Find("RPGScene").GetComponentsInChildren<T>(true)[0];
-    }
-
-    static MenuRoot Current(Menu menu)
-    {
-        return menu.CurrentMenuObj;
-    }
-
-    /// <summary>
-    /// Moves the cursor down until the row with this text is selected, then decides.
-    /// </summary>
-    static void Choose(Menu menu, string text)
-    {
-        for (int i = 0; i < 20 && Current(menu).CurrentItem.Text != text; i++)
-        {
-            Keys("s");
-        }
-        Assert.Equal(text, Current(menu).CurrentItem.Text);
-        Keys("z");
-    }
-
-    /// <summary>
-    /// From the title: a new game whose name is typed from the letter page, up to the town.
-    /// </summary>
-    static void NewGame(string letters)
-    {
-        Keys("z");
-        LoadMenu loadMenu = Find<LoadMenu>();
-        Choose(loadMenu, "はじめから");
-        Keys("z");
-        Keys("z");
-        Keys("z");
-        TextInputMenuRoot textInput = Find<TextInputMenuRoot>();
-        foreach (char letter in letters)
-        {
-            int index = Scenes.NameLetters[0].IndexOf(letter);
-            while (textInput.Index % 10 < index % 10) Keys("d");
-            while (textInput.Index % 10 > index % 10) Keys("a");
-            while (textInput.Index / 10 < index / 10) Keys("s");
-            Keys("z");
-        }
-        while (textInput.Index < 50) Keys("s");
-        if (letters.Length == 0)
-        {
-            // The first confirm of an empty name draws one from name_sample.
-            Keys("z");
-        }
-        Keys("z");
-        Keys("z");
-    }
-
     [Fact]
     public void TitleDecideLoadsGameSceneWithLoadMenu()
     {
@@ -131,13 +56,13 @@ public class PlayerTests : IDisposable
         Keys("m");
         MainMenu mainMenu = Find<MainMenu>();
         Choose(mainMenu, "セーブ");
-        Assert.Equal("セーブ1", Current(mainMenu).CurrentItem.Text);
+        Assert.Equal("セーブ1", mainMenu.CurrentMenuObj.CurrentItem.Text);
         Keys("z");
         Assert.True(File.Exists(Path.Combine(dataPath, GameManager.SaveDirectory + Scenes.SlotFiles[0])));
 
         SceneManager.LoadScene(Scenes.RPGSceneName);
         Program.Settle();
-        Assert.Equal("セーブ1", Current(Find<LoadMenu>()).CurrentItem.Text);
+        Assert.Equal("セーブ1", Find<LoadMenu>().CurrentMenuObj.CurrentItem.Text);
         Keys("z");
         BattleManager battleManager = Find<BattleManager>();
         Assert.Equal("あい", battleManager.Party[0].charaName);
@@ -156,7 +81,7 @@ public class PlayerTests : IDisposable
 
         SceneManager.LoadScene(Scenes.RPGSceneName);
         Program.Settle();
-        Assert.Equal("ちゅうだん", Current(Find<LoadMenu>()).CurrentItem.Text);
+        Assert.Equal("ちゅうだん", Find<LoadMenu>().CurrentMenuObj.CurrentItem.Text);
         Keys("z");
         Assert.Equal(777, Find<BattleManager>().Money);
         Assert.False(File.Exists(suspendFile));
@@ -166,19 +91,19 @@ public class PlayerTests : IDisposable
     public void LoadingAnotherSlotWhileSuspendedAsksFirst()
     {
         NewGame("あ");
-        SaveManager saveManager = Find<SaveManager>();
         Find<BattleManager>().Money = 300;
-        saveManager.SaveDataAll(Scenes.SlotFiles[0]);
-        Find<BattleManager>().Money = 500;
-        saveManager.SaveDataAll(GameManager.SaveFileTemp);
+        Find<SaveManager>().SaveDataAll(Scenes.SlotFiles[0]);
+        // The suspend save ends by writing the settings: the config's file alone must stand in the
+        // save folder, where the load menu looks for it.
+        Find<ConfigManager>().SaveData(GameManager.SaveFileTemp);
 
         SceneManager.LoadScene(Scenes.RPGSceneName);
         Program.Settle();
         LoadMenu loadMenu = Find<LoadMenu>();
         Keys("s");
-        Assert.Equal("セーブ1", Current(loadMenu).CurrentItem.Text);
+        Assert.Equal("セーブ1", loadMenu.CurrentMenuObj.CurrentItem.Text);
         Keys("z");
-        Assert.Equal("はい", Current(loadMenu).CurrentItem.Text);
+        Assert.Equal("はい", loadMenu.CurrentMenuObj.CurrentItem.Text);
         Keys("z");
         Assert.Equal(300, Find<BattleManager>().Money);
         Assert.False(File.Exists(Path.Combine(dataPath, GameManager.SaveDirectory + GameManager.SaveFileTemp)));
@@ -190,7 +115,7 @@ public class PlayerTests : IDisposable
         Keys("z");
         LoadMenu loadMenu = Find<LoadMenu>();
         Choose(loadMenu, "せってい");
-        while (Current(loadMenu).CurrentItem.Text != "ＳＥおんりょう") Keys("s");
+        MoveTo(loadMenu, "ＳＥおんりょう");
         Keys("d");
         Assert.NotEqual(3, GameManager.VolumeSEint);
         Choose(loadMenu, "しょきせっていに　もどす");
@@ -226,12 +151,8 @@ public class PlayerTests : IDisposable
     [Fact]
     public void ConfigChangeIsSavedWithTheGame()
     {
-        NewGame("あ");
-        Keys("m");
-        MainMenu mainMenu = Find<MainMenu>();
-        Choose(mainMenu, "せってい");
+        MainMenu mainMenu = OpenMainMenuConfig("ＢＧＭおんりょう");
         int before = GameManager.VolumeBGMint;
-        while (Current(mainMenu).CurrentItem.Text != "ＢＧＭおんりょう") Keys("s");
         Keys("a");
         Assert.Equal(before - 1, GameManager.VolumeBGMint);
         Keys("x");
@@ -243,12 +164,12 @@ public class PlayerTests : IDisposable
         Program.Settle();
         LoadMenu loadMenu = Find<LoadMenu>();
         Choose(loadMenu, "せってい");
-        while (Current(loadMenu).CurrentItem.Text != "ＢＧＭおんりょう") Keys("s");
+        MoveTo(loadMenu, "ＢＧＭおんりょう");
         Keys("d");
         Keys("d");
         Assert.Equal(before + 1, GameManager.VolumeBGMint);
         Keys("x");
-        while (Current(loadMenu).CurrentItem.Text != "セーブ1") Keys("w");
+        MoveTo(loadMenu, "セーブ1", "w");
         Keys("z");
         Assert.Equal(before - 1, GameManager.VolumeBGMint);
     }

@@ -1,34 +1,27 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using BrewedInk.CRT;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.Rendering.PostProcessing;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
+using static SceneKit;
+using static TestKit;
 
 /// <summary>
-/// Jobs that rest on the joined names: the healthy condition, plain items in battle, messages
-/// shown as given, and the save folder shared by the config and the save slots.
+/// Jobs that rest on the joined names: the healthy condition, plain items in battle and messages
+/// shown as given (the save folder shared by the config and the save slots is in PlayerTests).
 /// </summary>
-public class RulesTests : IDisposable
+public class RulesTests : GameTest
 {
-    readonly TextWriter standardError = Console.Error;
-    // The stand-in logs exceptions thrown in Start/Update/coroutines here, as Unity's console would.
-    readonly StringWriter errors = new StringWriter();
     readonly RPGSceneManager manager;
     readonly BattleManager battleManager;
     TextMeshProUGUI shownText;
 
-    public RulesTests()
+    public RulesTests() : base(false)
     {
-        Engine.Reset();
-        Console.SetError(errors);
         new GameObject("AudioSE", typeof(AudioSource));
         new GameObject("AudioBGM", typeof(AudioSource));
         new GameObject("AudioBGMIntro", typeof(AudioSource));
@@ -40,12 +33,6 @@ public class RulesTests : IDisposable
         manager.MessageWindow = AddMessageWindow();
         // The scene's first frame: the window's Start empties it before any message.
         Engine.Frame();
-    }
-
-    public void Dispose()
-    {
-        Console.SetError(standardError);
-        Engine.Reset();
     }
 
     [Fact]
@@ -129,38 +116,6 @@ public class RulesTests : IDisposable
         Assert.DoesNotContain("Exception", errors.ToString());
     }
 
-    [Fact]
-    public void LoadingASlotDeletesTheSuspendSave()
-    {
-        string dataPath = Application.persistentDataPath;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "RulesTests-" + Guid.NewGuid().ToString("N"));
-        ConfigManager config = Inactive("Config").AddComponent<ConfigManager>();
-        Set(config, "crt", config.gameObject.AddComponent<CRTCameraBehaviour>());
-        Set(config, "postProcessLayer", config.gameObject.AddComponent<PostProcessLayer>());
-        Set(config, "pixelPerfectCamera", config.gameObject.AddComponent<PixelPerfectCamera>());
-        Set(config, "audioSourceBGM", config.gameObject.AddComponent<AudioSource>());
-        Set(config, "audioSourceBGMIntro", config.gameObject.AddComponent<AudioSource>());
-        Set(config, "audioSourceSE", config.gameObject.AddComponent<AudioSource>());
-        MapManager mapManager = Inactive("MapManager").AddComponent<MapManager>();
-        Set(mapManager, "dummyData", Inactive("MapSaveData").AddComponent<MapSaveData>());
-        manager.MapManager = mapManager;
-        SaveManager saveManager = Inactive("SaveManager").AddComponent<SaveManager>();
-        Set(saveManager, "RPGSceneManager", manager);
-        Set(saveManager, "battleManager", battleManager);
-        Set(saveManager, "configManager", config);
-        string suspendPath = GameManager.SaveDirectory + GameManager.SaveFileTemp;
-
-        // The suspend save ends by writing the settings into the suspend file.
-        config.SaveData(GameManager.SaveFileTemp);
-        Assert.True(ES3.FileExists(suspendPath));
-        saveManager.LoadDataAll("SaveFile1.es3");
-
-        Assert.False(ES3.FileExists(suspendPath));
-        Assert.DoesNotContain("Exception", errors.ToString());
-        Directory.Delete(Application.persistentDataPath, true);
-        Application.persistentDataPath = dataPath;
-    }
-
     IEnumerator UseItem(BattleSystem battleSystem, Item item)
     {
         // BattleSystem's turn runs this for a member whose command is Item.
@@ -199,15 +154,15 @@ public class RulesTests : IDisposable
     {
         GameObject box = Inactive("MessageWindow");
         RectTransform boxRect = (RectTransform)box.AddComponent(typeof(RectTransform));
-        TextMeshKeyIcon text = Child(box, "Text").AddComponent<TextMeshKeyIcon>();
-        shownText = Child(text.gameObject, "Open").AddComponent<TextMeshProUGUI>();
-        Set(text, "textHide", Child(text.gameObject, "Hide").AddComponent<TextMeshProUGUI>());
+        TextMeshKeyIcon text = Add<TextMeshKeyIcon>("Text", box.transform);
+        shownText = Label(text.transform, "Open");
+        Set(text, "textHide", Label(text.transform, "Hide"));
         Set(text, "textOpen", shownText);
         MessageWindow window = box.AddComponent<MessageWindow>();
         Set(window, "RPGSceneManager", manager);
         Set(window, "Text", text);
         Set(window, "rectTransform", boxRect);
-        Set(window, "nextIcon", (RectTransform)Child(box, "Next").AddComponent(typeof(RectTransform)));
+        Set(window, "nextIcon", (RectTransform)Obj("Next", box.transform).AddComponent(typeof(RectTransform)));
         box.SetActive(true);
         return window;
     }
@@ -227,12 +182,12 @@ public class RulesTests : IDisposable
         BattleStatusItem status = row.gameObject.AddComponent<BattleStatusItem>();
         foreach (string field in new[] { "nameText", "levelText", "hpText", "mpText", "conditionText" })
         {
-            Set(status, field, Child(row.gameObject, field).AddComponent<TextMeshProUGUI>());
+            Set(status, field, Label(row.transform, field));
         }
         Set(row, "statusItem", status);
         Set(row, "player", player);
-        Set(row, "raceSkillText", Child(row.gameObject, "Race").AddComponent<TextMeshProUGUI>());
-        Set(row, "classSkillText", Child(row.gameObject, "Class").AddComponent<TextMeshProUGUI>());
+        Set(row, "raceSkillText", Label(row.transform, "Race"));
+        Set(row, "classSkillText", Label(row.transform, "Class"));
         SubMenu subMenu = Inactive("SubMenu").AddComponent<SubMenu>();
         Set(subMenu, "RPGSceneManager", manager);
         Set(subMenu, "subMenuItems", new[] { row });
@@ -247,34 +202,5 @@ public class RulesTests : IDisposable
         member.charaName = name;
         member.BattleParameter = new BattleParameterBase();
         return member;
-    }
-
-    static GameObject Inactive(string name)
-    {
-        GameObject gameObject = new GameObject(name);
-        gameObject.SetActive(false);
-        return gameObject;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform);
-        return child;
-    }
-
-    // Fills a serialized field as the scene file would.
-    static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 }
