@@ -54,7 +54,6 @@ public class MenuTests : GameTest
         Assert.Null(loadMenu.CurrentMenuObj);
         Engine.Frames(2);
         Assert.Same(first, loadMenu.CurrentMenuObj);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -98,7 +97,6 @@ public class MenuTests : GameTest
         Assert.Same(textInput, loadMenu.CurrentMenuObj);
         Assert.False(confirm.gameObject.activeSelf);
         Assert.True(loadMenu.gameObject.activeSelf);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -145,7 +143,6 @@ public class MenuTests : GameTest
         Assert.Same(top, temple.CurrentMenuObj);
         Assert.False(middle.gameObject.activeSelf);
         Assert.False(cure.gameObject.activeSelf);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -171,7 +168,6 @@ public class MenuTests : GameTest
         Engine.Frame();
         Keys("s");
         Assert.Equal(0, config.Index);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -229,6 +225,5 @@ public class MenuTests : GameTest
         Keys("x");
         Assert.Same(library.FirstMenuRoot, library.CurrentMenuObj);
         Assert.Equal("ビリジア「しらべものですかっ？」", library.Message.text);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 }

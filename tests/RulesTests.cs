@@ -45,7 +45,6 @@ public class RulesTests : GameTest
         // The caller has already taken the text from Localize, so the window shows it as it is.
         Assert.Equal(new[] { Localize.Get("ENENT_MESSAGE58") }, RunPressingDecide(shortCut.InputUseCommandCo()));
         Assert.Equal("", shownText.text);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -78,7 +77,6 @@ public class RulesTests : GameTest
         pages = RunPressingDecide(ScriptableObject.CreateInstance<TrapPoison>().OnTile(manager));
         Assert.Equal(new[] { "TRAP_MESSAGE11", "TRAP_MESSAGE12" }, pages);
         Assert.All(battleManager.Party, member => Assert.Equal(Condition.ねむり, member.BattleParameter.Condition));
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]
@@ -113,7 +111,6 @@ public class RulesTests : GameTest
         RunPressingDecide(UseItem(battleSystem, sword));
         Assert.Contains(sword, battleManager.Items);
         Assert.Equal("しかし　なにも　おこらなかった！", battleSystem.SystemMessage);
-        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     IEnumerator UseItem(BattleSystem battleSystem, Item item)

@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    // No test may leave an exception in the log.
     public void Dispose()
     {
         Console.SetError(standardError);
@@ -37,6 +38,7 @@ public abstract class GameTest : IDisposable
         {
             Directory.Delete(dataPath, true);
         }
+        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     protected static void Keys(string line)
