@@ -145,7 +145,7 @@ public static class Program
 
     static RPGSceneManager SceneManagerObject()
     {
-        GameObject scene = GameObject.Find("RPGScene");
+        GameObject scene = GameObject.Find(Scenes.RPGSceneName);
         return scene == null ? null : scene.GetComponent<RPGSceneManager>();
     }
 
