@@ -49,6 +49,7 @@ internal static partial class GameData
         MakeItems();
         MakeRacesAndClasses();
         MakeImages();
+        MakeEnemies();
     }
 
     // ---- helpers ----
@@ -159,6 +160,7 @@ internal static partial class GameData
             m.ShopItemsDefault = Copy(ShopDefault);
             m.ShopItemsStock = Copy(ShopStock);
         });
+        Each<MonsterIndex>(root, m => m.EnemyList = Copy(Enemies));
         Each<Temple>(root, m => Set(m, "itemInochinoTama", LifeOrb));
         Each<Guild>(root, m => Set(m, "braveItem", BraveItem));
         Each<MapManager>(root, m => Set(m, "itemTomoshibi", Lamp));

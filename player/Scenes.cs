@@ -51,7 +51,7 @@ public static class Prefabs
 /// <summary>
 /// The two scenes, built in code: the title and "RPGScene".
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const string RPGSceneName = "RPGScene";
 
@@ -134,6 +134,11 @@ public static class Scenes
         BuildLoadMenu(r, configManager);
         BuildTown(r, rpg);
         BuildMainMenu(r, rpg, configManager);
+        // The facilities, the dungeon, the main menu's pages and the battle (player/Scenes*.cs).
+        BuildFacilities(r, rpg);
+        BuildDungeon(r, rpg);
+        BuildMenuPages(r, rpg);
+        BuildBattle(r, rpg);
         MessageLog messageLog = Add<MessageLog>("MessageLog", r);
 
         // Every other reference; a menu made by the filler gets a first page.
@@ -156,6 +161,11 @@ public static class Scenes
         GameData.Fill(root);
         root.SetActive(true);
     }
+
+    static partial void BuildFacilities(Transform r, RPGSceneManager rpg);
+    static partial void BuildDungeon(Transform r, RPGSceneManager rpg);
+    static partial void BuildMenuPages(Transform r, RPGSceneManager rpg);
+    static partial void BuildBattle(Transform r, RPGSceneManager rpg);
 
     /// <summary>
     /// Types the scene holds one of: what RPGSceneManager, Town, Guild and SaveManager point at,
