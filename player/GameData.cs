@@ -174,8 +174,9 @@ internal static partial class GameData
             Set(m, "magicLight", MagicLight);
         });
         FillPresets(root);
+        FillBattle(root);
         // Sprites and sounds of the scene and of its prefab templates.
-        foreach (GameObject holder in new[] { root, Prefabs.Root.gameObject })
+        foreach (GameObject holder in new[] { root, Prefabs.Root.gameObject, prefabRoot })
         {
             Each<BattleImage>(holder, m =>
             {

@@ -124,7 +124,7 @@ public class BattleSystem : MonoBehaviour
 
     private bool victory = false, lose = false;
 
-    private bool isEndBattle = false;
+    private bool isEndBattle = true;
 
     public bool[] IsDisableGetEXP = new bool[5];
 

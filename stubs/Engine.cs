@@ -84,9 +84,10 @@ namespace UnityEngine
         // Runs one frame: input, time, Start, Update, coroutines, LateUpdate, destroys, a pending scene load.
         public static void Frame()
         {
+            // The frame counts first: a coroutine started by an input event waits for the next frame.
+            frame++;
             UnityEngine.InputSystem.StandInKeyboard.NextFrame();
             Input.NextFrame();
-            frame++;
             InFrame = true;
             try
             {
