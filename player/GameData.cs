@@ -174,6 +174,7 @@ internal static partial class GameData
             Set(m, "magicLight", MagicLight);
         });
         FillPresets(root);
+        FillFacilities(root);
         // Sprites and sounds of the scene and of its prefab templates.
         foreach (GameObject holder in new[] { root, Prefabs.Root.gameObject })
         {

@@ -146,8 +146,9 @@ public class Temple : Menu
                 Message.text = "サリア「" + TargetPlayer.CharaName + "さんの　せきかを　なおすには　" + CureMoneyText + "を　いただきます」";
                 break;
             case TempleType.Cursed:
-                // Curse removal costs the cursed equipment's sell price plus 100.
-                cureMoney = TargetPlayer.BattleParameter.CursedEquip.MoneySell + 100;
+                // Curse removal costs the cursed equipment's sell price, if any, plus 100.
+                Item cursedEquip = TargetPlayer.BattleParameter.CursedEquip;
+                cureMoney = (cursedEquip == null ? 0 : cursedEquip.MoneySell) + 100;
                 Message.text = "サリア「" + TargetPlayer.CharaName + "さんの　のろいを　とくには　" + CureMoneyText + "を　いただきます」";
                 break;
         }

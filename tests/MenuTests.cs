@@ -1,9 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
-using static SceneKit;
-using static TestKit;
 
 /// <summary>
 /// The menu framework's rules through the pages the start builds: the page stack, where Cancel
@@ -124,24 +123,23 @@ public class MenuTests : GameTest
         Assert.Same(townMenu.FirstMenuRoot, townMenu.CurrentMenuObj);
         Assert.True(townMenu.gameObject.activeSelf);
 
-        // The temple's cure list goes back to the top of the menu at once (its pages come with the
-        // town issue: here the smallest set, which takes its MenuParent from the menu).
+        // The temple's cure page goes back to the top of the menu at once: here after curing the
+        // poisoned main character.
+        Find<BattleManager>().Party[0].BattleParameter.Condition = Condition.どく;
         Temple temple = Find<Temple>();
-        MenuRoot top = Add<MenuRoot>("Top", temple.transform);
-        MenuRoot middle = Add<MenuRoot>("Middle", temple.transform);
-        CureMenuRoot cure = Add<CureMenuRoot>("Cure", temple.transform);
-        Row(top, "Cure", MenuItem.Kind.NextMenu, middle);
-        Row(middle, "Who", MenuItem.Kind.NextMenu, cure);
-        Row(cure, "Member");
-        middle.gameObject.SetActive(false);
-        cure.gameObject.SetActive(false);
-        temple.FirstMenuRoot = top;
         Choose(townMenu, "イムテきょうかい");
-        Keys("zz");
-        Assert.Same(cure, temple.CurrentMenuObj);
+        Choose(temple, "どくを　なおす");
+        MenuRoot who = temple.CurrentMenuObj;
+        Keys("z");
+        MenuRoot confirm = temple.CurrentMenuObj;
+        Keys("z");
+        Keys("z");
+        Assert.IsType<CureMenuRoot>(temple.CurrentMenuObj);
+        MenuRoot cure = temple.CurrentMenuObj;
         Keys("x");
-        Assert.Same(top, temple.CurrentMenuObj);
-        Assert.False(middle.gameObject.activeSelf);
+        Assert.Same(temple.FirstMenuRoot, temple.CurrentMenuObj);
+        Assert.False(who.gameObject.activeSelf);
+        Assert.False(confirm.gameObject.activeSelf);
         Assert.False(cure.gameObject.activeSelf);
     }
 
@@ -173,27 +171,13 @@ public class MenuTests : GameTest
     [Fact]
     public void LongListScrollsAndWrapsWithItsScrollBar()
     {
-        // The library's monster list comes with the town issue: here its page in the built library,
-        // listing six monsters not met yet, three rows at a time.
+        // The library's monster list, three rows at a time, listing six monsters not met yet.
         NewGame("あ");
         Library library = Find<Library>();
-        MonsterIndex monsters = Find<MonsterIndex>();
-        monsters.EnemyList = new List<Enemy>(new Enemy[6]);
-        MonsterIndexMenuRoot index = Page<MonsterIndexMenuRoot>(library, "MonsterIndex");
-        index.gameObject.SetActive(false);
-        Set(index, "Library", library);
-        Set(index, "MonsterIndex", monsters);
-        Set(index, "MonsterIndexPage", Inactive("Page").AddComponent<MonsterIndexPage>());
-        ScrollBar bar = Add<ScrollBar>("Bar", null);
-        Transform knob = Obj("Knob", bar.transform).transform;
-        Set(bar, "knob", knob);
-        Set(index, "scrollBar", bar);
-        for (int i = 0; i < 3; i++)
-        {
-            Row(index, "");
-        }
-        library.FirstMenuRoot = Page<MenuRoot>(library, "Top");
-        Row(library.FirstMenuRoot, "ずかん", MenuItem.Kind.NextMenu, index);
+        Find<MonsterIndex>().EnemyList = new List<Enemy>(new Enemy[6]);
+        MonsterIndexMenuRoot index = Find<MonsterIndexMenuRoot>();
+        ScrollBar bar = index.GetComponentsInChildren<ScrollBar>(true)[0];
+        Transform knob = bar.GetComponentsInChildren<Transform>(true).First(t => t.name == "Knob");
         Choose(Find<TownMenu>(), "としょかん");
         Assert.Equal("ビリジア「しらべものですかっ？」", library.Message.text);
 
