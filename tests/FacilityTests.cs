@@ -214,11 +214,13 @@ public class FacilityTests : GameTest
     }
 
     [Fact]
-    public void ClassChangeStartsAgainAtLevelOneWithTheChosenSkill()
+    public void ClassChangeStartsAgainAtLevelOneWithTheChosenAndInheritedSkills()
     {
         CharaMake charaMake = OpenGuild();
         BattlePlayer second = Recruit("い");
-        Skill kept = second.BattleParameter.Skills[0];
+        // One skill to choose (its spell) and one kept by itself (★).
+        Skill kept = second.BattleParameter.Skills[0], inherited = GameData.Skills["upStr"];
+        second.BattleParameter.Skills.Add(inherited);
         Choose(charaMake, "てんしょくする");
         // The main character is refused.
         Keys("z");
@@ -232,11 +234,16 @@ public class FacilityTests : GameTest
         Choose(charaMake, "はい");
         Assert.Equal("SelectKeishoSkill", Page(charaMake));
         Assert.Contains(Selected + kept.SkillName, Screen);
+        Assert.DoesNotContain(inherited.SkillName, Screen);
+        Keys("z");
+        Assert.Equal("KeishoSkill", Page(charaMake));
+        Assert.Contains(inherited.SkillName, Screen);
         Keys("z");
         Assert.Equal("StatusMenuClassChange", Page(charaMake));
         Assert.Equal(ClassJob.そうりょ, second.BattleParameter.ClassJob);
         Assert.Equal(1, second.BattleParameter.Level);
         Assert.Contains(kept, second.BattleParameter.Skills);
+        Assert.Contains(inherited, second.BattleParameter.Skills);
         Keys("x");
         Assert.Equal("FirstMenuGroup", Page(charaMake));
     }
