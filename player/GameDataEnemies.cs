@@ -128,9 +128,8 @@ internal static partial class GameData
             NewEnemy("オーガ", EnemyType.まじゅう, 4, 24, 11, 9, 5, 5, 4, 50, 40, Weapons[2], attack, quake, blow, twice),
         };
         // Drop lists: a second and third slot for some, rare and super-rare finds.
-        Enemies[0].DropItemList[1] = NormalItems[1];
-        Enemies[2].DropItemList[1] = Weapons[0];
-        Enemies[2].DropItemRare = Shields[0];
+        Enemies[3].DropItemList[1] = NormalItems[0];
+        Enemies[3].DropItemRare = Shields[0];
         Enemies[6].DropItemList[1] = NormalItems[5];
         Enemies[6].DropItemRare = Weapons[4];
         Enemies[8].DropItemRare = Helmets[1];
