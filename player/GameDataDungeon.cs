@@ -45,7 +45,26 @@ internal static partial class GameData
         Traps = new List<Trap>
         {
             NewTrap<TrapArrow>("やのわな", "{name}：やが　とんでくる"),
+            NewTrap<TrapBomb>("ばくはつのわな", "{name}：ばくはつで　みんなが　きずつく"),
+            NewTrap<TrapDark>("くらやみのわな", "{name}：めが　みえなくなる"),
+            NewTrap<TrapHole>("おとしあな", "{name}：したの　かいに　おちる"),
+            NewTrap<TrapIce>("こおりのゆか", "{name}：まえに　すべる"),
+            NewTrap<TrapLight>("やみのわな", "{name}：あかりが　きえる"),
+            NewTrap<TrapMagic>("まりょくのわな", "{name}：ＭＰが　なくなる"),
+            NewTrap<TrapPoison>("どくのわな", "{name}：どくに　おかされる"),
+            NewTrap<TrapSilence>("ちんもくのわな", "{name}：じゅもんが　となえられなくなる"),
+            NewTrap<TrapWarp>("ワープのわな", "{name}：べつの　ばしょに　とばされる"),
         };
+        // The floors' own finds: keys, the moon stone, the hero's gear.
+        const ClassJob W = ClassJob.せんし, H = ClassJob.ゆうしゃ;
+        NormalItems.Add(NewItem<NormalItem>("とびらのかぎ", 0, "かぎの　かかった　とびらを　あける"));
+        NormalItems.Add(NewItem<NormalItem>("エレベーターのかぎ", 0, "エレベーターを　うごかす"));
+        NormalItems.Add(NewItem<NormalItem>("つきのいし", 0, "つきの　ちからが　やどる　いし"));
+        Weapons.Add(NewWeapon("ゆうしゃのつるぎ", 0, WeaponKind.Swowd, 10, Jobs(W, H), "ゆうしゃの　ための　けん"));
+        Weapons.Add(NewWeapon("ひかりのつるぎ", 0, WeaponKind.Swowd, 15, Jobs(W, H), "ひかりを　やどした　けん"));
+        Shields.Add(Guard<Shield>("ゆうしゃのたて", 0, 5, Jobs(W, H), "ゆうしゃの　たて"));
+        Armors.Add(Guard<Armor>("ゆうしゃのよろい", 0, 7, Jobs(W, H), "ゆうしゃの　よろい"));
+        Helmets.Add(Guard<Helmet>("ゆうしゃのかぶと", 0, 4, Jobs(W, H), "ゆうしゃの　かぶと"));
     }
 
     internal static Trap TrapOf(Type type)

@@ -28,7 +28,9 @@ public static partial class Scenes
         { '%', new[] { "DummyObjects" } }, { '~', new[] { "NPC" } }
     };
 
+    // The floors built (the trial's reach) and the tower's floors the elevator lists.
     public const int FloorCount = 3;
+    const int TowerFloors = 10;
 
     static partial void BuildDungeon(Transform r, RPGSceneManager rpg)
     {
@@ -46,6 +48,78 @@ public static partial class Scenes
         Set(light, "lightObj", Obj("Light", light.transform).AddComponent<RectTransform>());
         mapManager.DungeonLight = light;
         mapManager.MiniMap = Viewer<MiniMap>("MiniMap", r);
+        BuildMessageWindow(r, rpg);
+        BuildDungeonMap(r, rpg);
+
+        // Companions' name entry: the letter-set page, then the letters.
+        NameSetting nameSetting = Add<NameSetting>("NameSetting", r);
+        rpg.NameSetting = nameSetting;
+        Menu nameMenu = Add<Menu>("NameSettingMenu", nameSetting.transform);
+        TextTypeMenuRoot textType = Page<TextTypeMenuRoot>(nameMenu, "TextType");
+        nameMenu.FirstMenuRoot = textType;
+        Set(nameSetting, "Menu", nameMenu);
+        Set(nameSetting, "textInputMenuRoot", NameEntry(nameMenu, textType, null));
+    }
+
+    /// <summary>
+    /// The message window and its three dialogs: yes/no, the elevator's floors, the password's
+    /// four digits (Up/Down turn a digit, Decide closes).
+    /// </summary>
+    static void BuildMessageWindow(Transform r, RPGSceneManager rpg)
+    {
+        MessageWindow window = Add<MessageWindow>("MessageWindow", r);
+        rpg.MessageWindow = window;
+        Set(window, "Text", KeyIcon(window.transform, "Text"));
+        Menu yesNo = Add<Menu>("MenuYesNo", window.transform);
+        yesNo.FirstMenuRoot = Page<MenuRoot>(yesNo, "YesNo");
+        Row(yesNo.FirstMenuRoot, "はい", MenuItem.Kind.Event, null, window.ChooseYes);
+        Row(yesNo.FirstMenuRoot, "いいえ", MenuItem.Kind.Event, null, window.ChooseNo);
+        Set(window, "menuYesNo", yesNo);
+
+        // One row a floor of the tower but the current one (MessageWindow numbers them).
+        Menu elevator = Add<Menu>("MenuElevator", window.transform);
+        elevator.FirstMenuRoot = Page<MenuRoot>(elevator, "Floors");
+        for (int i = 1; i < TowerFloors; i++)
+        {
+            Row(elevator.FirstMenuRoot, "", MenuItem.Kind.Event, null, window.ChooseFloorNum);
+        }
+        Set(window, "menuElevator", elevator);
+
+        Menu password = Add<Menu>("MenuPassword", window.transform);
+        MenuRootPassword digits = Page<MenuRootPassword>(password, "Password");
+        digits.column = 4;
+        Set(digits, "MessageWindow", window);
+        password.FirstMenuRoot = digits;
+        for (int i = 0; i < 4; i++)
+        {
+            Row(digits, "０", MenuItem.Kind.Event, null, password.Close);
+        }
+        Set(window, "menuPassword", password);
+    }
+
+    /// <summary>
+    /// The map on Look: the large map, the 20 by 20 cursor grid (each cell's Decide is ChooseTile),
+    /// the floor name and the cell's description.
+    /// </summary>
+    static void BuildDungeonMap(Transform r, RPGSceneManager rpg)
+    {
+        DungeonMap dungeonMap = Add<DungeonMap>("DungeonMap", r);
+        rpg.DungeonMap = dungeonMap;
+        Set(dungeonMap, "largeMap", Viewer<LargeMap>("LargeMap", dungeonMap.transform));
+        Set(dungeonMap, "mapName", Label(dungeonMap.transform, "MapName"));
+        Set(dungeonMap, "description", Label(dungeonMap.transform, "Description"));
+        DungeonMapMenu menu = Add<DungeonMapMenu>("DungeonMapMenu", dungeonMap.transform);
+        MapMenuRoot cells = Page<MapMenuRoot>(menu, "MapMenuRoot");
+        cells.column = 20;
+        menu.FirstMenuRoot = cells;
+        MenuItem cell = Add<MenuItem>("MapCell", Prefabs.Root);
+        cell.TextObj = cell.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        cell.CurrentKind = MenuItem.Kind.Event;
+        Set(menu, "menuItem", cell);
+        var choose = new UnityEngine.Events.UnityEvent();
+        choose.AddListener(menu.ChooseTile);
+        Set(menu, "menuEvent", choose);
+        Set(dungeonMap, "DungeonMapMenu", menu);
     }
 
     /// <summary>
@@ -214,13 +288,45 @@ public static partial class Scenes
             }
             npc.PlayerImages = GameData.Images[0][0];
         }
-        else
+        links.Add(() =>
         {
-            Set(component, "miniMapTile", GameData.Tile("icon_" + words[1]));
-            Set(component, "largeMapTile", GameData.Tile("icon_" + words[1]));
-        }
-        links.Add(() => SetFields(component, words, 2, placed));
+            SetFields(component, words, 2, placed);
+            Complete(component, words[1]);
+        });
         return component;
+    }
+
+    /// <summary>
+    /// What the editor's prefab would hold and the legend leaves out: a blank sprite, a map icon
+    /// named after the kind, the effect prefab, empty lists.
+    /// </summary>
+    static void Complete(Component component, string kind)
+    {
+        foreach (FieldInfo field in SerializedFields(component.GetType()))
+        {
+            Type type = field.FieldType;
+            object value = field.GetValue(component);
+            if (type.IsValueType || type == typeof(string) || (value != null && !(value is UnityEngine.Object o && o == null)))
+            {
+                continue;
+            }
+            if (type == typeof(Sprite))
+            {
+                field.SetValue(component, GameData.Blank(kind + "." + field.Name));
+            }
+            else if (type == typeof(TileBase))
+            {
+                field.SetValue(component, GameData.Tile(kind + "." + field.Name));
+            }
+            else if (type == typeof(GameObject))
+            {
+                field.SetValue(component, GameData.Effect);
+            }
+            else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                field.SetValue(component, Activator.CreateInstance(type));
+            }
+        }
     }
 
     /// <summary>
