@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
@@ -28,10 +29,34 @@ public class DungeonTests : GameTest
         return Find<RPGSceneManager>();
     }
 
-    // From the start, through the door, onto floor 1's stairs up: floor 2 at (9,2).
+    // From the start, through the door, onto floor 1's stairs up: floor 2 at (9,2) facing east.
     static void ClimbToFloor2()
     {
         Keys("ddddddddd");
+    }
+
+    // On to floor 3 at (9,4) facing north.
+    static void ClimbToFloor3()
+    {
+        ClimbToFloor2();
+        Keys("www");
+    }
+
+    // From the start into the east room of floor 1, at (8,3) facing north.
+    static void IntoEastRoom()
+    {
+        Keys("ddddddddww");
+    }
+
+    static BattleParameterBase Hero => Find<BattleManager>().Party[0].BattleParameter;
+
+    static bool Has(string item) => Find<BattleManager>().Items.Exists(i => i.NameItem == item);
+
+    // Decide until the message window is empty.
+    static void CloseMessages()
+    {
+        PressUntil("z", () => Array.TrueForAll(Find<MessageWindow>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
+            text => text.text == "") && !Find<RPGSceneManager>().Player.IsMoving);
     }
 
     [Fact]
@@ -103,5 +128,108 @@ public class DungeonTests : GameTest
         Keys("z");
         PressUntil(".", () => Find<Town>().InTown);
         Assert.False(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void ChestGivesItsItemOnce()
+    {
+        EnterDungeon();
+        Keys("ddwz");
+        Assert.Contains("ENENT_MESSAGE16", Engine.ScreenText());
+        CloseMessages();
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE17", Engine.ScreenText());
+        Assert.Single(Find<BattleManager>().Items.FindAll(i => i.NameItem == "ちずのかみ"));
+    }
+
+    [Fact]
+    public void MoneyChestAddsMoney()
+    {
+        EnterDungeon();
+        int money = Find<BattleManager>().Money;
+        Keys("dddwz");
+        Assert.Equal(money + 50, Find<BattleManager>().Money);
+    }
+
+    [Fact]
+    public void HealingSpringHealsOnYesOnly()
+    {
+        EnterDungeon();
+        Hero.HP = 3;
+        Keys("ddddwz");
+        Assert.Contains("いいえ", Engine.ScreenText());
+        Keys("sz");
+        Assert.Equal(3, Hero.HP);
+        CloseMessages();
+        Keys("zz");
+        PressUntil("z", () => Hero.HP == Hero.MaxHP);
+    }
+
+    [Fact]
+    public void PoisonTrapPoisonsHealthyMemberAndStepsCostHp()
+    {
+        EnterDungeon();
+        // The trap tries five random party slots; this seed hits the one member.
+        UnityEngine.Random.InitState(2);
+        Keys("aawww");
+        CloseMessages();
+        Assert.Equal(Condition.どく, Hero.Condition);
+        Assert.True(Find<MapManager>().IsOpenTrap[1 + 4 * 20]);
+        int hp = Hero.HP;
+        Keys("s");
+        Keys("s");
+        Assert.Equal(hp - 1, Hero.HP);
+    }
+
+    [Fact]
+    public void PoisonWipeSendsPartyToTownWithHalfTheMoney()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        Find<BattleManager>().Money = 101;
+        Hero.Condition = Condition.どく;
+        Hero.HP = 1;
+        Keys("d");
+        Keys("d");
+        Assert.Contains("ちからつきた", Engine.ScreenText());
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
+        Assert.Equal(50, Find<BattleManager>().Money);
+    }
+
+    [Fact]
+    public void LightShrinksEachStep()
+    {
+        EnterDungeon();
+        DungeonLight light = Find<DungeonLight>();
+        Assert.Equal(3.5f, light.LightRudius);
+        Keys("dd");
+        Assert.Equal(3.5f - 1f / 32, light.LightRudius, 3);
+    }
+
+    [Fact]
+    public void LockedDoorNeedsItsKeyAndUsesIt()
+    {
+        EnterDungeon();
+        Keys("dddddwwwwwd");
+        Assert.Equal("[1F (6,6) east]", Place());
+        Keys("z");
+        Assert.Contains("かぎが　かかっている", Engine.ScreenText());
+        CloseMessages();
+        // The key from the chest at (12,2), then the door from the east side.
+        Keys("sssss");
+        Keys("ddddwwddddds");
+        Keys("z");
+        CloseMessages();
+        Assert.True(Has("とびらのかぎ"));
+        Keys("aaaaawwwwa");
+        Assert.Equal("[1F (8,6) west]", Place());
+        Keys("z");
+        Assert.Contains("とびらのかぎを　つかいますか？", Engine.ScreenText());
+        Keys("z");
+        CloseMessages();
+        Assert.False(Has("とびらのかぎ"));
+        Keys("a");
+        Assert.Equal("[1F (7,6) west]", Place());
     }
 }
