@@ -112,15 +112,17 @@ internal static partial class GameData
         EnemyAction noise = Act<EnemyActionNoise>();
         EnemyAction quake = Act<EnemyQuake>();
         EnemyAction split = Act<EnemyZoushoku>("EnemyPrefab", EnemyPrefab);
-        EnemyAction twice = Act<EnemyDouble>("enemyAction1", attack, "enemyAction2", attack);
+        // Guard first: an attack first could wipe the party, and the second action would then look
+        // for a living member forever.
+        EnemyAction twice = Act<EnemyDouble>("enemyAction1", defense, "enemyAction2", attack);
 
         Enemies = new List<Enemy>
         {
-            NewEnemy("スライム", EnemyType.スライム, 1, 6, 5, 4, 4, 3, 1, 10, 5, NormalItems[0], attack, attack, split),
+            NewEnemy("スライム", EnemyType.スライム, 1, 6, 5, 4, 4, 3, 1, 10, 5, NormalItems[0], attack),
             NewEnemy("コウモリ", EnemyType.ひこう, 1, 5, 4, 3, 8, 5, 1, 8, 4, NormalItems[3], attack, noise),
             NewEnemy("ゴブリン", EnemyType.ひとがた, 2, 10, 7, 6, 6, 4, 2, 20, 12, NormalItems[1], attack, defense, run),
             NewEnemy("コボルド", EnemyType.まじゅう, 2, 9, 6, 5, 7, 4, 2, 18, 10, Weapons[5], bow, attack, poisonBite),
-            NewEnemy("ヒトクイソウ", EnemyType.しょくぶつ, 2, 12, 6, 6, 3, 3, 1, 22, 8, NormalItems[1], attack, sleepGas, iceBreath),
+            NewEnemy("ヒトクイソウ", EnemyType.しょくぶつ, 2, 12, 6, 6, 3, 3, 1, 22, 8, NormalItems[1], attack, sleepGas, iceBreath, split),
             NewEnemy("ようせい", EnemyType.ひこう, 2, 8, 3, 4, 9, 8, 1, 20, 15, NormalItems[5], heal, healAll, guardAll, buffReset),
             NewEnemy("まどうし", EnemyType.ひとがた, 3, 11, 4, 5, 6, 6, 2, 30, 25, NormalItems[6], spark, aimedSpark, icicles, sleepSpell),
             NewEnemy("ゆうれい", EnemyType.アンデッド, 3, 13, 7, 6, 5, 6, 3, 32, 20, Shields[2], drain, noise, attack, thunder),

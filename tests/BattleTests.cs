@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles as the tower starts them (floor 1's "Battle" square, random encounters while walking),
+/// driven by the keys: commands, enemy turns, victory, level-up, treasure, defeat, escape, the
+/// log, the monster index; then the rules the turns rest on.
+/// </summary>
+public class BattleTests : GameTest
+{
+    RPGSceneManager rpg;
+    BattleSystem Battle => rpg.BattleSystem;
+    BattleManager Party => rpg.BattleManager;
+    List<string> Log => Battle.SystemMessageLog;
+
+    /// <summary>
+    /// A new game (the seed makes the battle's rolls repeat), in the tower at floor 1's start; with
+    /// companions, the two that the floors' NPCs add.
+    /// </summary>
+    void EnterDungeon(int seed, bool companions = false)
+    {
+        Random.InitState(seed);
+        NewGame("あ");
+        rpg = Find<RPGSceneManager>();
+        if (companions)
+        {
+            rpg.PresetCharacters.AddSecondCharacter("い");
+            rpg.PresetCharacters.AddThirdCharacter("う");
+        }
+        Choose(Find<TownMenu>(), "ダンジョンへ");
+        Keys(".");
+    }
+
+    /// <summary>
+    /// Steps onto the "Battle" square three steps north of the start, the floor meeting only this
+    /// encounter; returns when the first member is asked for a command.
+    /// </summary>
+    void FixedBattle(EncounterEnemies encounter)
+    {
+        rpg.ActiveMap.Encounters = new List<EncounterEnemies> { encounter };
+        Keys("www");
+        PressUntil(".", () => Battle.IsInBattle);
+        WaitForCommand();
+    }
+
+    // Lets the turn play out: returns at the next command, or once the battle is decided.
+    void WaitForCommand()
+    {
+        PressUntil(".", () => Battle.NowInput || !Battle.IsInBattle || Battle.SystemMessage.EndsWith("ＥＸＰを　かくとく！")
+            || Battle.SystemMessage == "ぜんめつした");
+    }
+
+    /// <summary>
+    /// The current member's command: the row with this text, then Decide on the first row of
+    /// each page it leads to (pages rows decide).
+    /// </summary>
+    void Command(string row, int pages = 1)
+    {
+        MoveTo(Battle.BattleWindow, row);
+        for (int i = 0; i < pages; i++)
+        {
+            Keys("z");
+        }
+    }
+
+    // Decide until the battle is over: fight on, then through the victory, level-up and treasure screens.
+    void FightToTheEnd()
+    {
+        PressUntil("z", () => !Battle.IsInBattle);
+    }
+
+    int Hp(List<Enemy> enemies)
+    {
+        int hp = 0;
+        enemies.ForEach(enemy => hp += enemy.Data.HP);
+        return hp;
+    }
+
+    [Fact]
+    public void BattleSquareFightLowersEnemyHpAndVictoryPaysExpAndTreasure()
+    {
+        EnterDungeon(2);
+        FixedBattle(GameData.Encounters[0]);
+        List<Enemy> slimes = Battle.Encounter.Enemies;
+        Assert.Contains("モンスターが　あらわれた！", Log);
+        Command("たたかう", 2);
+        WaitForCommand();
+        Assert.Contains("あの　こうげき！", Log);
+        Assert.True(Hp(slimes) < slimes.Count * GameData.Enemies[0].Data.MaxHP);
+
+        int money = Party.Money;
+        int items = Party.Items.Count;
+        FightToTheEnd();
+        Assert.All(slimes, slime => Assert.True(slime.Data.Dead));
+        Assert.Equal(10 * slimes.Count, Party.Party[0].BattleParameter.Exp);
+        Assert.Contains(StringWidthConverter.ConvertToFullWidth((10 * slimes.Count).ToString()) + "ＥＸＰを　かくとく！", Log);
+        Assert.Contains("たからばこを　みつけた！", Log);
+        Assert.True(Party.Money == money + GameData.Enemies[0].Money || Party.Items.Count == items + 1);
+        Assert.True(rpg.InDungeon);
+        // The square is used up: stepping back onto it starts nothing.
+        Keys("sw");
+        Assert.False(Battle.IsInBattle);
+    }
+
+    [Fact]
+    public void SpellSpendsMpAndItsDamage()
+    {
+        EnterDungeon(3, true);
+        FixedBattle(GameData.Encounters[0]);
+        BattleParameterBase mage = Party.Party[2].BattleParameter;
+        Command("たたかう", 2);
+        // The mage: spell class, the first spell (ヒノコ), the first enemy; then the priest.
+        Command("じゅもん", 4);
+        Command("たたかう", 2);
+        WaitForCommand();
+        Assert.Contains("いは　ヒノコを　となえた！", Log);
+        Assert.Equal(1, mage.MP[0]);
+    }
+
+    [Fact]
+    public void ItemUsedInBattleIsConsumed()
+    {
+        EnterDungeon(4, true);
+        Party.Items.Add(GameData.NormalItems[0]);
+        Party.Items.Add(GameData.NormalItems[0]);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.HP = 6;
+        FixedBattle(GameData.Encounters[0]);
+        // やくそう :2, then the party target.
+        Command("どうぐ", 3);
+        Command("たたかう", 2);
+        Command("たたかう", 2);
+        WaitForCommand();
+        Assert.True(Log.Contains("あは　やくそうを　つかった！"), string.Join("|", Log));
+        Assert.Single(Party.Items);
+        Assert.True(hero.HP > 6 || hero.Dead);
+    }
+
+    [Fact]
+    public void WinningPastTheExpLineRaisesTheLevelOnItsScreen()
+    {
+        EnterDungeon(5, true);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.Exp = 99;
+        FixedBattle(GameData.Encounters[0]);
+        PressUntil("z", () => Find<BattleLevelUpManager>().gameObject.activeSelf || !Battle.IsInBattle);
+        Assert.True(Battle.IsInBattle, string.Join("|", Log));
+        Assert.Equal(2, hero.Level);
+        Assert.Contains("Lv1\u3000→\u3000Lv2", Engine.ScreenText());
+        // Level 2 of the warrior's skill list: the strength skill (★: kept on a class change).
+        Assert.Contains("スキルしゅうとく\r\n『★ちからじまん』", Engine.ScreenText());
+        Assert.Contains("あは\u3000レベルがあがった！", Log);
+        FightToTheEnd();
+        Assert.False(Find<BattleLevelUpManager>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RunningEndsTheBattleOnTheFloor()
+    {
+        EnterDungeon(6);
+        FixedBattle(GameData.Encounters[0]);
+        PressUntil("", () => !Battle.IsInBattle || (Battle.NowInput && RunCommand()));
+        Assert.True(Battle.IsRun);
+        Assert.Contains("あは　うまくにげきった！", Log);
+        Assert.True(rpg.InDungeon);
+        Assert.Equal(0, Party.Party[0].BattleParameter.Exp);
+    }
+
+    bool RunCommand()
+    {
+        Command("にげる");
+        WaitForCommand();
+        return !Battle.IsInBattle;
+    }
+
+    [Fact]
+    public void WipeReturnsToTownWithHalfTheMoney()
+    {
+        EnterDungeon(7);
+        Party.Money = 101;
+        Party.Party[0].BattleParameter.HP = 1;
+        FixedBattle(GameData.Encounters[5]);
+        PressUntil("z", () => !rpg.InDungeon);
+        Assert.Contains("ぜんめつした", Log);
+        PressUntil(".", () => Find<Town>().InTown);
+        Assert.Equal(50, Party.Money);
+    }
+
+    [Fact]
+    public void MenuKeyOpensTheLogAndPausesTheBattle()
+    {
+        EnterDungeon(8);
+        FixedBattle(GameData.Encounters[0]);
+        MessageLog log = Find<MessageLog>();
+        Keys("m");
+        Assert.True(log.IsOnLog);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(Battle.BattleWindow.IsEnableInput);
+        Assert.Contains("モンスターが　あらわれた！", Engine.ScreenText());
+        // Paused: Decide closes the log only, no command is taken.
+        Keys("z");
+        Assert.False(log.IsOnLog);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Battle.NowInput);
+        Assert.Empty(Battle.InputCommands);
+    }
+
+    [Fact]
+    public void MonstersMetAreSeenInTheIndexAndTheExplorerInspectsOne()
+    {
+        EnterDungeon(9);
+        MonsterIndex index = Find<MonsterIndex>();
+        Party.Party[0].ClassChange(ClassJob.たんけんか, null);
+        FixedBattle(GameData.Encounters[1]);
+        Assert.Equal(new[] { GameData.Enemies[2], GameData.Enemies[1] }, index.EnemyIndexLookList);
+        Assert.Empty(index.EnemyIndexList);
+        // しらべる, the first enemy group: its page shows until Decide.
+        Command("しらべる", 2);
+        PressUntil(".", () => Find<MonsterIndexPage>().gameObject.activeSelf);
+        Assert.Contains("ENEMY_TYPE：" + GameData.Enemies[2].Data.EnemyType, Engine.ScreenText());
+        Keys("z");
+        Assert.False(Find<MonsterIndexPage>().gameObject.activeSelf);
+        Assert.Equal(new[] { GameData.Enemies[2] }, index.EnemyIndexList);
+    }
+}
