@@ -52,11 +52,19 @@ public class DungeonTests : GameTest
 
     static bool Has(string item) => Find<BattleManager>().Items.Exists(i => i.NameItem == item);
 
-    // Decide until the message window is empty.
+    // Decide on each message until none comes for a while (an event may pause between them).
     static void CloseMessages()
     {
-        PressUntil("z", () => Array.TrueForAll(Find<MessageWindow>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
-            text => text.text == "") && !Find<RPGSceneManager>().Player.IsMoving);
+        for (int i = 0; i < 30; i++)
+        {
+            Keys("..");
+            if (Array.TrueForAll(Find<MessageWindow>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(), text => text.text == ""))
+            {
+                return;
+            }
+            Keys("z");
+        }
+        Assert.Fail("a message stays open");
     }
 
     [Fact]
@@ -169,12 +177,16 @@ public class DungeonTests : GameTest
     public void PoisonTrapPoisonsHealthyMemberAndStepsCostHp()
     {
         EnterDungeon();
-        // The trap tries five random party slots; this seed hits the one member.
-        UnityEngine.Random.InitState(2);
         Keys("aawww");
         CloseMessages();
-        Assert.Equal(Condition.どく, Hero.Condition);
         Assert.True(Find<MapManager>().IsOpenTrap[1 + 4 * 20]);
+        // The trap tries five random party slots for a healthy member: step off and on until it hits.
+        for (int i = 0; i < 20 && Hero.Condition != Condition.どく; i++)
+        {
+            Keys("sswww");
+            CloseMessages();
+        }
+        Assert.Equal(Condition.どく, Hero.Condition);
         int hp = Hero.HP;
         Keys("s");
         Keys("s");
@@ -231,5 +243,239 @@ public class DungeonTests : GameTest
         Assert.False(Has("とびらのかぎ"));
         Keys("a");
         Assert.Equal("[1F (7,6) west]", Place());
+    }
+
+    [Fact]
+    public void OneWayDoorOpensFacingItsWay()
+    {
+        EnterDungeon();
+        // Up the west hall, through the door (3,14) into the room, to (6,16) facing east.
+        Keys("dddddwwwwwwaaaaawwwwwwwdd");
+        Assert.Equal("[1F (3,13) east]", Place());
+        Keys("wwwwdddddwwd");
+        Assert.Equal("[1F (6,16) east]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE03", Engine.ScreenText());
+        CloseMessages();
+        Keys("d");
+        Assert.Equal("[1F (7,16) east]", Place());
+    }
+
+    [Fact]
+    public void FighterChargeBreaksRubble()
+    {
+        EnterDungeon();
+        Keys("dddddwwwwwwaaw");
+        Assert.Equal("[1F (5,7) north]", Place());
+        Keys("w");
+        Assert.Equal("[1F (5,7) north]", Place());
+        // The party panel's cursor to the class command (とつげき), then a tap of Cancel.
+        Keys("e");
+        Keys("x");
+        CloseMessages();
+        Assert.True(Find<MapManager>().IsBrokenEventMass[5 + 8 * 20]);
+        Keys("w");
+        Assert.Equal("[1F (5,8) north]", Place());
+    }
+
+    [Fact]
+    public void CompanionJoinsThroughNameEntry()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        Keys("dddddwwwwwwaaaaww");
+        Assert.Equal("[1F (3,8) north]", Place());
+        Keys("z");
+        Keys("z");
+        Assert.Contains("いいえ", Engine.ScreenText());
+        Keys("z");
+        Keys("z");
+        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
+        PressUntil("s", () => textInput.Index == 50);
+        Keys("z");
+        CloseMessages();
+        Assert.True(rpg.EventFlag.IsAddedSecondPlayer);
+        Assert.Equal("エルフィ", Find<BattleManager>().Party[2].charaName);
+        Assert.Empty(rpg.ActiveMap.Characters.FindAll(npc => npc is SecondPlayer));
+    }
+
+    [Fact]
+    public void LookShowsTheFloorOnceMapped()
+    {
+        EnterDungeon();
+        Keys("v");
+        Assert.Contains("まだ　マッピングされていない", Engine.ScreenText());
+        Keys("x");
+        // The map paper from the chest at (3,3), used by the shortcut (Cancel held, then up).
+        Keys("ddwz");
+        CloseMessages();
+        Keys("cw");
+        Keys("z");
+        Assert.Contains("げんざいち", Engine.ScreenText());
+        Keys("x");
+        Keys("v");
+        Assert.Contains("ミカヅキのとう　１Ｆ", Engine.ScreenText());
+        Assert.DoesNotContain("まだ　マッピングされていない", Engine.ScreenText());
+        Keys("x");
+        Assert.False(Find<DungeonMap>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AutoMappingMapsAroundEachStep()
+    {
+        EnterDungeon();
+        Hero.Skills.Add(GameData.Skills["autoMapping"]);
+        Assert.False(Find<MapManager>().IsMapped[2 + 5 * 20]);
+        Keys("w");
+        Keys("w");
+        Assert.True(Find<MapManager>().IsMapped[2 + 5 * 20]);
+    }
+
+    [Fact]
+    public void ElevatorNeedsItsKeyRefusesFloorFourAndRides()
+    {
+        EnterDungeon();
+        IntoEastRoom();
+        Keys("dddddddsz");
+        CloseMessages();
+        Assert.True(Has("エレベーターのかぎ"));
+        Keys("dddssddw");
+        Assert.Equal("[1F (17,2) north]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE01", Engine.ScreenText());
+        CloseMessages();
+        Keys("z");
+        Assert.Contains("４Ｆ", Engine.ScreenText());
+        Keys("ssz");
+        Assert.Contains("TRIAL_MESSAGE02", Engine.ScreenText());
+        CloseMessages();
+        Keys("z");
+        Keys("z");
+        PressUntil(".", () => Place() == "[2F (17,2) north]");
+    }
+
+    [Fact]
+    public void PasswordDoorOpensOnItsNumberOnly()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("aawwwwwwwwa");
+        Assert.Equal("[2F (8,9) west]", Place());
+        Keys("z");
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE09", Engine.ScreenText());
+        CloseMessages();
+        Keys("z");
+        Keys("wdwwdwwwdwwww");
+        Assert.Equal(1234, Find<MessageWindow>().Password);
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE08", Engine.ScreenText());
+        CloseMessages();
+        Keys("a");
+        Assert.Equal("[2F (7,9) west]", Place());
+    }
+
+    [Fact]
+    public void ChargeCutsPoleAndPoleStairsLeadUp()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("ddd");
+        Keys("e");
+        Keys("x");
+        CloseMessages();
+        Keys("dd");
+        Assert.Equal("[2F (14,2) east]", Place());
+        Keys("d");
+        Assert.Equal("[2F (14,2) east]", Place());
+        Keys("x");
+        CloseMessages();
+        Keys("d");
+        Assert.Equal("[3F (15,2) east]", Place());
+    }
+
+    [Fact]
+    public void HoleDropsAFloorWarpMovesIceSlides()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwdddddw");
+        Assert.Equal("[2F (14,5) north]", Place());
+        Keys("w");
+        CloseMessages();
+        Assert.Equal("[2F (10,10) north]", Place());
+        Keys("ssssdddd");
+        Assert.Equal("[2F (13,7) east]", Place());
+        Keys("ss");
+        CloseMessages();
+        Assert.Equal("[2F (13,5) south]", Place());
+        Keys("dddww");
+        CloseMessages();
+        Assert.Equal("[1F (15,6) north]", Place());
+    }
+
+    [Fact]
+    public void LightTrapDimsTheLight()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwdddww");
+        Assert.Equal("[2F (12,6) north]", Place());
+        CloseMessages();
+        Assert.Equal(1.75f, Find<DungeonLight>().LightRudius);
+    }
+
+    [Fact]
+    public void ChargePushesTheRockOnce()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwddddddddwwwwwwwwaaaaaaw");
+        Assert.Equal("[2F (12,12) north]", Place());
+        RockNPC rock = (RockNPC)Find<MapManager>().ActiveMap.Characters.Find(npc => npc is RockNPC);
+        Keys("e");
+        Keys("x");
+        CloseMessages();
+        Assert.Equal(new Vector3Int(12, 14, 0), rock.Pos);
+    }
+
+    [Fact]
+    public void TalkingShowsAnNpcsLinesAndRirlyGivesTheSword()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwddddddddwwwwaaaaw");
+        Assert.Equal("[2F (14,8) north]", Place());
+        Keys("z");
+        Assert.Contains("こいつは　つよいぞ", Engine.ScreenText());
+        CloseMessages();
+        Keys("ddddwwwwwaaw");
+        Assert.Equal("[2F (16,12) north]", Place());
+        Keys("z");
+        CloseMessages();
+        Assert.True(rpg.EventFlag.HasBraveSword);
+        Assert.True(Has("ゆうしゃのつるぎ"));
+    }
+
+    [Fact]
+    public void SwordEventPushesThePartyBack()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwddddddddwwwwwwwwwwaaaaw");
+        Assert.Equal("[2F (14,14) north]", Place());
+        Keys("w");
+        CloseMessages();
+        Assert.Equal("[2F (14,13) south]", Place());
+    }
+
+    [Fact]
+    public void TrialStairsOfTheTrialBuildSendToTown()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor3();
+        Keys("dddwww");
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
     }
 }
