@@ -478,4 +478,109 @@ public class DungeonTests : GameTest
         PressUntil(".", () => Find<Town>().InTown);
         Assert.False(rpg.InDungeon);
     }
+
+    [Fact]
+    public void GuardingBlocksTheArrowTrap()
+    {
+        EnterDungeon();
+        Keys("dddddwwwwwaaaaa");
+        Assert.Equal("[1F (2,6) west]", Place());
+        // The party panel's cursor is on the race command (まもる).
+        Keys("x");
+        CloseMessages();
+        Keys("a");
+        PressUntil("z", () => Engine.ScreenText().Contains("TRAP_MESSAGE12"));
+        CloseMessages();
+        Assert.Equal(Hero.MaxHP, Hero.HP);
+    }
+
+    [Fact]
+    public void MoonObjectWantsItsStone()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwddddddddwwwwwwwwwwaaaaaaaww");
+        Assert.Equal("[2F (11,15) north]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE49", Engine.ScreenText());
+    }
+
+    [Fact]
+    public void HeroArmourAndShieldAreFoundOnce()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor3();
+        Keys("dddddddddwwwwwwwwaa");
+        Assert.Equal("[3F (16,11) west]", Place());
+        Keys("wz");
+        CloseMessages();
+        Assert.True(Has("ゆうしゃのよろい"));
+        // The blue tile gives the shield when inspected facing down.
+        Keys("sz");
+        CloseMessages();
+        Assert.True(Has("ゆうしゃのたて"));
+        Keys("z");
+        Assert.Single(Find<BattleManager>().Items.FindAll(i => i.NameItem == "ゆうしゃのたて"));
+        Assert.True(rpg.EventFlag.HasBraveArmor && rpg.EventFlag.HasBraveShield);
+    }
+
+    [Fact]
+    public void HintAndWarpsOfFloorThree()
+    {
+        EnterDungeon();
+        ClimbToFloor3();
+        Keys("ddwwwwwwwwwwwaaw");
+        Assert.Equal("[3F (9,14) north]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE11", Engine.ScreenText());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE12", Engine.ScreenText());
+        CloseMessages();
+        Keys("dddwwww");
+        CloseMessages();
+        Assert.Equal("[3F (3,14) north]", Place());
+        Keys("w");
+        CloseMessages();
+        Assert.Equal("[3F (11,15) north]", Place());
+    }
+
+    [Fact]
+    public void EndingTileSendsToTown()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor3();
+        Keys("dddddddddwwwwwwwwwwwwwwww");
+        Assert.Contains("エンディングは", Engine.ScreenText());
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void MeditationAtThePrayerSpotOpensStairsTheTrialRefuses()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        // The companion first, then back to the stairs.
+        Keys("dddddwwwwwwaaaaww");
+        Keys("zzz");
+        Keys("z");
+        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
+        PressUntil("s", () => textInput.Index == 50);
+        Keys("z");
+        CloseMessages();
+        Keys("ssddddssssssddddd");
+        Assert.Equal("[2F (9,2) east]", Place());
+        Keys("www");
+        Keys("dddddwwwwww");
+        Assert.Equal("[3F (13,9) north]", Place());
+        // The panel's cursor to the companion's race command (めいそう).
+        PressUntil("e", () => Find<SubMenu>().BattlePlayer.charaName == "エルフィ" && Find<SubMenu>().IsSelectedRaceSkill);
+        Keys("x");
+        CloseMessages();
+        Assert.True(rpg.EventFlag.IsOpenFloor6Stair);
+        Keys("www");
+        Assert.Contains("TRIAL_MESSAGE01", Engine.ScreenText());
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
+    }
 }
