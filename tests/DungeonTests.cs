@@ -115,12 +115,16 @@ public class DungeonTests : GameTest
     }
 
     [Fact]
-    public void ExitLeadsBackToTown()
+    public void ExitLeadsBackToTownAndHeals()
     {
         RPGSceneManager rpg = EnterDungeon();
+        Hero.HP = 5;
+        Find<BattleManager>().Money = 101;
         Keys("ss");
         PressUntil(".", () => Find<Town>().InTown && Engine.ScreenText().Contains("ダンジョンへ"));
         Assert.False(rpg.InDungeon);
+        Assert.Equal(Hero.MaxHP, Hero.HP);
+        Assert.Equal(101, Find<BattleManager>().Money);
     }
 
     [Fact]
