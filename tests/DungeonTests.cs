@@ -440,6 +440,10 @@ public class DungeonTests : GameTest
         Keys("x");
         CloseMessages();
         Assert.Equal(new Vector3Int(12, 14, 0), rock.Pos);
+        Keys("w");
+        Keys("x");
+        CloseMessages();
+        Assert.Equal(new Vector3Int(12, 14, 0), rock.Pos);
     }
 
     [Fact]
