@@ -355,6 +355,11 @@ public class DungeonTests : GameTest
         Keys("z");
         Keys("z");
         PressUntil(".", () => Place() == "[2F (17,2) north]");
+        // Down again: the first row is now floor 1.
+        Keys("z");
+        Assert.Contains("１Ｆ", Engine.ScreenText());
+        Keys("z");
+        PressUntil(".", () => Place() == "[1F (17,2) north]");
     }
 
     [Fact]
