@@ -9,7 +9,8 @@ using static SceneKit;
 
 /// <summary>
 /// The tower's floors, read from the plain text layouts in Floors/ (their head tells the format),
-/// and the dungeon's scene parts: map manager, light, mini map.
+/// and the dungeon's scene parts: light, mini map, message window dialogs, the map on Look and the
+/// companions' name entry.
 /// </summary>
 public static partial class Scenes
 {
