@@ -113,8 +113,10 @@ public static partial class Scenes
         MapMenuRoot cells = Page<MapMenuRoot>(menu, "MapMenuRoot");
         cells.column = 20;
         menu.FirstMenuRoot = cells;
+        // A cell is a cursor square over the large map: its text stays hidden.
         MenuItem cell = Add<MenuItem>("MapCell", Prefabs.Root);
-        cell.TextObj = cell.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        cell.TextObj = Label(cell.transform, "Cursor");
+        cell.TextObj.gameObject.SetActive(false);
         cell.CurrentKind = MenuItem.Kind.Event;
         Set(menu, "menuItem", cell);
         var choose = new UnityEngine.Events.UnityEvent();
