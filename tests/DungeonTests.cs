@@ -319,6 +319,9 @@ public class DungeonTests : GameTest
         Keys("v");
         Assert.Contains("ミカヅキのとう　１Ｆ", Engine.ScreenText());
         Assert.DoesNotContain("まだ　マッピングされていない", Engine.ScreenText());
+        // The cursor from (0,0) to the opened chest at (3,3).
+        Keys("dddwww");
+        Assert.Contains("MAP_EVENT_DESC11", Engine.ScreenText());
         Keys("x");
         Assert.False(Find<DungeonMap>().gameObject.activeSelf);
     }
