@@ -5,7 +5,7 @@ using static SceneKit;
 
 /// <summary>
 /// The tower: entering, walking, the floors' event tiles, traps and NPCs, the map, returning to
-/// town. Random battles are kept out (Player.isNotEncount) unless a test wants one.
+/// town. Random and fixed battles are kept out (Player.isNotEncount): the battle is another part.
 /// </summary>
 public class DungeonTests : GameTest
 {
