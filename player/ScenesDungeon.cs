@@ -9,7 +9,8 @@ using static SceneKit;
 
 /// <summary>
 /// The tower's floors, read from the plain text layouts in Floors/ (their head tells the format),
-/// and the dungeon's scene parts: map manager, light, mini map.
+/// and the dungeon's scene parts: light, mini map, message window dialogs, the map on Look and the
+/// companions' name entry.
 /// </summary>
 public static partial class Scenes
 {
@@ -112,8 +113,10 @@ public static partial class Scenes
         MapMenuRoot cells = Page<MapMenuRoot>(menu, "MapMenuRoot");
         cells.column = 20;
         menu.FirstMenuRoot = cells;
+        // A cell is a cursor square over the large map: its text stays hidden.
         MenuItem cell = Add<MenuItem>("MapCell", Prefabs.Root);
-        cell.TextObj = cell.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        cell.TextObj = Label(cell.transform, "Cursor");
+        cell.TextObj.gameObject.SetActive(false);
         cell.CurrentKind = MenuItem.Kind.Event;
         Set(menu, "menuItem", cell);
         var choose = new UnityEngine.Events.UnityEvent();
