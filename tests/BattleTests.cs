@@ -167,8 +167,13 @@ public class BattleTests : GameTest
         Assert.Equal(0, Party.Party[0].BattleParameter.Exp);
     }
 
+    // Run, from the command page (a target page left open is cancelled first).
     bool RunCommand()
     {
+        if (!(Battle.BattleWindow.CurrentMenuObj is BattleMenuRoot))
+        {
+            Keys("x");
+        }
         Command("にげる");
         WaitForCommand();
         return !Battle.IsInBattle;
@@ -222,5 +227,60 @@ public class BattleTests : GameTest
         Keys("z");
         Assert.False(Find<MonsterIndexPage>().gameObject.activeSelf);
         Assert.Equal(new[] { GameData.Enemies[2] }, index.EnemyIndexList);
+    }
+
+    /// <summary>
+    /// Every enemy of the encounter acts with this one action only.
+    /// </summary>
+    void EnemiesOnlyDo(EnemyAction action)
+    {
+        Battle.Encounter.Enemies.ForEach(enemy => enemy.Action = new List<EnemyAction> { action });
+    }
+
+    [Fact]
+    public void DrainOnTheEnemyTurnTakesALevelThatTheNextLevelUpGivesBack()
+    {
+        EnterDungeon(10, true);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.Exp = 700;
+        hero.MaxHP = 200;
+        hero.HP = 200;
+        Assert.Equal(4, hero.Level);
+        FixedBattle(GameData.Encounters[4]);
+        // Ghosts that only drain, and that the party cannot beat.
+        EnemiesOnlyDo(GameData.Enemies[7].Action[0]);
+        Battle.Encounter.Enemies.ForEach(enemy =>
+        {
+            enemy.Data.MaxHP = 999;
+            enemy.Data.HP = 999;
+        });
+        for (int i = 0; i < 60 && hero.ExpDrain == 0; i++) Keys("z");
+        Assert.True(hero.ExpDrain > 0, string.Join("|", Log));
+        // One short of level 4's total: level 3, the loss kept; no exp from this battle.
+        Assert.Equal(599, hero.Exp);
+        Assert.Equal(101, hero.ExpDrain);
+        Assert.Equal(3, hero.Level);
+        Assert.Contains("あは　けいけんちを　すいとられた！", Log);
+        Assert.True(Battle.IsDisableGetEXP[0]);
+        PressUntil("", () => !Battle.IsInBattle || (Battle.NowInput && RunCommand()));
+
+        // The next battle, a random one while walking the hall, gives it back with its exp.
+        rpg.ActiveMap.Encounters = new List<EncounterEnemies> { GameData.Encounters[0] };
+        WalkUntilBattle();
+        PressUntil("z", () => Find<BattleLevelUpManager>().gameObject.activeSelf);
+        Assert.Contains("Lv3\u3000→\u3000Lv4", Engine.ScreenText());
+        Assert.Equal(0, hero.ExpDrain);
+        Assert.True(hero.Exp > 700);
+        FightToTheEnd();
+    }
+
+    // Walks to and fro along the battle square's row (y 5, x 3 to 6) until a monster appears.
+    void WalkUntilBattle()
+    {
+        for (int i = 0; i < 40 && !Battle.IsInBattle; i++)
+        {
+            Keys(i % 2 == 0 ? "dddd" : "aaa");
+        }
+        Assert.True(Battle.IsInBattle);
     }
 }

@@ -129,57 +129,17 @@ public class ParameterTests : GameTest
     }
 
     [Fact]
-    public void DrainedLevelComesBackOnTheNextLevelUpScreenButNotAfterAClassChange()
+    public void ClassChangeDropsADrainNotYetGivenBack()
     {
+        // What EnemyAttackDrain leaves on a level 4 member (BattleTests drains it on the enemy's
+        // turn): Exp one short of level 4's total, the loss kept in ExpDrain.
         BattlePlayer member = Member("drained");
         BattleParameterBase param = member.BattleParameter;
-        param.Exp = 700;
-        Assert.Equal(4, param.Level);
-
-        // EnemyAttackDrain's rule: Exp one short of the current level's total, the loss kept in
-        // ExpDrain. The whole enemy turn needs the battle screen, so only its two writes are made.
-        int lostExp = param.Exp;
-        param.Exp = param.TotalExp(param.Level) - 1;
-        param.ExpDrain += lostExp - param.Exp;
-        Assert.Equal(3, param.Level);
-
-        // The next battle's level-up screen for party slot 0: Exp += 50, ExpReflesh, one screen.
-        battleManager.Party[0] = member;
-        var battleSystem = new GameObject("BattleSystem").AddComponent<BattleSystem>();
-        Set(battleSystem, "systemMessage", Label(null, "message"));
-        scene.BattleSystem = battleSystem;
-        var input = new GameObject("Input").AddComponent<UnityEngine.InputSystem.PlayerInput>();
-        Set(scene, "playerInput", input);
-        new GameObject("AudioSE").AddComponent<AudioSource>();
-        var levelUp = new GameObject("LevelUp").AddComponent<BattleLevelUpManager>();
-        var lvText = Label(null, "lv");
-        Set(levelUp, "lvText", lvText);
-        Set(levelUp, "hpBeforeText", Label(null, "hpBefore"));
-        Set(levelUp, "hpAfterText", Label(null, "hpAfter"));
-        var paramBefore = new TMPro.TextMeshProUGUI[6];
-        var paramAfter = new TMPro.TextMeshProUGUI[6];
-        for (int i = 0; i < 6; i++)
-        {
-            paramBefore[i] = Label(null, "before" + i);
-            paramAfter[i] = Label(null, "after" + i);
-        }
-        Set(levelUp, "paramBeforeText", paramBefore);
-        Set(levelUp, "paramAfterText", paramAfter);
-        Set(levelUp, "newSkill", new GameObject("newSkill"));
-        Set(levelUp, "newSkillText", Label(null, "newSkillText"));
-
-        battleManager.StartCoroutine(levelUp.LevelUpJudgeCo(50));
-        Engine.RunSeconds(1f);
-        Assert.Equal("Lv3\u3000→\u3000Lv4", lvText.text);
-        Assert.Equal(750, param.Exp);
-        Assert.Equal(4, param.Level);
-        UnityEngine.InputSystem.StandInKeyboard.Press("Decide");
-        Engine.RunSeconds(1f);
-        Assert.False(levelUp.gameObject.activeSelf);
-
-        // A class change zeroes Exp and calls ResetManager: a drain taken before it is not given
-        // back to the new class.
+        param.Exp = 599;
         param.ExpDrain = 101;
+
+        // A class change zeroes Exp and calls ResetManager: the drain is not given back to the
+        // new class.
         raceParameter.InitialParameter = Make<BattleParameter>("raceBase");
         classParameter.SkillList = new List<Skill> { null, null };
         member.ClassChange(ClassJob.そうりょ, null);
