@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -104,7 +105,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void SpellSpendsMpAndItsDamage()
+    public void SpellSpendsItsLevelsMp()
     {
         EnterDungeon(3, true);
         FixedBattle(GameData.Encounters[0]);
@@ -227,6 +228,95 @@ public class BattleTests : GameTest
         Keys("z");
         Assert.False(Find<MonsterIndexPage>().gameObject.activeSelf);
         Assert.Equal(new[] { GameData.Enemies[2] }, index.EnemyIndexList);
+    }
+
+    [Theory]
+    [InlineData(17, false)]
+    [InlineData(18, true)]
+    public void FirstStrikesGoBothWays(int seed, bool partyFirst)
+    {
+        EnterDungeon(seed);
+        FixedBattle(GameData.Encounters[0]);
+        if (!partyFirst)
+        {
+            // The monsters' turn comes before the first command.
+            Assert.Equal("モンスターは　いきなり　とびだしてきた！", Log[0]);
+            Assert.Contains("ENEMY_ACTION_ATTACK", Log);
+            return;
+        }
+        Assert.Equal("せんせいこうげきの　チャンス！", Log[0]);
+        Command("たたかう", 2);
+        WaitForCommand();
+        // The party's turn only: no monster acts.
+        Assert.Contains("あの　こうげき！", Log);
+        Assert.DoesNotContain("ENEMY_ACTION_ATTACK", Log);
+    }
+
+    [Fact]
+    public void MiracleOffersThreeChoicesAndCastsThePickedOne()
+    {
+        EnterDungeon(12, true);
+        BattleParameterBase mage = Party.Party[2].BattleParameter;
+        mage.MageMagic[17] = true;
+        mage.MP[5] = 1;
+        FixedBattle(GameData.Encounters[0]);
+        Command("たたかう", 2);
+        // The mage: spell class, then the last spell (row 6, column 3), which needs no target.
+        Command("じゅもん", 2);
+        Keys("sssss");
+        Keys("dd");
+        Assert.Equal("キセキノワザ", Battle.BattleWindow.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Command("たたかう", 2);
+        MiracleMagicMenu miracle = Battle.MiracleMagicMenu;
+        PressUntil(".", () => miracle.IsSelecting);
+        // Cancel does nothing; Decide on the second row picks it.
+        Keys("x");
+        Assert.True(miracle.IsSelecting);
+        Keys("s");
+        string picked = miracle.FirstMenuRoot.MenuItems[1].Text;
+        Keys("z");
+        Assert.False(miracle.IsSelecting);
+        Assert.Equal(1, miracle.SelectNumber);
+        Assert.Contains(picked, System.Array.ConvertAll(GameData.PriestMagic, magic => magic.Description)
+            .Concat(System.Array.ConvertAll(GameData.MageMagic, magic => magic.Description)));
+        PressUntil(".", () => Log.Contains("MAGIC_BATTLE_MESSAGE_MRACLE"));
+        Assert.False(mage.MageMagic[17]);
+        Assert.Equal(0, mage.MP[5]);
+    }
+
+    [Fact]
+    public void RememberedCommandIsUnderTheCursorNextTurn()
+    {
+        EnterDungeon(13);
+        Keys("m");
+        MainMenu mainMenu = Find<MainMenu>();
+        Choose(mainMenu, "せってい");
+        MoveTo(mainMenu, "バトルコマンドきおく");
+        Keys("d");
+        Assert.True(GameManager.IsRememberCommand);
+        PressUntil("x", () => !mainMenu.gameObject.activeSelf);
+        FixedBattle(GameData.Encounters[0]);
+        Command("まもる");
+        WaitForCommand();
+        Assert.Contains("あは　みをまもっている！", Log);
+        Assert.Equal("まもる", Battle.BattleWindow.CurrentMenuObj.CurrentItem.Text);
+    }
+
+    [Fact]
+    public void TalkingToTheFloorTwoChallengerStartsHisBattle()
+    {
+        EnterDungeon(14, true);
+        SceneKit.Set(Find<Player>(), "isNotEncount", true);
+        // Floor 2's stairs, then east along y 3 and north along x 16, facing him at (16,9).
+        Keys("ddddddddd");
+        Keys("wwd");
+        Keys("ddddddd");
+        Keys("wwwwww");
+        PressUntil("z", () => Battle.IsInBattle);
+        Assert.All(Battle.Encounter.Enemies, enemy => Assert.Equal("スライム", enemy.Name));
+        FightToTheEnd();
+        Assert.True(rpg.InDungeon);
     }
 
     /// <summary>
