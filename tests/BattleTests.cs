@@ -373,4 +373,103 @@ public class BattleTests : GameTest
         }
         Assert.True(Battle.IsInBattle);
     }
+
+    // ---- the rules the turns rest on ----
+
+    [Fact]
+    public void DamageGrowsWithTheWeaponHalvesInTheBackRowAndHitsFollowSleepAndBlindness()
+    {
+        EnterDungeon(20);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        EnemyParameterBase goblin = GameData.Enemies[2].Clone().Data;
+        double Mean(bool bow = false)
+        {
+            int sum = 0;
+            for (int i = 0; i < 400; i++)
+            {
+                sum += Party.AttackToEnemy(hero, goblin, bow);
+            }
+            return sum / 400.0;
+        }
+        double bare = Mean();
+        // A long sword (+7) lifts the top of the 1 to attack + level - defense roll.
+        hero.AttackWeapon = GameData.Weapons[1];
+        double sword = Mean();
+        Assert.True(sword > bare + 2.5, bare + " " + sword);
+        hero.Back = true;
+        Assert.True(Mean() < sword * 0.6);
+        // A bow shot (the turn's attack passes it for bows) keeps its full strength there.
+        Assert.True(Mean(true) > sword * 0.85);
+
+        // One swing at this AGI and level: a sleeping target always takes it, a blind hero
+        // mostly misses (then one swing in two lands anyway).
+        int Hits()
+        {
+            int hits = 0;
+            for (int i = 0; i < 40; i++)
+            {
+                hits += Party.HitToEnemy(hero, goblin);
+            }
+            return hits;
+        }
+        goblin.Condition = Condition.ねむり;
+        Assert.Equal(40, Hits());
+        goblin.Condition = Condition.ふつう;
+        hero.Condition = Condition.くらやみ;
+        Assert.InRange(Hits(), 10, 30);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheFasterSideActsFirst(bool heroFaster)
+    {
+        EnterDungeon(21);
+        FixedBattle(GameData.Encounters[0]);
+        Battle.Encounter.Enemies.ForEach(enemy => enemy.Data.agi = heroFaster ? 1 : 300);
+        Party.Party[0].BattleParameter.agi = heroFaster ? 300 : 1;
+        Command("たたかう", 2);
+        PressUntil(".", () => Log.Count > 2);
+        Assert.Equal(heroFaster ? "あの　こうげき！" : "ENEMY_ACTION_ATTACK", Log[2]);
+    }
+
+    [Fact]
+    public void PoisonHurtsAtEachTurnsEndAndSleepWearsOff()
+    {
+        EnterDungeon(22);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.Condition = Condition.どく;
+        FixedBattle(GameData.Encounters[0]);
+        // Slimes that only guard, asleep.
+        EnemiesOnlyDo(GameData.Enemies[2].Action[1]);
+        Battle.Encounter.Enemies.ForEach(enemy => enemy.Data.Condition = Condition.ねむり);
+        int hp = hero.HP;
+        Command("まもる");
+        WaitForCommand();
+        // An eighth of the maximum, rounded up, at the turn's end; asleep, no slime acted.
+        Assert.Equal(hp - (hero.MaxHP + 7) / 8, hero.HP);
+        Assert.DoesNotContain("ENEMY_ACTION_DEFENSE", Log);
+        PressUntil("z", () => Log.Contains("BATTLE_MESSAGE_SLEEP_RECOVER"));
+        Assert.Contains(Battle.Encounter.Enemies, enemy => enemy.Data.Condition == Condition.ふつう);
+    }
+
+    [Fact]
+    public void GuardSpellRaisesTheDefenseRankUpToTwo()
+    {
+        EnterDungeon(23, true);
+        FixedBattle(GameData.Encounters[3]);
+        // Fairies and a sorcerer that only cast ミナマモリ, and that the party cannot beat.
+        EnemiesOnlyDo(GameData.Enemies[5].Action[2]);
+        Battle.Encounter.Enemies.ForEach(enemy =>
+        {
+            enemy.Data.MaxHP = 999;
+            enemy.Data.HP = 999;
+        });
+        EnemyParameterBase fairy = Battle.Encounter.Enemies[0].Data;
+        Assert.Equal(1, fairy.Defense);
+        PressUntil("z", () => Log.Contains("BATTLE_BUFF_DEF_NO_UP"));
+        // Rank 2 at level 2: three times the level on top of the fairy's own 1.
+        Assert.Equal(2, fairy.defBuffBattle);
+        Assert.Equal(7, fairy.Defense);
+    }
 }
