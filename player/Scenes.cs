@@ -197,30 +197,6 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The dungeon's party panel: one item a party slot, two cursor rows an item (race and class
-    /// command).
-    /// </summary>
-    static void BuildSubMenu(Transform r, RPGSceneManager rpg)
-    {
-        SubMenu subMenu = Add<SubMenu>("SubMenu", r);
-        rpg.SubMenu = subMenu;
-        var items = new SubMenuItem[5];
-        var rows = new GameObject[10];
-        for (int i = 0; i < items.Length; i++)
-        {
-            items[i] = Add<SubMenuItem>("SubMenuItem" + i, subMenu.transform);
-            TextMeshProUGUI raceSkill = Label(items[i].transform, "RaceSkill");
-            TextMeshProUGUI classSkill = Label(items[i].transform, "ClassSkill");
-            Set(items[i], "raceSkillText", raceSkill);
-            Set(items[i], "classSkillText", classSkill);
-            rows[i * 2] = raceSkill.gameObject;
-            rows[i * 2 + 1] = classSkill.gameObject;
-        }
-        Set(subMenu, "subMenuItems", items);
-        Set(subMenu, "cursorPos", rows);
-    }
-
-    /// <summary>
     /// The load menu: slots (suspend first), new game, config, screen size, quit.
     /// </summary>
     static void BuildLoadMenu(Transform r, ConfigManager configManager)
@@ -362,31 +338,5 @@ public static partial class Scenes
         MenuRoot error = Page<MenuRoot>(townMenu, "ErrorMessage");
         Row(error, "", MenuItem.Kind.BackMenu);
         townMenu.ErrorMessage = error;
-    }
-
-    /// <summary>
-    /// The main menu: the first page (save, suspend, give up and config are the last four rows,
-    /// as MainMenu.Open expects), the save page and the config page.
-    /// </summary>
-    static void BuildMainMenu(Transform r, RPGSceneManager rpg, ConfigManager configManager)
-    {
-        MainMenu mainMenu = Add<MainMenu>("MainMenu", r);
-        rpg.MainMenu = mainMenu;
-        Set(configManager, "mainMenu", mainMenu);
-        MenuRoot first = Page<MenuRoot>(mainMenu, "FirstMenuGroup");
-        mainMenu.FirstMenuRoot = first;
-        foreach (string text in new[] { "どうぐ", "じゅもん", "そうび", "つよさ", "たいけい", "スキル", "セーブ", "ちゅうだん", "ぜんめつ" })
-        {
-            Row(first, text, MenuItem.Kind.NextMenu);
-        }
-        Row(first, "せってい", MenuItem.Kind.NextMenu, ConfigPage(mainMenu, configManager));
-
-        SaveMenuGroup save = Page<SaveMenuGroup>(mainMenu, "SaveMenuGroup");
-        Row(save, "もどる", MenuItem.Kind.BackMenu);
-        for (int i = 0; i < SlotFiles.Length; i++)
-        {
-            SaveSlot(save, SlotFiles[i], "セーブ" + (i + 1), null, false);
-        }
-        Set(mainMenu, "saveRoot", save);
     }
 }

@@ -1,0 +1,264 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The main menu's jobs from the keys: items, magic, equipment, status, formation, skills, and the
+/// rows refused where they don't apply.
+/// </summary>
+public class MainMenuTests : GameTest
+{
+    MainMenu mainMenu;
+    BattleManager battleManager;
+    ItemListManager itemList;
+
+    // A new game in town with the priest preset in slot 3, and the main menu open.
+    MainMenu OpenMenu()
+    {
+        NewGame("あ");
+        battleManager = Find<BattleManager>();
+        itemList = Find<ItemListManager>();
+        Find<PresetCharacters>().AddThirdCharacter("そう");
+        Keys("m");
+        mainMenu = Find<MainMenu>();
+        return mainMenu;
+    }
+
+    BattleParameterBase Member(int slot)
+    {
+        return battleManager.Party[slot].BattleParameter;
+    }
+
+    // From the first page: the row, then the member's slot ("１".."５").
+    void ChooseMember(string row, string slot)
+    {
+        Choose(mainMenu, row);
+        Choose(mainMenu, slot);
+    }
+
+    [Fact]
+    public void HealingItemRaisesMemberHpAndLeavesTheBag()
+    {
+        OpenMenu();
+        Item herb = itemList.NormalItems[0];
+        battleManager.Items.Add(herb);
+        Member(0).HP = 3;
+        Choose(mainMenu, "どうぐ");
+        Choose(mainMenu, "つかう");
+        Assert.Contains("やくそう", Engine.ScreenText());
+        Choose(mainMenu, "　やくそう");
+        Assert.Equal("ItemTarget", mainMenu.CurrentMenuObj.name);
+        Keys("z");
+        Assert.True(Member(0).HP > 3);
+        Assert.DoesNotContain(herb, battleManager.Items);
+    }
+
+    [Fact]
+    public void ItemsThatCannotBeUsedHereStayAndSortPutsThemInOrder()
+    {
+        OpenMenu();
+        Item brave = itemList.NormalItems[9];
+        Item torch = itemList.NormalItems[3];
+        Item herb = itemList.NormalItems[0];
+        battleManager.Items.AddRange(new[] { brave, torch, herb });
+        Choose(mainMenu, "どうぐ");
+        Choose(mainMenu, "つかう");
+        MenuRoot inventory = mainMenu.CurrentMenuObj;
+
+        // A key item is greyed out and does nothing; a torch (light) fails in town and is kept.
+        MoveTo(mainMenu, "　ゆうしゃのあかし");
+        Assert.NotEqual(Color.white, inventory.CurrentItem.TextObj.color);
+        Keys("z");
+        MoveTo(mainMenu, "　たいまつ");
+        Keys("z");
+        Assert.Same(inventory, mainMenu.CurrentMenuObj);
+        Assert.Equal(3, battleManager.Items.Count);
+
+        // Sort orders the bag by item number.
+        Keys("x");
+        Choose(mainMenu, "せいとん");
+        Assert.Equal(new[] { herb, torch, brave }, battleManager.Items);
+    }
+
+    [Fact]
+    public void EquipmentInTheBagShowsWhichClassesWearIt()
+    {
+        OpenMenu();
+        battleManager.Items.Add(itemList.Weapons[4]);
+        Choose(mainMenu, "どうぐ");
+        Choose(mainMenu, "そうびひん");
+        Choose(mainMenu, "　つえ");
+        Assert.IsType<MenuRootEquipDescription>(mainMenu.CurrentMenuObj);
+        Assert.Contains("まじゅつし", Engine.ScreenText());
+        Keys("z");
+        Assert.IsType<ItemMainMenu>(mainMenu.CurrentMenuObj);
+    }
+
+    [Fact]
+    public void HealingSpellSpendsMpOfItsLevel()
+    {
+        OpenMenu();
+        Member(0).HP = 3;
+        ChooseMember("じゅもん", "４");
+        // The priest's own class opens first.
+        Assert.Equal("きせき", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Assert.Equal("イヤシ", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Assert.Equal("MagicTarget", mainMenu.CurrentMenuObj.name);
+        Keys("z");
+        Assert.True(Member(0).HP > 3);
+        Assert.Equal(1, Member(3).MP[0]);
+    }
+
+    [Fact]
+    public void SpellsRefusedWithoutMpOrOutsideTheirPlace()
+    {
+        OpenMenu();
+        Find<PresetCharacters>().AddSecondCharacter("まほ");
+        Member(3).MP[0] = 0;
+        ChooseMember("じゅもん", "４");
+        Keys("zz");
+        Assert.Contains("ＭＰが　たりない！", Engine.ScreenText());
+        Assert.Equal(0, Member(3).MP[0]);
+
+        // The mage's attack spell is for battles; a light spell fails in town and keeps its MP.
+        mainMenu.ReturnTopMenu();
+        Member(2).MageMagic[1] = true;
+        ChooseMember("じゅもん", "３");
+        Keys("z");
+        Assert.Equal("ヒノコ", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Assert.Contains("ここでは　つかえない！", Engine.ScreenText());
+        Keys("z");
+        Keys("d");
+        Assert.Equal("アカリ", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Assert.Equal(2, Member(2).MP[0]);
+        Assert.Equal("MagicNumber", mainMenu.CurrentMenuObj.name);
+    }
+
+    [Fact]
+    public void EquippingAWeaponRaisesAttack()
+    {
+        OpenMenu();
+        Weapon sword = itemList.Weapons[1];
+        battleManager.Items.AddRange(new Item[] { sword, itemList.Weapons[4] });
+        int attack = Member(0).Attack;
+        ChooseMember("そうび", "１");
+        Assert.Equal("Equipment", mainMenu.CurrentMenuObj.name);
+        Keys("z");
+        // The rod is for casters: only the sword and the unequip row are listed.
+        Assert.DoesNotContain("つえ", Engine.ScreenText());
+        Choose(mainMenu, "　ロングソード");
+        Assert.Equal("Equipment", mainMenu.CurrentMenuObj.name);
+        Assert.Same(sword, Member(0).AttackWeapon);
+        Assert.True(Member(0).Attack > attack);
+        Assert.DoesNotContain(sword, battleManager.Items);
+
+        // The last row takes it off again.
+        Keys("z");
+        Choose(mainMenu, "　もどる");
+        Assert.Null(Member(0).AttackWeapon);
+        Assert.Contains(sword, battleManager.Items);
+    }
+
+    [Fact]
+    public void BowTakesOffTheShieldButNotTheRing()
+    {
+        OpenMenu();
+        Weapon bow = itemList.Weapons[5];
+        Shield shield = itemList.Shields[0], ring = itemList.Shields[2];
+        Member(0).Shield = shield;
+        battleManager.Items.AddRange(new Item[] { bow, ring });
+        ChooseMember("そうび", "１");
+        Keys("z");
+        Choose(mainMenu, "　ショートボウ");
+        Assert.Same(bow, Member(0).AttackWeapon);
+        Assert.Null(Member(0).Shield);
+        Assert.Contains(shield, battleManager.Items);
+
+        Keys("s");
+        Keys("z");
+        Choose(mainMenu, "　まもりのゆびわ");
+        Assert.Same(ring, Member(0).Shield);
+        Assert.Same(bow, Member(0).AttackWeapon);
+    }
+
+    [Fact]
+    public void CursedEquipmentCursesAndLocksItsSlot()
+    {
+        OpenMenu();
+        Helmet helmet = itemList.Helmets[0];
+        battleManager.Items.Add(helmet);
+        battleManager.CursedItems.Add(helmet);
+        ChooseMember("そうび", "１");
+        Keys("sss");
+        Keys("z");
+        Choose(mainMenu, "　かわのぼうし");
+        Assert.Equal(Condition.のろい, Member(0).Condition);
+        Assert.Equal("EquipError", mainMenu.CurrentMenuObj.name);
+        Keys("z");
+        // The locked slot no longer opens its list.
+        Keys("z");
+        Assert.Equal("Equipment", mainMenu.CurrentMenuObj.name);
+        Assert.Same(helmet, Member(0).Helmet);
+    }
+
+    [Fact]
+    public void StatusShowsTheMemberAndShoulderKeysSwitch()
+    {
+        OpenMenu();
+        ChooseMember("つよさ", "１");
+        Assert.IsType<StatusMenuRoot>(mainMenu.CurrentMenuObj);
+        Assert.Contains(Member(0).Attack + "\r\n" + Member(0).Defense, Engine.ScreenText());
+        Keys("e");
+        Assert.Equal(3, mainMenu.Party);
+        Assert.Contains("そう", Engine.ScreenText());
+    }
+
+    [Fact]
+    public void FormationSwapsTwoSlotsOrFlipsTheRows()
+    {
+        OpenMenu();
+        BattlePlayer first = battleManager.Party[0], priest = battleManager.Party[3];
+        Choose(mainMenu, "たいけい");
+        Keys("z");
+        Assert.Equal("Formation2", mainMenu.CurrentMenuObj.name);
+        Choose(mainMenu, "４");
+        Assert.Same(priest, battleManager.Party[0]);
+        Assert.Same(first, battleManager.Party[3]);
+        Assert.Equal("Formation1", mainMenu.CurrentMenuObj.name);
+
+        bool frontThree = battleManager.FormationFrontThree;
+        Keys("zz");
+        Assert.NotEqual(frontThree, battleManager.FormationFrontThree);
+    }
+
+    [Fact]
+    public void SkillsListCommandsAndLevelsAndLeftShowsInherited()
+    {
+        OpenMenu();
+        Member(0).SkillsKeisho.Add(Member(0).ClassParameter.SkillList[5]);
+        ChooseMember("スキル", "１");
+        Assert.Contains("まもる", Engine.ScreenText());
+        Assert.Contains("Lv2 ：★ちからじまん", Engine.ScreenText());
+        Keys("a");
+        Assert.Equal("SkillKeisho", mainMenu.CurrentMenuObj.name);
+        Assert.Contains(Member(0).SkillsKeisho[0].SkillName, Engine.ScreenText());
+        // Cancel leaves both lists.
+        Keys("x");
+        Assert.Equal("MainMenuPlayer", mainMenu.CurrentMenuObj.name);
+    }
+
+    [Fact]
+    public void SuspendAndGiveUpAreRefusedInTown()
+    {
+        OpenMenu();
+        Choose(mainMenu, "ちゅうだん");
+        Assert.Same(mainMenu.FirstMenuRoot, mainMenu.CurrentMenuObj);
+        Choose(mainMenu, "ぜんめつ");
+        Assert.Same(mainMenu.FirstMenuRoot, mainMenu.CurrentMenuObj);
+        Assert.Equal(14, Member(0).HP);
+    }
+}
