@@ -90,6 +90,12 @@ public static partial class Scenes
         Row(zenmetsu, "はい", MenuItem.Kind.Event, null, rpg.Zenmetsu);
         Row(zenmetsu, "いいえ", MenuItem.Kind.BackMenu);
         Set(mainMenu, "zenmetsuRoot", zenmetsu);
+
+        // The box books and seeds tell their result in, its text inside the window it hides.
+        rpg.MessageBox = Add<MessageBox>("MessageBox", r);
+        GameObject window = Obj("Window", rpg.MessageBox.transform);
+        Set(rpg.MessageBox, "messageObj", window);
+        Set(rpg.MessageBox, "textMesh", Label(window.transform, "Text"));
     }
 
     /// <summary>

@@ -81,6 +81,38 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void BookAndSeedTellTheirResultInTheMessageBox()
+    {
+        OpenMenu();
+        Item book = itemList.BookItems[1], seed = itemList.NormalItems[7];
+        battleManager.Items.AddRange(new[] { book, seed });
+        int str = Member(0).str;
+        Choose(mainMenu, "どうぐ");
+        Choose(mainMenu, "つかう");
+        Choose(mainMenu, "　アカリのほん");
+        Keys("z");
+        Assert.Contains("あは　『アカリ』を　おぼえた！", Engine.ScreenText());
+        Keys("z");
+        Assert.DoesNotContain("おぼえた", Engine.ScreenText());
+        Assert.True(Member(0).MageMagic[1]);
+        Assert.Equal(1, Member(0).MaxMP[0]);
+        Assert.DoesNotContain(book, battleManager.Items);
+
+        // A book already learned is kept.
+        battleManager.Items.Add(book);
+        Keys("x");
+        Choose(mainMenu, "　アカリのほん");
+        Keys("zz");
+        Assert.Contains(book, battleManager.Items);
+
+        Keys("x");
+        Choose(mainMenu, "　ちからのたね");
+        Keys("zz");
+        Assert.Equal(str + 1, Member(0).str);
+        Assert.DoesNotContain(seed, battleManager.Items);
+    }
+
+    [Fact]
     public void EquipmentInTheBagShowsWhichClassesWearIt()
     {
         OpenMenu();
