@@ -50,6 +50,7 @@ internal static partial class GameData
         MakeRacesAndClasses();
         MakeImages();
         MakeEnemies();
+        MakeMenu();
         MakeDungeon();
     }
 

@@ -96,6 +96,13 @@ public static partial class Scenes
         GameObject window = Obj("Window", rpg.MessageBox.transform);
         Set(rpg.MessageBox, "messageObj", window);
         Set(rpg.MessageBox, "textMesh", Label(window.transform, "Text"));
+
+        // The shortcut window (Cancel held), the registered command shown inside it.
+        rpg.ShortCutCommand = Add<ShortCutCommand>("ShortCutCommand", r);
+        rpg.ShortCutCommand.RPGSceneManager = rpg;
+        GameObject shortCutWindow = Obj("Window", rpg.ShortCutCommand.transform);
+        Set(rpg.ShortCutCommand, "windowObj", shortCutWindow);
+        Set(rpg.ShortCutCommand, "commandText", Label(shortCutWindow.transform, "Command"));
     }
 
     /// <summary>

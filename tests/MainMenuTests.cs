@@ -294,3 +294,118 @@ public class MainMenuTests : GameTest
         Assert.Equal(14, Member(0).HP);
     }
 }
+
+/// <summary>
+/// The main menu, the party panel and the shortcut window in the tower: suspend, give up, the
+/// field spells that need the map, the quick field action and the shortcuts.
+/// </summary>
+public class FieldMenuTests : GameTest
+{
+    RPGSceneManager rpg;
+    MainMenu mainMenu;
+
+    // A new game, then floor 1 at the start (2,2) facing north, with no random battles.
+    void EnterTower()
+    {
+        NewGame("あ");
+        SceneKit.Set(Find<Player>(), "isNotEncount", true);
+        Choose(Find<TownMenu>(), "ダンジョンへ");
+        Keys(".");
+        rpg = Find<RPGSceneManager>();
+        mainMenu = Find<MainMenu>();
+        Assert.True(rpg.InDungeon);
+    }
+
+    static string Place()
+    {
+        Player player = Find<Player>();
+        return player.Floor + "F " + player.Pos;
+    }
+
+    [Fact]
+    public void SuspendThenContinueResumesAtTheSameFloorAndPlace()
+    {
+        EnterTower();
+        Keys("dd");
+        string place = Place();
+        Keys("m");
+        Choose(mainMenu, "ちゅうだん");
+        Choose(mainMenu, "はい");
+        Assert.Null(GameObject.Find(Scenes.RPGSceneName));
+        Assert.NotNull(GameObject.Find("Title"));
+
+        Keys("z");
+        Assert.Equal("ちゅうだん", Find<LoadMenu>().CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Assert.True(Find<RPGSceneManager>().InDungeon);
+        Assert.Equal(place, Place());
+    }
+
+    [Fact]
+    public void SaveIsRefusedInTheDungeon()
+    {
+        EnterTower();
+        Keys("m");
+        Choose(mainMenu, "セーブ");
+        Assert.Same(mainMenu.FirstMenuRoot, mainMenu.CurrentMenuObj);
+        Assert.NotEqual(Color.white, mainMenu.FirstMenuRoot.CurrentItem.TextObj.color);
+    }
+
+    [Fact]
+    public void GiveUpReturnsToTown()
+    {
+        EnterTower();
+        Keys("m");
+        Choose(mainMenu, "ぜんめつ");
+        Choose(mainMenu, "はい");
+        Assert.Contains("ぜんめつした", Engine.ScreenText());
+        PressUntil("z", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
+    }
+
+    // A mage in slot 3 and a priest in slot 4 who know every spell, with MP at every level.
+    void AddCasters()
+    {
+        PresetCharacters presets = Find<PresetCharacters>();
+        presets.AddSecondCharacter("まほ");
+        presets.AddThirdCharacter("そう");
+        foreach (int slot in new[] { 2, 3 })
+        {
+            BattleParameterBase caster = Find<BattleManager>().Party[slot].BattleParameter;
+            for (int i = 0; i < 18; i++)
+            {
+                caster.MageMagic[i] = caster.PriestMagic[i] = true;
+            }
+            for (int level = 0; level < 6; level++)
+            {
+                caster.MaxMP[level] = caster.MP[level] = 3;
+            }
+        }
+    }
+
+    // From the field: the main menu, the caster, the spell class and the spell at this index.
+    void Cast(string slot, string magicClass, int spell)
+    {
+        Keys("m");
+        Choose(mainMenu, "じゅもん");
+        Choose(mainMenu, slot);
+        Choose(mainMenu, magicClass);
+        Keys(new string('s', spell / 3) + new string('d', spell % 3));
+        // The spell's flash, then the menu closes.
+        Keys("z.");
+    }
+
+    [Fact]
+    public void LightSpellClosesTheMenuThenLightsUp()
+    {
+        EnterTower();
+        AddCasters();
+        float radius = Find<DungeonLight>().LightRudius;
+        Cast("３", "まほう", 1);
+        Assert.False(mainMenu.gameObject.activeSelf);
+        Assert.Contains("ダンジョンを　あかるくてらす！", Engine.ScreenText());
+        Assert.Equal(2, Find<BattleManager>().Party[2].BattleParameter.MP[0]);
+        Keys("z..");
+        Assert.True(Find<DungeonLight>().LightRudius > radius);
+    }
+}
