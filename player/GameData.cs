@@ -50,8 +50,8 @@ internal static partial class GameData
         MakeRacesAndClasses();
         MakeImages();
         MakeEnemies();
-        MakeMenu();
         MakeDungeon();
+        MakeMenu();
     }
 
     // ---- helpers ----

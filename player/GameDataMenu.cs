@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The field spells' menu setting: those that act once the main menu is closed close it.
+/// The field spells' menu setting: those that act once the main menu is closed close it; the lift
+/// rises through the floors' holes.
 /// </summary>
 internal static partial class GameData
 {
@@ -19,6 +20,10 @@ internal static partial class GameData
             foreach (Magic magic in list)
             {
                 magic.IsCloseMenu = ClosingKinds.Contains(magic.GetType());
+                if (magic is LiftMagic)
+                {
+                    SceneKit.Set(magic, "trapHole", TrapOf(typeof(TrapHole)));
+                }
             }
         }
     }

@@ -41,9 +41,9 @@ public class LiftMagic : Magic
         if (RPGSceneManager.MapManager.Floor != RPGSceneManager.MapManager.FloorMax)
         {
             List<Vector3Int> lookPoints = new List<Vector3Int>();
-            Map map = RPGSceneManager.MapManager.DungeonMaps[floor];
-            // Rebuilds the current floor's map from saved trap and broken-event state so the trap
-            // under the player can be checked.
+            Map map = Instantiate(RPGSceneManager.MapManager.DungeonMaps[floor]);
+            // Rebuilds a copy of the floor above from saved trap and broken-event state so the trap
+            // over the player can be checked.
             map.InitMap(RPGSceneManager.MapManager, Vector3Int.zero, RPGSceneManager.MapManager.MapSaveData.IsOpenTrap[floor], RPGSceneManager.MapManager.MapSaveData.IsBrokenEventMass[floor], lookPoints);
             RPGSceneManager.MapManager.UpdateTrapVisual(map);
             map.SetHide();
@@ -66,6 +66,7 @@ public class LiftMagic : Magic
             {
                 isUp = false;
             }
+            Destroy(map.gameObject);
         }
         else
         {
@@ -105,7 +106,7 @@ public class LiftMagic : Magic
         }
         else
         {
-            Vector3Int p = RPGSceneManager.Player.Pos;
+            Vector3Int p = RPGSceneManager.Player.PosFloor;
             // Rises 4.35 units over 30 frames and the second loop lowers the same total, so the
             // sprite ends where it started.
             for(int i = 0; i < 30; i++)

@@ -319,7 +319,7 @@ public class FieldMenuTests : GameTest
     static string Place()
     {
         Player player = Find<Player>();
-        return player.Floor + "F " + player.Pos;
+        return player.Floor + "F (" + player.Pos.x + "," + player.Pos.y + ")";
     }
 
     [Fact]
@@ -407,5 +407,111 @@ public class FieldMenuTests : GameTest
         Assert.Equal(2, Find<BattleManager>().Party[2].BattleParameter.MP[0]);
         Keys("z..");
         Assert.True(Find<DungeonLight>().LightRudius > radius);
+    }
+
+    [Fact]
+    public void EscapeSpellReturnsToTown()
+    {
+        EnterTower();
+        AddCasters();
+        Cast("４", "きせき", 5);
+        Assert.Contains("ダンジョンから　だっしゅつ！", Engine.ScreenText());
+        PressUntil("z", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void MapSpellMapsAndShowsTheFloor()
+    {
+        EnterTower();
+        AddCasters();
+        Cast("３", "まほう", 4);
+        Assert.Contains("あたりのちけいを　マッピングした！", Engine.ScreenText());
+        Keys("z");
+        Assert.True(Find<DungeonMap>().gameObject.activeSelf);
+        Keys("x");
+        Assert.False(Find<DungeonMap>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void UnlockSpellOpensTheLockedDoorInFront()
+    {
+        EnterTower();
+        AddCasters();
+        // With no door in front the spell fails and keeps its MP.
+        Cast("３", "まほう", 10);
+        Assert.Equal(3, Find<BattleManager>().Party[2].BattleParameter.MP[3]);
+        Assert.True(mainMenu.gameObject.activeSelf);
+        mainMenu.Close();
+        Keys(".");
+
+        Keys("dddddwwwwwd");
+        Assert.Equal("1F (6,6)", Place());
+        Cast("３", "まほう", 10);
+        Assert.Contains("トビラの　かぎが　ひらいた！", Engine.ScreenText());
+        Keys("z..d");
+        Assert.Equal("1F (7,6)", Place());
+    }
+
+    [Fact]
+    public void TeleportSpellGoesToTheSquareChosenOnTheMap()
+    {
+        EnterTower();
+        AddCasters();
+        Keys("ddd");
+        Assert.Equal("1F (4,2)", Place());
+        Cast("３", "まほう", 13);
+        DungeonMapMenu map = Find<DungeonMapMenu>();
+        Assert.True(map.gameObject.activeSelf);
+        // The map's cursor starts on (0,0); an unmapped square is refused.
+        Keys("wwdd");
+        Keys("z");
+        Assert.True(map.gameObject.activeSelf);
+        Keys("x");
+        Assert.Equal(3, Find<BattleManager>().Party[2].BattleParameter.MP[4]);
+        PressUntil("x", () => !mainMenu.gameObject.activeSelf);
+
+        // Mapped by the map spell first.
+        Cast("３", "まほう", 4);
+        Keys("z");
+        Keys("x");
+        Cast("３", "まほう", 13);
+        Keys("wwdd");
+        Keys("z");
+        Assert.False(map.gameObject.activeSelf);
+        PressUntil("z", () => Place() == "1F (2,2)");
+    }
+
+    [Fact]
+    public void LiftSpellRisesThroughTheHoleAbove()
+    {
+        EnterTower();
+        AddCasters();
+        // On the highest floor reached the spell bumps the ceiling and leaves the party in place.
+        Cast("３", "まほう", 15);
+        PressUntil("z", () => Engine.ScreenText().Contains("MAGIC_FIELD_MESSAGE02"));
+        Keys("z.");
+        Assert.Equal("1F (2,2)", Place());
+
+        // Up to floor 2, then down its hole onto floor 1's (15,6).
+        Keys("ddddddddd" + "dwwwwddddddww");
+        PressUntil("z", () => Place() == "1F (15,6)" && rpg.IsInputEnable);
+        Cast("３", "まほう", 15);
+        PressUntil("z", () => Place().StartsWith("2F"));
+    }
+
+    [Fact]
+    public void TrapSightAndRepelActAfterTheMenu()
+    {
+        EnterTower();
+        AddCasters();
+        Cast("４", "きせき", 14);
+        Assert.Contains("ワナが　みえるようになった！", Engine.ScreenText());
+        Keys("z.");
+        Assert.True(Find<MapManager>().MapSaveData.IsVisibleTrap);
+
+        Cast("３", "まほう", 7);
+        Assert.Contains("ENENT_MESSAGE13", Engine.ScreenText());
+        Keys("z.");
     }
 }
