@@ -46,8 +46,9 @@ public static partial class Scenes
     {
         MainMenu mainMenu = rpg.MainMenu;
         MenuItem[] rows = mainMenu.FirstMenuRoot.GetComponentsInChildren<MenuItem>(true);
-        BattleImageController characterImage = Add<BattleImageController>("CharacterImage", mainMenu.transform);
+        BattleImageController characterImage = PartyImages("CharacterImage", mainMenu.transform);
         Set(mainMenu, "CharacterImage", characterImage);
+        mainMenu.MagicImage = PartyImages("MagicImage", mainMenu.transform);
         MenuRoot dummy = Page<MenuRoot>(mainMenu, "Dummy");
         Row(dummy, "");
         Set(mainMenu, "dummyMenuRoot", dummy);
@@ -103,6 +104,22 @@ public static partial class Scenes
         GameObject shortCutWindow = Obj("Window", rpg.ShortCutCommand.transform);
         Set(rpg.ShortCutCommand, "windowObj", shortCutWindow);
         Set(rpg.ShortCutCommand, "commandText", Label(shortCutWindow.transform, "Command"));
+    }
+
+    /// <summary>
+    /// The party's five sprites, each with its hit and damage labels (no shadow copies).
+    /// </summary>
+    static BattleImageController PartyImages(string name, Transform parent)
+    {
+        BattleImageController controller = Add<BattleImageController>(name, parent);
+        for (int i = 0; i < controller.battlePlayerImages.Length; i++)
+        {
+            BattlePlayerImage image = Add<BattlePlayerImage>("Member" + i, controller.transform);
+            Set(image, "hitShadows", new List<TextMeshProUGUI>());
+            Set(image, "damageShadows", new List<TextMeshProUGUI>());
+            controller.battlePlayerImages[i] = image;
+        }
+        return controller;
     }
 
     /// <summary>

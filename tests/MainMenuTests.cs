@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine.InputSystem;
 using UnityEngine;
 using Xunit;
 
@@ -513,5 +514,86 @@ public class FieldMenuTests : GameTest
         Cast("３", "まほう", 7);
         Assert.Contains("ENENT_MESSAGE13", Engine.ScreenText());
         Keys("z.");
+    }
+
+    [Fact]
+    public void PartyCursorPicksTheRowAndATapRunsItsFieldAction()
+    {
+        EnterTower();
+        AddCasters();
+        SubMenu subMenu = Find<SubMenu>();
+        // The panel takes the new members when the menu closes.
+        Keys("m");
+        Keys("x");
+        Keys("x");
+        Assert.Contains("あは　みをまもった！", Engine.ScreenText());
+        Keys("z");
+        Assert.True(rpg.ActiveMap.IsDeffence);
+
+        // Right: the class row, then past the empty slots to the mage's race row.
+        Keys("e");
+        Assert.False(subMenu.IsSelectedRaceSkill);
+        Keys("e");
+        Assert.Equal(2, subMenu.PartyNum);
+        Keys("x");
+        Assert.Contains("まほは　めいそうを　はじめた！", Engine.ScreenText());
+        Keys("z");
+        Assert.Contains("しかし　なにもおこらなかった…", Engine.ScreenText());
+        Keys("z");
+
+        // A dead member's rows are skipped.
+        Find<BattleManager>().Party[2].BattleParameter.Condition = Condition.し;
+        Keys("m");
+        Keys("x");
+        Assert.Equal(3, subMenu.PartyNum);
+        Keys("q");
+        Assert.Equal(0, subMenu.PartyNum);
+    }
+
+    [Fact]
+    public void ShortcutsUseTheRegisteredCommandLightAndMap()
+    {
+        EnterTower();
+        ItemListManager items = Find<ItemListManager>();
+        BattleManager battleManager = Find<BattleManager>();
+        // Held Cancel shows the window with the registered command.
+        StandInKeyboard.Hold("Cancel");
+        Engine.RunSeconds(0.5f);
+        Assert.Contains("ENENT_MESSAGE56", Engine.ScreenText());
+        StandInKeyboard.Release("Cancel");
+        Keys(".");
+        Assert.DoesNotContain("ENENT_MESSAGE56", Engine.ScreenText());
+
+        // Nothing registered yet; then the selected row's command is registered and used.
+        Keys("cd");
+        Assert.Contains("ENENT_MESSAGE58", Engine.ScreenText());
+        Keys("z");
+        Keys("cs");
+        Assert.Contains("ENENT_MESSAGE55", Engine.ScreenText());
+        Assert.Equal("まもる", Find<ShortCutCommand>().SpecialCommand.CommandName);
+        Keys("z");
+        Keys("cd");
+        Assert.Contains("あは　みをまもった！", Engine.ScreenText());
+        Keys("z");
+
+        // Light: no one knows it and no torch; then the torch is used up.
+        Keys("ca");
+        Assert.Contains("ENENT_MESSAGE51", Engine.ScreenText());
+        Keys("z");
+        battleManager.Items.Add(items.NormalItems[3]);
+        float radius = Find<DungeonLight>().LightRudius;
+        Keys("ca");
+        Assert.Contains("ENENT_MESSAGE53", Engine.ScreenText());
+        Keys("z..");
+        Assert.True(Find<DungeonLight>().LightRudius > radius);
+        Assert.Empty(battleManager.Items);
+
+        // Map: the map paper maps and shows the floor.
+        battleManager.Items.Add(items.NormalItems[4]);
+        Keys("cw");
+        Keys("z");
+        Assert.True(Find<DungeonMap>().gameObject.activeSelf);
+        Keys("x");
+        Assert.Empty(battleManager.Items);
     }
 }
