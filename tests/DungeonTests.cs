@@ -5,7 +5,7 @@ using static SceneKit;
 
 /// <summary>
 /// The tower: entering, walking, the floors' event tiles, traps and NPCs, the map, returning to
-/// town. Random battles are kept out (Player.isNotEncount) unless a test wants one.
+/// town. Random and fixed battles are kept out (Player.isNotEncount): the battle is another part.
 /// </summary>
 public class DungeonTests : GameTest
 {
@@ -115,12 +115,16 @@ public class DungeonTests : GameTest
     }
 
     [Fact]
-    public void ExitLeadsBackToTown()
+    public void ExitLeadsBackToTownAndHeals()
     {
         RPGSceneManager rpg = EnterDungeon();
+        Hero.HP = 5;
+        Find<BattleManager>().Money = 101;
         Keys("ss");
         PressUntil(".", () => Find<Town>().InTown && Engine.ScreenText().Contains("ダンジョンへ"));
         Assert.False(rpg.InDungeon);
+        Assert.Equal(Hero.MaxHP, Hero.HP);
+        Assert.Equal(101, Find<BattleManager>().Money);
     }
 
     [Fact]
@@ -315,6 +319,9 @@ public class DungeonTests : GameTest
         Keys("v");
         Assert.Contains("ミカヅキのとう　１Ｆ", Engine.ScreenText());
         Assert.DoesNotContain("まだ　マッピングされていない", Engine.ScreenText());
+        // The cursor from (0,0) to the opened chest at (3,3).
+        Keys("dddwww");
+        Assert.Contains("MAP_EVENT_DESC11", Engine.ScreenText());
         Keys("x");
         Assert.False(Find<DungeonMap>().gameObject.activeSelf);
     }
@@ -351,6 +358,11 @@ public class DungeonTests : GameTest
         Keys("z");
         Keys("z");
         PressUntil(".", () => Place() == "[2F (17,2) north]");
+        // Down again: the first row is now floor 1.
+        Keys("z");
+        Assert.Contains("１Ｆ", Engine.ScreenText());
+        Keys("z");
+        PressUntil(".", () => Place() == "[1F (17,2) north]");
     }
 
     [Fact]
@@ -436,6 +448,10 @@ public class DungeonTests : GameTest
         Keys("x");
         CloseMessages();
         Assert.Equal(new Vector3Int(12, 14, 0), rock.Pos);
+        Keys("w");
+        Keys("x");
+        CloseMessages();
+        Assert.Equal(new Vector3Int(12, 14, 0), rock.Pos);
     }
 
     [Fact]
@@ -477,5 +493,110 @@ public class DungeonTests : GameTest
         CloseMessages();
         PressUntil(".", () => Find<Town>().InTown);
         Assert.False(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void GuardingBlocksTheArrowTrap()
+    {
+        EnterDungeon();
+        Keys("dddddwwwwwaaaaa");
+        Assert.Equal("[1F (2,6) west]", Place());
+        // The party panel's cursor is on the race command (まもる).
+        Keys("x");
+        CloseMessages();
+        Keys("a");
+        PressUntil("z", () => Engine.ScreenText().Contains("TRAP_MESSAGE12"));
+        CloseMessages();
+        Assert.Equal(Hero.MaxHP, Hero.HP);
+    }
+
+    [Fact]
+    public void MoonObjectWantsItsStone()
+    {
+        EnterDungeon();
+        ClimbToFloor2();
+        Keys("dwwwwddddddddwwwwwwwwwwaaaaaaaww");
+        Assert.Equal("[2F (11,15) north]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE49", Engine.ScreenText());
+    }
+
+    [Fact]
+    public void HeroArmourAndShieldAreFoundOnce()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor3();
+        Keys("dddddddddwwwwwwwwaa");
+        Assert.Equal("[3F (16,11) west]", Place());
+        Keys("wz");
+        CloseMessages();
+        Assert.True(Has("ゆうしゃのよろい"));
+        // The blue tile gives the shield when inspected facing down.
+        Keys("sz");
+        CloseMessages();
+        Assert.True(Has("ゆうしゃのたて"));
+        Keys("z");
+        Assert.Single(Find<BattleManager>().Items.FindAll(i => i.NameItem == "ゆうしゃのたて"));
+        Assert.True(rpg.EventFlag.HasBraveArmor && rpg.EventFlag.HasBraveShield);
+    }
+
+    [Fact]
+    public void HintAndWarpsOfFloorThree()
+    {
+        EnterDungeon();
+        ClimbToFloor3();
+        Keys("ddwwwwwwwwwwwaaw");
+        Assert.Equal("[3F (9,14) north]", Place());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE11", Engine.ScreenText());
+        Keys("z");
+        Assert.Contains("ENENT_MESSAGE12", Engine.ScreenText());
+        CloseMessages();
+        Keys("dddwwww");
+        CloseMessages();
+        Assert.Equal("[3F (3,14) north]", Place());
+        Keys("w");
+        CloseMessages();
+        Assert.Equal("[3F (11,15) north]", Place());
+    }
+
+    [Fact]
+    public void EndingTileSendsToTown()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        ClimbToFloor3();
+        Keys("dddddddddwwwwwwwwwwwwwwww");
+        Assert.Contains("エンディングは", Engine.ScreenText());
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
+        Assert.False(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void MeditationAtThePrayerSpotOpensStairsTheTrialRefuses()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        // The companion first, then back to the stairs.
+        Keys("dddddwwwwwwaaaaww");
+        Keys("zzz");
+        Keys("z");
+        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
+        PressUntil("s", () => textInput.Index == 50);
+        Keys("z");
+        CloseMessages();
+        Keys("ssddddssssssddddd");
+        Assert.Equal("[2F (9,2) east]", Place());
+        Keys("www");
+        Keys("dddddwwwwww");
+        Assert.Equal("[3F (13,9) north]", Place());
+        // The panel's cursor to the companion's race command (めいそう).
+        PressUntil("e", () => Find<SubMenu>().BattlePlayer.charaName == "エルフィ" && Find<SubMenu>().IsSelectedRaceSkill);
+        Keys("x");
+        CloseMessages();
+        Assert.True(rpg.EventFlag.IsOpenFloor6Stair);
+        Keys("www");
+        Assert.Contains("TRIAL_MESSAGE01", Engine.ScreenText());
+        CloseMessages();
+        PressUntil(".", () => Find<Town>().InTown);
     }
 }
