@@ -47,7 +47,7 @@ public class CommandSage : SpecialCommand
         // curse.
         for (int i = 0; i < RPGSceneManager.BattleManager.Party.Length; i++)
         {
-            if (RPGSceneManager.BattleManager.Party[i].BattleParameter.Condition == Condition.のろい)
+            if (RPGSceneManager.BattleManager.Party[i] != null && RPGSceneManager.BattleManager.Party[i].BattleParameter.Condition == Condition.のろい)
             {
                 checkPartyNumber = i;
                 break;

@@ -596,4 +596,73 @@ public class FieldMenuTests : GameTest
         Keys("x");
         Assert.Empty(battleManager.Items);
     }
+
+    // The first member takes this class; its class row is picked and tapped.
+    void TapClassCommand(ClassJob job)
+    {
+        Find<BattleManager>().Party[0].BattleParameter.ClassJob = job;
+        Keys("m");
+        Keys("x");
+        PressUntil("e", () => !Find<SubMenu>().IsSelectedRaceSkill && Find<SubMenu>().PartyNum == 0);
+        Keys("x");
+    }
+
+    [Fact]
+    public void ClassCommandsThatNeedNoTile()
+    {
+        EnterTower();
+        TapClassCommand(ClassJob.たんけんか);
+        Assert.Contains("あは　コンパスを　ながめた！", Engine.ScreenText());
+        Keys("z");
+        Assert.Contains("・かいそう：１", Engine.ScreenText());
+        Keys("z");
+
+        TapClassCommand(ClassJob.にんじゃ);
+        Keys("zz");
+        Assert.True(rpg.ActiveMap.IsNinjutsu);
+
+        TapClassCommand(ClassJob.さむらい);
+        Assert.Contains("あは　カタナをそうびしていない！", Engine.ScreenText());
+        Keys("z");
+
+        // The sage lifts the curse of the first cursed member, the empty slots passed over.
+        Find<PresetCharacters>().AddThirdCharacter("そう");
+        BattlePlayer cursed = Find<BattleManager>().Party[3];
+        cursed.BattleParameter.Helmet = Find<ItemListManager>().Helmets[0];
+        cursed.BattleParameter.Condition = Condition.のろい;
+        cursed.BattleParameter.CursedItem = ItemKind.Helmet;
+        TapClassCommand(ClassJob.けんじゃ);
+        PressUntil("z", () => cursed.BattleParameter.Condition == Condition.ふつう && rpg.IsInputEnable);
+    }
+
+    [Fact]
+    public void MeditationAndStaffBreakTheTilesThatAllowThem()
+    {
+        EnterTower();
+        AddCasters();
+        SubMenu subMenu = Find<SubMenu>();
+        // Floor 2, facing its magic wall (9,11) from the west.
+        Keys("ddddddddd");
+        Keys("aa" + "wwwwwwwwww" + "d");
+        Assert.Equal("2F (8,11)", Place());
+        // The mage is an elf: her race row meditates.
+        PressUntil("e", () => subMenu.PartyNum == 2 && subMenu.IsSelectedRaceSkill);
+        Keys("x");
+        Assert.Contains("まほは　めいそうを　はじめた！", Engine.ScreenText());
+        PressUntil("z", () => Engine.ScreenText().Contains("まぼろしだった"));
+        PressUntil("z", () => !Engine.ScreenText().Contains("まぼろしだった"));
+        Keys("d");
+        Assert.Equal("2F (9,11)", Place());
+
+        // Her class row's staff breaks the barrier (11,11), faced from below.
+        Keys("ss" + "ddd" + "w");
+        Assert.Equal("2F (11,10)", Place());
+        Keys("e");
+        Keys("x");
+        Assert.Contains("まほは　まほうのちからを　ねりあげた！", Engine.ScreenText());
+        PressUntil("z", () => Engine.ScreenText().Contains("けっかいが　こわれた！"));
+        PressUntil("z", () => !Engine.ScreenText().Contains("けっかいが　こわれた！"));
+        Keys("w");
+        Assert.Equal("2F (11,11)", Place());
+    }
 }
