@@ -665,4 +665,64 @@ public class FieldMenuTests : GameTest
         Keys("w");
         Assert.Equal("2F (11,11)", Place());
     }
+
+    [Fact]
+    public void RaceCommandsTackleTheWallAndDash()
+    {
+        EnterTower();
+        SubMenu subMenu = Find<SubMenu>();
+        Find<PresetCharacters>().AddThirdCharacter("そう");
+        Keys("m");
+        Keys("x");
+        Keys("aa");
+        Assert.Equal("1F (1,2)", Place());
+        PressUntil("e", () => subMenu.PartyNum == 3 && subMenu.IsSelectedRaceSkill);
+        Keys("x");
+        Assert.Contains("そうは　しょうめんに　たいあたりした！", Engine.ScreenText());
+        PressUntil("z", () => Engine.ScreenText().Contains("そう「いてて…」"));
+        Keys("z");
+
+        // A hero's skill turns the race command into a two-square dash.
+        BattleParameterBase first = Find<BattleManager>().Party[0].BattleParameter;
+        first.Skills.Add(Find<InitParameterManager>().ClassParameters[(int)ClassJob.ゆうしゃ].SkillList[20]);
+        Keys("m");
+        Keys("x");
+        Keys("d");
+        PressUntil("q", () => subMenu.PartyNum == 0 && subMenu.IsSelectedRaceSkill);
+        Keys("x");
+        Assert.Equal("1F (3,2)", Place());
+    }
+
+    [Fact]
+    public void KatanaCutsThePole()
+    {
+        EnterTower();
+        BattleParameterBase first = Find<BattleManager>().Party[0].BattleParameter;
+        first.ClassJob = ClassJob.さむらい;
+        first.AttackWeapon = Find<ItemListManager>().Weapons[3];
+        // Floor 2, facing its pole (13,2).
+        Keys("ddddddddd");
+        Keys("ddd");
+        Assert.Equal("2F (12,2)", Place());
+        Keys("e");
+        Keys("x");
+        Assert.Contains("あは　すばやく　カタナをぬいた！", Engine.ScreenText());
+        PressUntil("z", () => rpg.ActiveMap.GetMassData(new Vector3Int(13, 2, 0)).isMovable);
+    }
+
+    [Fact]
+    public void PrayerAtThePrayerSpotOpensItsStair()
+    {
+        EnterTower();
+        AddCasters();
+        SubMenu subMenu = Find<SubMenu>();
+        // Floor 3, facing its prayer spot (13,10) from the south.
+        Keys("ddddddddd" + "www");
+        Keys("ddddd" + "wwwwww");
+        Assert.Equal("3F (13,9)", Place());
+        PressUntil("e", () => subMenu.PartyNum == 3 && !subMenu.IsSelectedRaceSkill);
+        Keys("x");
+        Assert.Contains("そうは　ふしぎな　おまじないをした！", Engine.ScreenText());
+        PressUntil("z", () => rpg.EventFlag.IsOpenFloor6Stair && rpg.IsInputEnable);
+    }
 }
