@@ -194,6 +194,11 @@ public class MainMenuTests : GameTest
         Choose(mainMenu, "　もどる");
         Assert.Null(Member(0).AttackWeapon);
         Assert.Contains(sword, battleManager.Items);
+
+        // The shoulder keys switch to the next member.
+        Keys("e");
+        Assert.Equal(3, mainMenu.Party);
+        Assert.Contains("そう", Engine.ScreenText());
     }
 
     [Fact]
@@ -724,5 +729,36 @@ public class FieldMenuTests : GameTest
         Keys("x");
         Assert.Contains("そうは　ふしぎな　おまじないをした！", Engine.ScreenText());
         PressUntil("z", () => rpg.EventFlag.IsOpenFloor6Stair && rpg.IsInputEnable);
+    }
+
+    [Fact]
+    public void ThiefStealsFromTheNpcAndTheHerosCourageLightsTheSword()
+    {
+        EnterTower();
+        Find<PresetCharacters>().AddThirdCharacter("ゆう");
+        Find<BattleManager>().Party[3].BattleParameter.ClassJob = ClassJob.ゆうしゃ;
+        Find<BattleManager>().Party[0].BattleParameter.Race = Race.Thief;
+        SubMenu subMenu = Find<SubMenu>();
+        Keys("m");
+        Keys("x");
+        // Floor 2, facing the dragon (10,15) from the south: it carries nothing to steal.
+        Keys("ddddddddd");
+        Keys("aa" + "wwwwwwwwwwwww" + "ddd" + "w");
+        Assert.Equal("2F (10,14)", Place());
+        Keys("x");
+        Assert.Contains("BATTLE_PARTY_ACTION10", Engine.ScreenText());
+        PressUntil("z", () => Engine.ScreenText().Contains("BATTLE_PARTY_ACTION7"));
+        Keys("z");
+
+        // On to the sword's tile (14,15), faced from the south, with the sword in hand.
+        rpg.EventFlag.HasBraveSword = true;
+        Keys("ddddd" + "w");
+        Assert.Equal("2F (14,14)", Place());
+        PressUntil("e", () => subMenu.PartyNum == 3 && !subMenu.IsSelectedRaceSkill);
+        Keys("x");
+        Assert.Contains("ゆうは　ゆうきをふりしぼった！", Engine.ScreenText());
+        PressUntil("z", () => Engine.ScreenText().Contains("けんが　ひかりを　はなった！"));
+        Assert.Equal("ひかりのつるぎ", Find<BattleManager>().Party[0].BattleParameter.AttackWeapon.NameItem);
+        Keys("z");
     }
 }
