@@ -71,6 +71,8 @@ public static partial class Scenes
         MenuRootSkill skill = Page<MenuRootSkill>(mainMenu, "Skill");
         MenuRootSkillKeisho keisho = Page<MenuRootSkillKeisho>(mainMenu, "SkillKeisho");
         skill.NextMenuRoot = keisho;
+        // The inherited skills show beside the class's.
+        Set(skill, "activeTogather", new List<GameObject> { keisho.gameObject });
         Set(keisho, "menuRootSkill", skill);
         for (int i = 0; i < ListRows; i++)
         {

@@ -277,13 +277,13 @@ public class MainMenuTests : GameTest
     public void SkillsListCommandsAndLevelsAndLeftShowsInherited()
     {
         OpenMenu();
-        Member(0).SkillsKeisho.Add(Member(0).ClassParameter.SkillList[5]);
+        Member(0).SkillsKeisho.Add(Member(3).ClassParameter.SkillList[2]);
         ChooseMember("スキル", "１");
         Assert.Contains("まもる", Engine.ScreenText());
         Assert.Contains("Lv2 ：★ちからじまん", Engine.ScreenText());
         Keys("a");
         Assert.Equal("SkillKeisho", mainMenu.CurrentMenuObj.name);
-        Assert.Contains(Member(0).SkillsKeisho[0].SkillName, Engine.ScreenText());
+        Assert.Contains(Selected + "★しんじんぶかい", Engine.ScreenText());
         // Cancel leaves both lists.
         Keys("x");
         Assert.Equal("MainMenuPlayer", mainMenu.CurrentMenuObj.name);
