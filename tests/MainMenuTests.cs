@@ -416,6 +416,23 @@ public class FieldMenuTests : GameTest
     }
 
     [Fact]
+    public void TorchFromTheBagIsUsedUpAndLightsUp()
+    {
+        EnterTower();
+        Item torch = Find<ItemListManager>().NormalItems[3];
+        Find<BattleManager>().Items.Add(torch);
+        float radius = Find<DungeonLight>().LightRudius;
+        Keys("m");
+        Choose(mainMenu, "どうぐ");
+        Choose(mainMenu, "つかう");
+        Choose(mainMenu, "　たいまつ");
+        Assert.False(mainMenu.gameObject.activeSelf);
+        Assert.Empty(Find<BattleManager>().Items);
+        Keys("z..");
+        Assert.True(Find<DungeonLight>().LightRudius > radius);
+    }
+
+    [Fact]
     public void EscapeSpellReturnsToTown()
     {
         EnterTower();
