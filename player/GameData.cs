@@ -51,6 +51,7 @@ internal static partial class GameData
         MakeImages();
         MakeEnemies();
         MakeDungeon();
+        MakeMenu();
     }
 
     // ---- helpers ----
