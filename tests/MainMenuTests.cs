@@ -145,6 +145,33 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void CureAndReviveSpellsOnTheirTargets()
+    {
+        OpenMenu();
+        Find<PresetCharacters>().AddSecondCharacter("まほ");
+        Member(3).PriestMagic[1] = Member(3).PriestMagic[7] = true;
+        Member(3).MaxMP[2] = Member(3).MP[2] = 1;
+        Member(0).Condition = Condition.どく;
+        Member(2).Condition = Condition.し;
+        Member(2).HP = 0;
+        ChooseMember("じゅもん", "４");
+        Keys("z");
+        Keys("d");
+        Assert.Equal("ドクケシ", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("zz");
+        Assert.Equal(Condition.ふつう, Member(0).Condition);
+
+        Keys("x");
+        Keys("ss");
+        Assert.Equal("ソセイ", mainMenu.CurrentMenuObj.CurrentItem.Text);
+        Keys("z");
+        Choose(mainMenu, "３");
+        Assert.Equal(Condition.ふつう, Member(2).Condition);
+        Assert.Equal(Member(2).MaxHP, Member(2).HP);
+        Assert.Equal(0, Member(3).MP[2]);
+    }
+
+    [Fact]
     public void SpellsRefusedWithoutMpOrOutsideTheirPlace()
     {
         OpenMenu();
