@@ -81,10 +81,15 @@ public class BattleTests : GameTest
     [Fact]
     public void BattleSquareFightLowersEnemyHpAndVictoryPaysExpAndTreasure()
     {
-        EnterDungeon(2);
+        EnterDungeon(1);
         FixedBattle(GameData.Encounters[0]);
         List<Enemy> slimes = Battle.Encounter.Enemies;
         Assert.Contains("モンスターが　あらわれた！", Log);
+        // Look shows the command's guide, and hides it again.
+        Keys("v");
+        Assert.Contains("てき１たいに\u3000こうげき", Engine.ScreenText());
+        Keys("v");
+        Assert.DoesNotContain("てき１たいに\u3000こうげき", Engine.ScreenText());
         Command("たたかう", 2);
         WaitForCommand();
         Assert.Contains("あの　こうげき！", Log);
@@ -110,6 +115,11 @@ public class BattleTests : GameTest
         EnterDungeon(3, true);
         FixedBattle(GameData.Encounters[0]);
         BattleParameterBase mage = Party.Party[2].BattleParameter;
+        Command("たたかう", 2);
+        // Cancel on the mage's first page goes back to the hero's command.
+        Assert.Equal("いは　どうする？", Battle.SystemMessage);
+        Keys("x");
+        Assert.Equal("あは　どうする？", Battle.SystemMessage);
         Command("たたかう", 2);
         // The mage: spell class, the first spell (ヒノコ), the first enemy; then the priest.
         Command("じゅもん", 4);
