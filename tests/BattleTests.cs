@@ -482,4 +482,38 @@ public class BattleTests : GameTest
         Assert.Equal(2, fairy.defBuffBattle);
         Assert.Equal(7, fairy.Defense);
     }
+
+    [Fact]
+    public void FireHitsAPlantDoubleAndAManAsIs()
+    {
+        EnterDungeon(24);
+        rpg.PresetCharacters.AddSecondCharacter("い");
+        EncounterEnemies plantAndGoblin = ScriptableObject.CreateInstance<EncounterEnemies>();
+        plantAndGoblin.EnemyGroups = new List<EnemyGroup> { GameData.EnemyGroups[4], GameData.EnemyGroups[2] };
+        plantAndGoblin.Enemies = new List<Enemy> { GameData.Enemies[4], GameData.Enemies[2] };
+        FixedBattle(plantAndGoblin);
+        List<Enemy> enemies = Battle.Encounter.Enemies;
+        // Enemies that only guard, and stay for both casts.
+        EnemiesOnlyDo(GameData.Enemies[2].Action[1]);
+        enemies.ForEach(enemy =>
+        {
+            enemy.Data.MaxHP = 999;
+            enemy.Data.HP = 999;
+        });
+        // ヒノコ (4 to 10) at the first group, the plants, then at the goblins.
+        int Lost(string name) => enemies.FindAll(enemy => enemy.Name == name).Sum(enemy => 999 - enemy.Data.HP);
+        string Label(string name) => Battle.EnemyImageController.EnemyImagesList[enemies.FindIndex(enemy => enemy.Name == name)].Damage;
+        Command("まもる");
+        Command("じゅもん", 4);
+        WaitForCommand();
+        Assert.InRange(Lost("ヒトクイソウ"), 8, 20);
+        Assert.StartsWith("<color=#FFFFFF>Weak</color>", Label("ヒトクイソウ"));
+        Command("まもる");
+        Command("じゅもん", 3);
+        Keys("s");
+        Keys("z");
+        WaitForCommand();
+        Assert.InRange(Lost("ゴブリン"), 4, 10);
+        Assert.Equal(Lost("ゴブリン").ToString(), Label("ゴブリン"));
+    }
 }
