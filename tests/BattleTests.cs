@@ -464,6 +464,23 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void PoisonBiteLandsOnAHealthyMemberOnly()
+    {
+        EnterDungeon(25);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.MaxHP = 200;
+        hero.HP = 200;
+        FixedBattle(GameData.Encounters[0]);
+        EnemiesOnlyDo(GameData.Enemies[3].Action[2]);
+        PressUntil("z", () => hero.Condition == Condition.どく);
+        Assert.Contains("あは　どくに　おかされた！", Log);
+        // Already poisoned: later bites only hurt.
+        int bites = Log.Count(line => line == "あは　どくに　おかされた！");
+        PressUntil("z", () => Log.Count(line => line == "ENEMY_ACTION_ATTACK") > 8 || !Battle.IsInBattle);
+        Assert.Equal(bites, Log.Count(line => line == "あは　どくに　おかされた！"));
+    }
+
+    [Fact]
     public void GuardSpellRaisesTheDefenseRankUpToTwo()
     {
         EnterDungeon(23, true);
