@@ -329,6 +329,24 @@ public class BattleTests : GameTest
         Assert.True(rpg.InDungeon);
     }
 
+    [Fact]
+    public void FloorThreesBlueTileOffersItsBattleAndYesStartsIt()
+    {
+        EnterDungeon(26, true);
+        SceneKit.Set(Find<Player>(), "isNotEncount", true);
+        // Floors 2 and 3 by the stairs, then east along y 4 and north along x 16 to face (16,10).
+        Keys("ddddddddd");
+        Keys("www");
+        Keys("dddddddd");
+        Keys("wwwwwww");
+        Keys("z");
+        Assert.Contains("あおい　ゆかが　ひかっている　たたかいますか？", Engine.ScreenText());
+        PressUntil("z", () => Battle.IsInBattle);
+        Assert.All(Battle.Encounter.Enemies, enemy => Assert.Equal("スライム", enemy.Name));
+        FightToTheEnd();
+        Assert.True(rpg.InDungeon);
+    }
+
     /// <summary>
     /// Every enemy of the encounter acts with this one action only.
     /// </summary>
