@@ -174,7 +174,7 @@ public static partial class Scenes
         GameObject obj = Obj("Floor" + floor, Prefabs.Root);
         obj.AddComponent<Grid>();
         Map map = obj.AddComponent<Map>();
-        map.Encounters = new List<EncounterEnemies>(GameData.Encounters);
+        map.Encounters = GameData.Encounters.GetRange((floor - 1) * 2, 2);
         var layers = new Dictionary<string, Tilemap>();
         foreach (string name in FloorLayers)
         {

@@ -324,9 +324,29 @@ public class BattleTests : GameTest
         Keys("ddddddd");
         Keys("wwwwww");
         PressUntil("z", () => Battle.IsInBattle);
-        Assert.All(Battle.Encounter.Enemies, enemy => Assert.Equal("スライム", enemy.Name));
+        Assert.Equal(new[] { "ゴブリン", "コウモリ" }, Battle.Encounter.Enemies.Select(enemy => enemy.Name).Distinct());
         FightToTheEnd();
         Assert.True(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void TalkingToTheDragonStartsItsBattleAndWinningLeavesItsStone()
+    {
+        EnterDungeon(15, true);
+        SceneKit.Set(Find<Player>(), "isNotEncount", true);
+        // Floor 2's stairs, then west and north along x 8, facing the dragon at (10,15) from (10,14).
+        Keys("ddddddddd");
+        Keys("aa" + "wwwwwwwwwwwww" + "ddd" + "w");
+        PressUntil("z", () => Battle.IsInBattle);
+        Assert.Equal(new[] { "ヒトカゲ", "オーガ" }, Battle.Encounter.Enemies.Select(enemy => enemy.Name).Distinct());
+        // Weakened, so that a level 1 party wins.
+        Battle.Encounter.Enemies.ForEach(enemy => enemy.Data.HP = 1);
+        FightToTheEnd();
+        Assert.Contains(Log, line => line.EndsWith("ＥＸＰを　かくとく！"));
+        PressUntil("z", () => rpg.EventFlag.IsBeatBossFloor7);
+        Assert.Contains(Party.Items, item => item.NameItem == "つきのいし");
+        Assert.DoesNotContain(rpg.ActiveMap.Characters, npc => npc is BossDragon);
+        Assert.True(rpg.ActiveMap.GetMassData(new Vector3Int(10, 15, 0)).isMovable);
     }
 
     [Fact]

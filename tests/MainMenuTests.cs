@@ -563,6 +563,12 @@ public class FieldMenuTests : GameTest
         Cast("３", "まほう", 7);
         Assert.Contains("ENENT_MESSAGE13", Engine.ScreenText());
         Keys("z.");
+        // The ward lasts 100 steps, then says it has worn off.
+        for (int i = 0; i < 40 && !Engine.ScreenText().Contains("ENENT_MESSAGE14"); i++)
+        {
+            Keys(i % 2 == 0 ? "dddd" : "aaaa");
+        }
+        Assert.Contains("ENENT_MESSAGE14", Engine.ScreenText());
     }
 
     [Fact]
@@ -743,6 +749,20 @@ public class FieldMenuTests : GameTest
     }
 
     [Fact]
+    public void MonsterCallForcesOneOfTheFloorsBattles()
+    {
+        EnterTower();
+        // The skill turns the first member's race row into the monster call.
+        Find<BattleManager>().Party[0].BattleParameter.Skills.Add(GameData.Skills["mamonoyobi"]);
+        Keys("m");
+        Keys("x");
+        Random.InitState(2);
+        Keys("x");
+        PressUntil(".", () => rpg.BattleSystem.IsInBattle);
+        Assert.All(rpg.BattleSystem.Encounter.Enemies, enemy => Assert.Contains(enemy.Name, new[] { "スライム", "ゴブリン", "コウモリ" }));
+    }
+
+    [Fact]
     public void KatanaCutsThePole()
     {
         EnterTower();
@@ -785,14 +805,24 @@ public class FieldMenuTests : GameTest
         SubMenu subMenu = Find<SubMenu>();
         Keys("m");
         Keys("x");
-        // Floor 2, facing the dragon (10,15) from the south: it carries nothing to steal.
+        // Floor 2, facing the challenger's friend (14,9), a man with a herb: stolen once.
         Keys("ddddddddd");
-        Keys("aa" + "wwwwwwwwwwwww" + "ddd" + "w");
-        Assert.Equal("2F (10,14)", Place());
+        Keys("dwwwwddddddddwwwwaaaaw");
+        Assert.Equal("2F (14,8)", Place());
         Keys("x");
         Assert.Contains("BATTLE_PARTY_ACTION10", Engine.ScreenText());
+        PressUntil("z", () => Find<BattleManager>().Items.Exists(item => item.NameItem == "やくそう"));
+        Keys("x");
         PressUntil("z", () => Engine.ScreenText().Contains("BATTLE_PARTY_ACTION7"));
         Keys("z");
+        Assert.Single(Find<BattleManager>().Items);
+
+        // The dragon (10,15), faced from the south, is no man: the command hands over its stone.
+        Keys("aaaaaaa" + "wwwwwww" + "ddd" + "w");
+        Assert.Equal("2F (10,14)", Place());
+        Keys("x");
+        Assert.DoesNotContain("BATTLE_PARTY_ACTION10", Engine.ScreenText());
+        PressUntil("z", () => Find<BattleManager>().Items.Exists(item => item.NameItem == "つきのいし"));
 
         // On to the sword's tile (14,15), faced from the south, with the sword in hand.
         rpg.EventFlag.HasBraveSword = true;
