@@ -151,19 +151,9 @@ public static partial class Scenes
 
         MagicClassMenuRoot magicClass = Page<MagicClassMenuRoot>(window, "MagicClass");
         Set(magicClass, "isInBattle", true);
-        foreach (MagicClass spellClass in new[] { MagicClass.Mage, MagicClass.Priest, MagicClass.Hero })
+        foreach (BattleMagicMenuRoot number in SpellPages(window, magicClass, "Number", rpg.MagicManager, target, targetPlayer, error))
         {
-            BattleMagicMenuRoot number = Page<BattleMagicMenuRoot>(window, "Number");
-            number.MagicClass = spellClass;
-            number.column = 3;
             Set(number, "isInBattle", true);
-            Set(number, "MenuEnemy", target);
-            Set(number, "MenuParty", targetPlayer);
-            Set(number, "ErrorMessage", error);
-            for (int i = 0; i < 18; i++)
-            {
-                Row(number, "", MenuItem.Kind.NextMenu);
-            }
             var mp = new TextMeshProUGUI[6];
             for (int i = 0; i < mp.Length; i++)
             {
@@ -171,7 +161,6 @@ public static partial class Scenes
             }
             Set(number, "mpText", mp);
             Set(number, "Description", Label(number.transform, "Description"));
-            Row(magicClass, new[] { "まほう", "きせき", "ゆうき" }[(int)spellClass], MenuItem.Kind.NextMenu, number);
         }
 
         BattleItemMenu items = Page<BattleItemMenu>(window, "ItemList");

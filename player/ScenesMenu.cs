@@ -201,21 +201,34 @@ public static partial class Scenes
         Set(target, "nullPlayerIndex", false);
         MemberRows(target, null);
         MenuRoot error = ErrorPage(mainMenu, "MagicError");
+        SpellPages(mainMenu, magicClass, "MagicNumber", magicManager, error, target, error);
+        return magicClass;
+    }
+
+    /// <summary>
+    /// The spell pages under a spell class page, one a class (18 spells, three a level), with the
+    /// pages a spell goes on to; returned for what more they hold.
+    /// </summary>
+    static List<BattleMagicMenuRoot> SpellPages(Menu menu, MagicClassMenuRoot magicClass, string name, MagicManager magicManager,
+        MenuRoot enemy, MenuRoot party, MenuRoot error)
+    {
+        var pages = new List<BattleMagicMenuRoot>();
         foreach (MagicClass kind in new[] { MagicClass.Mage, MagicClass.Priest, MagicClass.Hero })
         {
-            BattleMagicMenuRoot numbers = Page<BattleMagicMenuRoot>(mainMenu, "MagicNumber");
+            BattleMagicMenuRoot numbers = Page<BattleMagicMenuRoot>(menu, name);
             numbers.MagicClass = kind;
             numbers.column = 3;
-            Set(numbers, "MenuParty", target);
-            Set(numbers, "MenuEnemy", error);
+            Set(numbers, "MenuEnemy", enemy);
+            Set(numbers, "MenuParty", party);
             Set(numbers, "ErrorMessage", error);
             for (int i = 0; i < 18; i++)
             {
                 Row(numbers, "");
             }
             Row(magicClass, magicManager.MagicClassName(kind), MenuItem.Kind.NextMenu, numbers);
+            pages.Add(numbers);
         }
-        return magicClass;
+        return pages;
     }
 
     /// <summary>
