@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -171,10 +170,10 @@ public class MenuTests : GameTest
     [Fact]
     public void LongListScrollsAndWrapsWithItsScrollBar()
     {
-        // The library's monster list, three rows at a time, listing six monsters not met yet.
+        // The library's monster list, three rows at a time, listing the monsters not met yet.
         NewGame("あ");
         Library library = Find<Library>();
-        Find<MonsterIndex>().EnemyList = new List<Enemy>(new Enemy[6]);
+        int last = Find<MonsterIndex>().EnemyList.Count - 3;
         MonsterIndexMenuRoot index = Find<MonsterIndexMenuRoot>();
         ScrollBar bar = index.GetComponentsInChildren<ScrollBar>(true)[0];
         Transform knob = bar.GetComponentsInChildren<Transform>(true).First(t => t.name == "Knob");
@@ -184,7 +183,7 @@ public class MenuTests : GameTest
         Keys("z");
         Assert.Equal("ビリジア「どのモンスターを　しらべるの？」", library.Message.text);
         Assert.True(bar.gameObject.activeSelf);
-        Assert.Equal(0.5f, knob.localScale.y, 3);
+        Assert.Equal(3f / (last + 3), knob.localScale.y, 3);
 
         // Down on the last row scrolls one row and keeps the cursor there.
         Keys("sss");
@@ -192,18 +191,17 @@ public class MenuTests : GameTest
         Assert.Equal(1, index.Scroll);
         Assert.Equal(new[] { "０２:？？？", "０３:？？？", Selected + "０４:？？？" },
             System.Array.ConvertAll(index.MenuItems, item => item.TextObj.text.Replace("<color=#FFFFFF>", "")));
-        Assert.Equal(-1f / 6, knob.localPosition.y, 3);
+        Assert.Equal(-1f / (last + 3), knob.localPosition.y, 3);
 
         // At the end a tap wraps to the top of the list, and Up there wraps to the end.
-        Keys("ss");
-        Assert.Equal(3, index.Scroll);
+        PressUntil("s", () => index.Scroll == last);
         Keys("s");
         Assert.Equal(0, index.Scroll);
         Assert.Equal(0, index.Index);
         Keys("w");
-        Assert.Equal(3, index.Scroll);
+        Assert.Equal(last, index.Scroll);
         Assert.Equal(2, index.Index);
-        Assert.Equal(-0.5f, knob.localPosition.y, 3);
+        Assert.Equal(-last / (last + 3f), knob.localPosition.y, 3);
 
         // Leaving the list gives the library's greeting again.
         Keys("x");
