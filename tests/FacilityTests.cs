@@ -100,7 +100,7 @@ public class FacilityTests : GameTest
     }
 
     [Fact]
-    public void BonusPointsStayAboveTheRaceAndAllMustBeSpentForAClassThatFits()
+    public void BonusPointsStayAboveTheRaceAndAllMustBeSpentForAClassThatFitsAndNoMakesNobody()
     {
         CharaMake charaMake = OpenGuild();
         Choose(charaMake, "キャラクターを　つくる");
@@ -140,6 +140,15 @@ public class FacilityTests : GameTest
         Keys("v");
         Assert.Equal("ClassStatus", Page(charaMake));
         Assert.Contains("Lv5:★れんぞくこうげき", Screen);
+
+        // No at the confirm goes back to the top and makes nobody.
+        Keys("x");
+        Keys("z");
+        Assert.Equal("ConfirmCharaMake", Page(charaMake));
+        Choose(charaMake, "いいえ");
+        Assert.Equal("FirstMenuGroup", Page(charaMake));
+        Assert.Empty(Party.PlayableChara);
+        Assert.True(charaMake.newBattlePlayer == null);
     }
 
     [Fact]
