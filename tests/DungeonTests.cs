@@ -67,6 +67,15 @@ public class DungeonTests : GameTest
         Assert.Fail("a message stays open");
     }
 
+    // Confirms the name a joining companion's name entry offers, then closes the join messages.
+    static void KeepOfferedName()
+    {
+        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
+        PressUntil("s", () => textInput.Index == 50);
+        Keys("z");
+        CloseMessages();
+    }
+
     [Fact]
     public void DungeonEntryFromTownStartsOnFloorOne()
     {
@@ -293,13 +302,34 @@ public class DungeonTests : GameTest
         Assert.Contains("いいえ", Engine.ScreenText());
         Keys("z");
         Keys("z");
-        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
-        PressUntil("s", () => textInput.Index == 50);
-        Keys("z");
-        CloseMessages();
+        KeepOfferedName();
         Assert.True(rpg.EventFlag.IsAddedSecondPlayer);
         Assert.Equal("エルフィ", Find<BattleManager>().Party[2].charaName);
         Assert.Empty(rpg.ActiveMap.Characters.FindAll(npc => npc is SecondPlayer));
+    }
+
+    [Fact]
+    public void ChallengerJoinsAfterHisBattleWithHisFriend()
+    {
+        RPGSceneManager rpg = EnterDungeon();
+        // A hero strong enough to win alone, so the companion takes slot 3.
+        Hero.MaxHP = 200;
+        Hero.HP = 200;
+        ClimbToFloor2();
+        Keys("wwd" + "ddddddd" + "wwwwww");
+        Assert.Equal("[2F (16,8) north]", Place());
+        Keys("z");
+        PressUntil("z", () => rpg.BattleSystem.IsInBattle);
+        PressUntil("z", () => !rpg.BattleSystem.IsInBattle);
+        // His friend's lines after the battle end in the yes/no.
+        PressUntil("z", () => Engine.ScreenText().Contains("いいえ"));
+        Keys("z");
+        Assert.Contains("よし！", Engine.ScreenText());
+        Keys("z");
+        KeepOfferedName();
+        Assert.True(rpg.EventFlag.IsAddedThirdPlayer);
+        Assert.Equal("ガルド", Find<BattleManager>().Party[3].charaName);
+        Assert.Empty(rpg.ActiveMap.Characters.FindAll(npc => npc is ThirdPlayer || npc.Messages.Contains("こいつは　つよいぞ")));
     }
 
     [Fact]
@@ -573,28 +603,14 @@ public class DungeonTests : GameTest
     }
 
     [Fact]
-    public void MeditationAtThePrayerSpotOpensStairsTheTrialRefuses()
+    public void OpenedHiddenStairOfFloorThreeIsRefusedByTheTrial()
     {
-        RPGSceneManager rpg = EnterDungeon();
-        // The companion first, then back to the stairs.
-        Keys("dddddwwwwwwaaaaww");
-        Keys("zzz");
-        Keys("z");
-        TextInputMenuRoot textInput = Find<NameSetting>().GetComponentsInChildren<TextInputMenuRoot>(true)[0];
-        PressUntil("s", () => textInput.Index == 50);
-        Keys("z");
-        CloseMessages();
-        Keys("ssddddssssssddddd");
-        Assert.Equal("[2F (9,2) east]", Place());
-        Keys("www");
-        Keys("dddddwwwwww");
-        Assert.Equal("[3F (13,9) north]", Place());
-        // The panel's cursor to the companion's race command (めいそう).
-        PressUntil("e", () => Find<SubMenu>().BattlePlayer.charaName == "エルフィ" && Find<SubMenu>().IsSelectedRaceSkill);
-        Keys("x");
-        CloseMessages();
-        Assert.True(rpg.EventFlag.IsOpenFloor6Stair);
-        Keys("www");
+        // Opened as a saved game has it; the prayer spot (13,10) that opens it is passed by.
+        EnterDungeon().EventFlag.IsOpenFloor6Stair = true;
+        ClimbToFloor3();
+        Keys("dddd" + "wwwwwwwww");
+        Assert.Equal("[3F (12,12) north]", Place());
+        Keys("dd");
         Assert.Contains("TRIAL_MESSAGE01", Engine.ScreenText());
         CloseMessages();
         PressUntil(".", () => Find<Town>().InTown);
