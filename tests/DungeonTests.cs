@@ -312,7 +312,7 @@ public class DungeonTests : GameTest
     public void ChallengerJoinsAfterHisBattleWithHisFriend()
     {
         RPGSceneManager rpg = EnterDungeon();
-        // A hero strong enough to win alone, so the companion takes slot 3.
+        // The hero wins alone, so the companion takes slot 3: he outlasts the foes, who fall at a blow.
         Hero.MaxHP = 200;
         Hero.HP = 200;
         ClimbToFloor2();
@@ -320,6 +320,7 @@ public class DungeonTests : GameTest
         Assert.Equal("[2F (16,8) north]", Place());
         Keys("z");
         PressUntil("z", () => rpg.BattleSystem.IsInBattle);
+        rpg.BattleSystem.Encounter.Enemies.ForEach(enemy => enemy.Data.HP = 1);
         PressUntil("z", () => !rpg.BattleSystem.IsInBattle);
         // His friend's lines after the battle end in the yes/no.
         PressUntil("z", () => Engine.ScreenText().Contains("いいえ"));
