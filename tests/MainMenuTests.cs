@@ -756,6 +756,7 @@ public class FieldMenuTests : GameTest
         Find<BattleManager>().Party[0].BattleParameter.Skills.Add(GameData.Skills["mamonoyobi"]);
         Keys("m");
         Keys("x");
+        // A seed whose pick among all the tower's encounters would lie past floor 1's two.
         Random.InitState(2);
         Keys("x");
         PressUntil(".", () => rpg.BattleSystem.IsInBattle);
