@@ -112,6 +112,15 @@ public static class Program
             Engine.RunSeconds(1f);
             StandInKeyboard.Release("Cancel");
         }
+        else if (key == 'r')
+        {
+            // Left and Right held together (in battle, the whole party runs), then released.
+            StandInKeyboard.Hold("Left");
+            StandInKeyboard.Hold("Right");
+            Engine.RunSeconds(0.1f);
+            StandInKeyboard.Release("Left");
+            StandInKeyboard.Release("Right");
+        }
         else if (key == 'c' && IsDirection(next))
         {
             // Cancel held, then a direction pressed while it is held.

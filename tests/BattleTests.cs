@@ -178,6 +178,16 @@ public class BattleTests : GameTest
         Assert.Equal(0, Party.Party[0].BattleParameter.Exp);
     }
 
+    [Fact]
+    public void LeftAndRightHeldTogetherRunTheWholeParty()
+    {
+        EnterDungeon(6, true);
+        FixedBattle(GameData.Encounters[0]);
+        PressUntil("r", () => !Battle.IsInBattle);
+        Assert.True(Battle.IsRun);
+        Assert.True(rpg.InDungeon);
+    }
+
     // Run, from the command page (a target page left open is cancelled first).
     bool RunCommand()
     {

@@ -44,6 +44,8 @@ public class PlayerTests : GameTest
         Keys("m");
         Assert.Contains("せってい", Engine.ScreenText());
         Assert.DoesNotContain("ぼうけんしゃギルド", Engine.ScreenText());
+        // Out of battle the battle log stays shut.
+        Assert.False(Find<MessageLog>().gameObject.activeSelf);
         Keys("x");
         Assert.Contains("ぼうけんしゃギルド", Engine.ScreenText());
     }
