@@ -112,6 +112,13 @@ public static class Program
             Engine.RunSeconds(1f);
             StandInKeyboard.Release("Cancel");
         }
+        else if (key == 'Z')
+        {
+            // Decide held a second (the battle window repeats it), then released.
+            StandInKeyboard.Hold("Decide");
+            Engine.RunSeconds(1f);
+            StandInKeyboard.Release("Decide");
+        }
         else if (key == 'r')
         {
             // Left and Right held together (in battle, the whole party runs), then released.

@@ -179,6 +179,16 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void DecideHeldRepeatsThroughTheFightCommandAndItsTarget()
+    {
+        EnterDungeon(6);
+        FixedBattle(GameData.Encounters[0]);
+        Keys("Z");
+        WaitForCommand();
+        Assert.Contains("あの　こうげき！", Log);
+    }
+
+    [Fact]
     public void LeftAndRightHeldTogetherRunTheWholeParty()
     {
         EnterDungeon(6, true);
