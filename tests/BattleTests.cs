@@ -194,8 +194,23 @@ public class BattleTests : GameTest
         EnterDungeon(6, true);
         FixedBattle(GameData.Encounters[0]);
         PressUntil("r", () => !Battle.IsInBattle);
-        Assert.True(Battle.IsRun);
+        Assert.Contains("あたちは　うまくにげきった！", Log);
         Assert.True(rpg.InDungeon);
+    }
+
+    [Fact]
+    public void RunFailsAgainstFoesFarAbove()
+    {
+        EnterDungeon(6);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.MaxHP = 999;
+        hero.HP = 999;
+        FixedBattle(GameData.Encounters[5]);
+        Command("にげる");
+        WaitForCommand();
+        Assert.Contains("しかし　うまくいかなかった…", Log);
+        Assert.True(Battle.IsInBattle);
+        Assert.False(Battle.IsRun);
     }
 
     // Run, from the command page (a target page left open is cancelled first).
