@@ -335,8 +335,7 @@ public static partial class Scenes
         Row(first, "イムテきょうかい", MenuItem.Kind.Event, null, town.EnterTemple);
         Row(first, "としょかん", MenuItem.Kind.Event, null, town.EnterLibrary);
         Row(first, "ダンジョンへ", MenuItem.Kind.Event, null, town.ExitTown);
-        MenuRoot error = Page<MenuRoot>(townMenu, "ErrorMessage");
-        Row(error, "", MenuItem.Kind.BackMenu);
+        ErrorPage(townMenu, "ErrorMessage", out MenuRoot error);
         townMenu.ErrorMessage = error;
     }
 }

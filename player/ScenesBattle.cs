@@ -144,8 +144,7 @@ public static partial class Scenes
             Row(targetPlayer, "→", MenuItem.Kind.NextMenu);
         }
 
-        MenuRoot error = Page<MenuRoot>(window, "Error");
-        Row(error, "", MenuItem.Kind.BackMenu);
+        ErrorPage(window, "Error", out MenuRoot error);
         MenuRoot silence = Page<MenuRoot>(window, "Silence");
         Row(silence, "じゅもんを　ふうじられている！", MenuItem.Kind.BackMenu);
 

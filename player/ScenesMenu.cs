@@ -145,14 +145,6 @@ public static partial class Scenes
         return page;
     }
 
-    // A page showing one message; Decide goes back.
-    static MenuRoot ErrorPage(Menu menu, string name)
-    {
-        MenuRoot page = Page<MenuRoot>(menu, name);
-        Row(page, "", MenuItem.Kind.BackMenu);
-        return page;
-    }
-
     /// <summary>
     /// Items: use (the usable items, then a member for those that need one), look at the
     /// equipment carried, sort.
@@ -200,7 +192,7 @@ public static partial class Scenes
         PlayersMenuRoot target = Page<PlayersMenuRoot>(mainMenu, "MagicTarget");
         Set(target, "nullPlayerIndex", false);
         MemberRows(target, null);
-        MenuRoot error = ErrorPage(mainMenu, "MagicError");
+        ErrorPage(mainMenu, "MagicError", out MenuRoot error);
         SpellPages(mainMenu, magicClass, "MagicNumber", magicManager, error, target, error);
         return magicClass;
     }
@@ -239,7 +231,8 @@ public static partial class Scenes
         EquipSetting setting = Page<EquipSetting>(mainMenu, "Equipment");
         TextMeshProUGUI statusChange = Label(setting.transform, "StatusChange");
         Set(setting, "StatusChange", statusChange);
-        Set(setting, "errorMessage", ErrorPage(mainMenu, "EquipError"));
+        ErrorPage(mainMenu, "EquipError", out MenuRoot error);
+        Set(setting, "errorMessage", error);
         foreach (ItemKind kind in new[] { ItemKind.Weapon, ItemKind.Shield, ItemKind.Armor, ItemKind.Helmet })
         {
             EquipMenu equip = Page<EquipMenu>(mainMenu, "Equip" + kind);
