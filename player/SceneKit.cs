@@ -40,21 +40,27 @@ public static class SceneKit
     /// </summary>
     public static void Set(object target, string field, object value)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        FieldInfo info = FieldOf(target.GetType(), field);
+        if (value is int && info.FieldType.IsEnum)
         {
-            FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public
+            value = Enum.ToObject(info.FieldType, value);
+        }
+        info.SetValue(target, value);
+    }
+
+    // A field by name, private and inherited ones included.
+    public static FieldInfo FieldOf(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            FieldInfo info = t.GetField(name, BindingFlags.Instance | BindingFlags.Public
                 | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             if (info != null)
             {
-                if (value is int && info.FieldType.IsEnum)
-                {
-                    value = Enum.ToObject(info.FieldType, value);
-                }
-                info.SetValue(target, value);
-                return;
+                return info;
             }
         }
-        throw new MissingFieldException(target.GetType().Name, field);
+        throw new MissingFieldException(type.Name, name);
     }
 
     /// <summary>

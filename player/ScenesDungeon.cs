@@ -355,19 +355,6 @@ public static partial class Scenes
         }
     }
 
-    static FieldInfo FieldOf(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            FieldInfo info = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                return info;
-            }
-        }
-        throw new MissingFieldException(type.Name, name);
-    }
-
     /// <summary>
     /// A legend value: numbers, "x,y[,z]" vectors, items, encounters, spells and commands by name,
     /// a legend character for a placed tile, a component class (added beside), '|' between list entries.
