@@ -17,18 +17,6 @@ public class DungeonTests : GameTest
         return start < 0 ? "" : screen.Substring(start, screen.IndexOf(']', start) - start + 1);
     }
 
-    /// <summary>
-    /// A new game, then "ダンジョンへ" from the town menu: floor 1 at the start.
-    /// </summary>
-    static RPGSceneManager EnterDungeon()
-    {
-        NewGame("あ");
-        Set(Find<Player>(), "isNotEncount", true);
-        Choose(Find<TownMenu>(), "ダンジョンへ");
-        Keys(".");
-        return Find<RPGSceneManager>();
-    }
-
     // From the start, through the door, onto floor 1's stairs up: floor 2 at (9,2) facing east.
     static void ClimbToFloor2()
     {

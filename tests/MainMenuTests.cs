@@ -340,11 +340,7 @@ public class FieldMenuTests : GameTest
     // A new game, then floor 1 at the start (2,2) facing north, with no random battles.
     void EnterTower()
     {
-        NewGame("あ");
-        SceneKit.Set(Find<Player>(), "isNotEncount", true);
-        Choose(Find<TownMenu>(), "ダンジョンへ");
-        Keys(".");
-        rpg = Find<RPGSceneManager>();
+        rpg = EnterDungeon();
         mainMenu = Find<MainMenu>();
         Assert.True(rpg.InDungeon);
     }

@@ -87,6 +87,19 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// A new game, then "ダンジョンへ" from the town menu: floor 1 at the start (2,2) facing north,
+    /// with no random battles.
+    /// </summary>
+    protected static RPGSceneManager EnterDungeon()
+    {
+        NewGame("あ");
+        SceneKit.Set(Find<Player>(), "isNotEncount", true);
+        Choose(Find<TownMenu>(), "ダンジョンへ");
+        Keys(".");
+        return Find<RPGSceneManager>();
+    }
+
+    /// <summary>
     /// From the title: a new game whose name is typed from the letter page, up to the town.
     /// </summary>
     protected static void NewGame(string letters)
