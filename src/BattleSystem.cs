@@ -664,6 +664,8 @@ public class BattleSystem : MonoBehaviour
                         && playerInput.currentActionMap[RPGSceneManager.INPUT_LEFT].IsPressed()
                         && this.BattleWindow.IsEnableInput)
                     {
+                        // Closed before the run fills every slot: closing resets the spell pages by the inputting member.
+                        this.BattleWindow.Close();
                         var tempCommand = new InputCommand();
                         tempCommand.SelectedCommand = SelectedCommand.Run;
                         InputCommands.Clear();
@@ -676,9 +678,9 @@ public class BattleSystem : MonoBehaviour
                     }
                     yield return null;
                 }
-                this.BattleWindow.Close();
                 if (isRun)
                     break;
+                this.BattleWindow.Close();
 
                 if (CancelInput)
                 {

@@ -193,6 +193,9 @@ public class BattleTests : GameTest
     {
         EnterDungeon(6, true);
         FixedBattle(GameData.Encounters[0]);
+        // From the spell class page, in a party of fewer than five.
+        Command("じゅもん");
+        Assert.IsType<MagicClassMenuRoot>(Battle.BattleWindow.CurrentMenuObj);
         PressUntil("r", () => !Battle.IsInBattle);
         Assert.Contains("あたちは　うまくにげきった！", Log);
         Assert.True(rpg.InDungeon);
