@@ -107,9 +107,10 @@ public static class Program
         }
         else if (key == 'X')
         {
-            // Cancel held long enough to show the shortcut window, then released.
+            // Cancel held long enough to show the shortcut window; the screen is printed while it is held, then released.
             StandInKeyboard.Hold("Cancel");
             Engine.RunSeconds(1f);
+            Console.WriteLine(Screen());
             StandInKeyboard.Release("Cancel");
         }
         else if (key == 'Z')
