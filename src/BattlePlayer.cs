@@ -194,13 +194,11 @@ public class BattlePlayer : MonoBehaviour
         {
             BattleParameter.HP = BattleParameter.MaxHP;
         }
-        else if (BattleParameter.Condition == Condition.せきか)
+        else if (BattleParameter.Condition == Condition.せきか || BattleParameter.Condition == Condition.し)
         {
         }
         else
         {
-            // This branch also covers a dead hero, who gets full HP and ふつう here without any skill
-            // check.
             BattleParameter.HP = BattleParameter.MaxHP;
             BattleParameter.Condition = Condition.ふつう;
         }

@@ -36,7 +36,7 @@ public class CommandFighter : SpecialCommand
 
         //最大値の4分の1のダメージ判定
         int cannotKillDamage = BattleManager.Party[party].BattleParameter.MaxHP / 4;
-        if (cannotKillDamage > BattleManager.Party[party].BattleParameter.HP)
+        if (cannotKillDamage >= BattleManager.Party[party].BattleParameter.HP)
         {
             cannotKillDamage = BattleManager.Party[party].BattleParameter.HP - 1;
         }

@@ -113,9 +113,9 @@ public class CommandHeroRace : SpecialCommand
         {
             Vector3 vector2 = RPGSceneManager.Player.PosFloat + RPGSceneManager.Player.PlayerDirection;
             yield return MoveCo(RPGSceneManager, vector2);
-            // The wall is at the second square, but the call is given vector (the first square);
-            // mass2 is what gets checked for a command reaction.
-            yield return RPGSceneManager.MapManager.AttackWall(vector);
+            // The wall is at the second square, and mass2 is what gets checked for a command
+            // reaction.
+            yield return RPGSceneManager.MapManager.AttackWall(vector + RPGSceneManager.Player.PlayerDirection);
             massEvent = mass2;
         }
         else

@@ -99,10 +99,10 @@ public class Enemy : ScriptableObject
         {
             copy.Action.Add(Action[i]);
         }
+        // Sized as the asset's list, which the inspector may have resized from 8.
+        copy.DropItemList = new Item[DropItemList.Length];
         for (int i = 0; i < DropItemList.Length; i++)
         {
-            // The new instance's DropItemList has its field default length of 8, and slots are
-            // copied by index into it.
             copy.DropItemList[i] = DropItemList[i];
         }
         copy.DropItemRare = DropItemRare;

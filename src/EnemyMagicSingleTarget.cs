@@ -88,7 +88,7 @@ public class EnemyMagicSingleTarget : EnemyAction
         else
         {
             // Every living member gets a rolled damage and a score of 999 minus that damage, with
-            // 999 more taken off when the roll would kill.
+            // 999 more added when the roll would kill.
             List<int> damageList = new List<int>();
             List<int> dethPointList = new List<int>();
             for (int i = 0; i < BattleManager.Party.Length; i++)
@@ -97,12 +97,12 @@ public class EnemyMagicSingleTarget : EnemyAction
                 {
                     int currentDamage = RPGSceneManager.BattleManager.RandomInt(singleAttack.MinDamage, singleAttack.MaxDamage);
                     damageList.Add(currentDamage);
-                    // Example: a roll of 30 on someone with 20 HP scores 969 - 999 = -30, above
-                    // any non-lethal score of at least 0 only if rolls stay below 999.
+                    // Example: a roll of 30 on someone with 20 HP scores 969 + 999 = 1968, above
+                    // any non-lethal score, which stays at most 999.
                     int dethPoint = 999 - currentDamage;
                     if (currentDamage >= RPGSceneManager.BattleManager.Party[i].BattleParameter.HP)
                     {
-                        dethPoint -= 999;
+                        dethPoint += 999;
                     }
                     dethPointList.Add(dethPoint);
                 }

@@ -110,6 +110,17 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void EnemyWithMoreThanEightDropSlotsKeepsThemAll()
+    {
+        EnterDungeon(1);
+        Item[] drops = new Item[9];
+        drops[8] = GameData.NormalItems[0];
+        GameData.Enemies[0].DropItemList = drops;
+        FixedBattle(GameData.Encounters[0]);
+        Assert.All(Battle.Encounter.Enemies, slime => Assert.Same(drops[8], slime.DropItemList[8]));
+    }
+
+    [Fact]
     public void SpellSpendsItsLevelsMp()
     {
         EnterDungeon(3, true);
@@ -463,6 +474,22 @@ public class BattleTests : GameTest
     // ---- the rules the turns rest on ----
 
     [Fact]
+    public void ChargeAtAQuarterOfMaxHpLeavesTheChargerOneHp()
+    {
+        EnterDungeon(5);
+        BattleParameterBase hero = Party.Party[0].BattleParameter;
+        hero.MaxHP = 40;
+        hero.HP = 10;
+        FixedBattle(GameData.Encounters[0]);
+        // Slimes that only guard, so the charge's own cost is the only loss.
+        EnemiesOnlyDo(GameData.Enemies[2].Action[1]);
+        Command("とつげき", 2);
+        WaitForCommand();
+        Assert.Contains("あは　スライムに　とつげきした！", Log);
+        Assert.Equal(1, hero.HP);
+    }
+
+    [Fact]
     public void DamageGrowsWithTheWeaponHalvesInTheBackRowAndHitsFollowSleepAndBlindness()
     {
         EnterDungeon(20);
@@ -554,6 +581,33 @@ public class BattleTests : GameTest
         int bites = Log.Count(line => line == "あは　どくに　おかされた！");
         PressUntil("z", () => Log.Count(line => line == "ENEMY_ACTION_ATTACK") > 8 || !Battle.IsInBattle);
         Assert.Equal(bites, Log.Count(line => line == "あは　どくに　おかされた！"));
+    }
+
+    [Fact]
+    public void AimedSparkGoesForTheMemberItWouldKill()
+    {
+        EnterDungeon(23, true);
+        FixedBattle(GameData.Encounters[3]);
+        // Fairies and a sorcerer that only cast the aimed ヒノコ (4 to 10), and that the party
+        // cannot beat: it kills the one member at 1 HP and no other.
+        EnemiesOnlyDo(GameData.Enemies[6].Action[1]);
+        Battle.Encounter.Enemies.ForEach(enemy =>
+        {
+            enemy.Data.MaxHP = 999;
+            enemy.Data.HP = 999;
+        });
+        BattleParameterBase weak = Party.Party[2].BattleParameter;
+        weak.HP = 1;
+        foreach (int strong in new[] { 0, 3 })
+        {
+            Party.Party[strong].BattleParameter.MaxHP = 200;
+            Party.Party[strong].BattleParameter.HP = 200;
+        }
+        Command("たたかう", 2);
+        Command("たたかう", 2);
+        Command("たたかう", 2);
+        WaitForCommand();
+        Assert.True(weak.Dead);
     }
 
     [Fact]

@@ -165,6 +165,10 @@ public class DungeonTests : GameTest
     {
         EnterDungeon();
         Hero.HP = 3;
+        // A dead member stays dead: the spring revives nobody.
+        Find<PresetCharacters>().AddSecondCharacter("い");
+        BattleParameterBase dead = Find<BattleManager>().Party[2].BattleParameter;
+        dead.HP = 0;
         Keys("ddddwz");
         Assert.Contains("いいえ", Engine.ScreenText());
         Keys("sz");
@@ -172,6 +176,8 @@ public class DungeonTests : GameTest
         CloseMessages();
         Keys("zz");
         PressUntil("z", () => Hero.HP == Hero.MaxHP);
+        Assert.Equal(Condition.し, dead.Condition);
+        Assert.Equal(0, dead.HP);
     }
 
     [Fact]
