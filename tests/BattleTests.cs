@@ -424,6 +424,16 @@ public class BattleTests : GameTest
         Battle.Encounter.Enemies.ForEach(enemy => enemy.Action = new List<EnemyAction> { action });
     }
 
+    // Enemies that the party cannot beat in a few turns.
+    void EnemiesAt999Hp()
+    {
+        Battle.Encounter.Enemies.ForEach(enemy =>
+        {
+            enemy.Data.MaxHP = 999;
+            enemy.Data.HP = 999;
+        });
+    }
+
     [Fact]
     public void DrainOnTheEnemyTurnTakesALevelThatTheNextLevelUpGivesBack()
     {
@@ -436,11 +446,7 @@ public class BattleTests : GameTest
         FixedBattle(GameData.Encounters[4]);
         // Ghosts that only drain, and that the party cannot beat.
         EnemiesOnlyDo(GameData.Enemies[7].Action[0]);
-        Battle.Encounter.Enemies.ForEach(enemy =>
-        {
-            enemy.Data.MaxHP = 999;
-            enemy.Data.HP = 999;
-        });
+        EnemiesAt999Hp();
         for (int i = 0; i < 60 && hero.ExpDrain == 0; i++) Keys("z");
         Assert.True(hero.ExpDrain > 0, string.Join("|", Log));
         // One short of level 4's total: level 3, the loss kept; no exp from this battle.
@@ -591,11 +597,7 @@ public class BattleTests : GameTest
         // Fairies and a sorcerer that only cast the aimed ヒノコ (4 to 10), and that the party
         // cannot beat: it kills the one member at 1 HP and no other.
         EnemiesOnlyDo(GameData.Enemies[6].Action[1]);
-        Battle.Encounter.Enemies.ForEach(enemy =>
-        {
-            enemy.Data.MaxHP = 999;
-            enemy.Data.HP = 999;
-        });
+        EnemiesAt999Hp();
         BattleParameterBase weak = Party.Party[2].BattleParameter;
         weak.HP = 1;
         foreach (int strong in new[] { 0, 3 })
@@ -617,11 +619,7 @@ public class BattleTests : GameTest
         FixedBattle(GameData.Encounters[3]);
         // Fairies and a sorcerer that only cast ミナマモリ, and that the party cannot beat.
         EnemiesOnlyDo(GameData.Enemies[5].Action[2]);
-        Battle.Encounter.Enemies.ForEach(enemy =>
-        {
-            enemy.Data.MaxHP = 999;
-            enemy.Data.HP = 999;
-        });
+        EnemiesAt999Hp();
         EnemyParameterBase fairy = Battle.Encounter.Enemies[0].Data;
         Assert.Equal(1, fairy.Defense);
         PressUntil("z", () => Log.Contains("BATTLE_BUFF_DEF_NO_UP"));
@@ -642,11 +640,7 @@ public class BattleTests : GameTest
         List<Enemy> enemies = Battle.Encounter.Enemies;
         // Enemies that only guard, and stay for both casts.
         EnemiesOnlyDo(GameData.Enemies[2].Action[1]);
-        enemies.ForEach(enemy =>
-        {
-            enemy.Data.MaxHP = 999;
-            enemy.Data.HP = 999;
-        });
+        EnemiesAt999Hp();
         // ヒノコ (4 to 10) at the first group, the plants, then at the goblins.
         int Lost(string name) => enemies.FindAll(enemy => enemy.Name == name).Sum(enemy => 999 - enemy.Data.HP);
         string Label(string name) => Battle.EnemyImageController.EnemyImagesList[enemies.FindIndex(enemy => enemy.Name == name)].Damage;
