@@ -260,6 +260,7 @@ internal static partial class GameData
             Set(casters[i], "magic", castMagic[i]);
             Set(casters[i], "color", Color.white);
         }
+        Set(CommandOf<CommandMage>(), "color", Color.white);
     }
 
     // ---- items ----

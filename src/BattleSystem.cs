@@ -299,6 +299,8 @@ public class BattleSystem : MonoBehaviour
         while (playerObjectAnimePlaying | mainWindowObjectAnimePlaying | enemyObjectAnimePlaying | messageWindowObjectAnimePlaying | gridAnimePlaying)
         {
             yield return null;
+            // Each frame's own step, so the slide lasts the same whatever the frame rate.
+            speed = openAnimeSpeed * Time.deltaTime;
             if (playerObject.gameObject.transform.localPosition.x > speed / 5.0f)
             {
                 playerObject.gameObject.transform.localPosition -= new Vector3(speed / 5.0f, 0.0f, 0.0f);
@@ -541,7 +543,7 @@ public class BattleSystem : MonoBehaviour
     }
     public int RandomTargetEnemyGroup()
     {
-        return Random.Range(0, MenuTarget.MenuItems.Length);
+        return Random.Range(0, TargetNameList.Count);
     }
 
     public int RandomTargetParty()

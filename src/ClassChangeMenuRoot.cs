@@ -35,8 +35,8 @@ public class ClassChangeMenuRoot : AllPlayersMenuRoot
         if (((MenuItemPlayer)MenuItems[_index]).BattlePlayer != null)
         {
             // The main character is checked before any condition. Dead, poison, stone and curse
-            // each get their own text. Any other non-default condition gets the same text as the
-            // main-character case.
+            // each get their own text. Any other non-default condition names the member as unable
+            // to change class.
             if (((MenuItemPlayer)MenuItems[_index]).BattlePlayer.IsMainCharacter)
             {
                 errorItem.Text = RPGSceneManager.BattleManager.MainCharacterName + "は　てんしょくできない！";
@@ -59,7 +59,7 @@ public class ClassChangeMenuRoot : AllPlayersMenuRoot
             }
             else
             {
-                errorItem.Text = RPGSceneManager.BattleManager.MainCharacterName + "は　てんしょくできない！";
+                errorItem.Text = ((MenuItemPlayer)MenuItems[_index]).BattlePlayer.CharaName + "は　てんしょくできない！";
             }
         }
     }

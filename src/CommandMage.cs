@@ -7,7 +7,7 @@ using UnityEngine;
 [CreateAssetMenu(menuName = "Command/Mage")]
 public class CommandMage : SpecialCommand
 {
-    private Color color; // フラッシュ色
+    [SerializeField] private Color color; // フラッシュ色
 
     /// <summary>
     /// Casts the magic stored on the equipped rod. The member plays the attack animation before the
@@ -82,7 +82,6 @@ public class CommandMage : SpecialCommand
         if (DirectionMap.mapEventTile != null && DirectionMap.mapEventTile.IsEnableUseCommand(this))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
-            // color is not serialized, so the flash uses whatever value the field holds.
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
             yield return DirectionMap.mapEventTile.UseCommandTile(this);
         }

@@ -60,11 +60,9 @@ public class EnemyMagicRecoverySingle : EnemyAction
 
         int Recover = RPGSceneManager.BattleManager.RandomInt(singleRecoveryMagic.MinRecover, singleRecoveryMagic.MaxRecover);
 
-        // The effect is parented to BattleImageController but uses the enemy's position from
-        // EnemiesPosition.
-        GameObject create = Instantiate(singleRecoveryMagic.BattleEffect, Vector3.zero, Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
+        // The effect sits on the enemy layer at the healed enemy's place, like the heal for all.
+        GameObject create = Instantiate(singleRecoveryMagic.BattleEffect, Vector3.zero, Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
         create.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[target];
-        create.gameObject.transform.localScale = new Vector3Int(-1, 1, 1);
         create.GetComponent<Animator>().SetFloat("speed", battleSpeed);
 
         message = Localize.Get("BATTLE_MAGIC_MESSAGE_RECOVER_SINGLE");

@@ -198,14 +198,14 @@ public class MapManager : MonoBehaviour
             // the eight neighbouring copies to reveal squares across the seam.
             if (ActiveMap.IsLoop)
             {
-                MappingCheck(i, player.Pos + Vector3Int.up * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + Vector3Int.down * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + Vector3Int.left * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + Vector3Int.right * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.left) * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.right) * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.left) * 20, DungeonLight.LightRudius);
-                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.right) * 20, DungeonLight.LightRudius);
+                MappingCheck(i, player.Pos + Vector3Int.up * 20, rudius);
+                MappingCheck(i, player.Pos + Vector3Int.down * 20, rudius);
+                MappingCheck(i, player.Pos + Vector3Int.left * 20, rudius);
+                MappingCheck(i, player.Pos + Vector3Int.right * 20, rudius);
+                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.left) * 20, rudius);
+                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.right) * 20, rudius);
+                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.left) * 20, rudius);
+                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.right) * 20, rudius);
             }
         }
         UpdateMiniMap();

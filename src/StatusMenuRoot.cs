@@ -40,15 +40,16 @@ public class StatusMenuRoot : MenuRoot
     {
         base.InputR();
 
-        // Only MainMenu.Party is changed here, so any wrap at the party ends depends on MainMenu.
-        Party++;
+        // Only MainMenu.Party is changed here, so any wrap at the party ends depends on MainMenu;
+        // ChangeMenuRoot then refreshes the page once.
+        RPGSceneManager.MainMenu.Party++;
         ChangeMenuRoot();
     }
     public override void InputL()
     {
         base.InputL();
 
-        Party--;
+        RPGSceneManager.MainMenu.Party--;
         ChangeMenuRoot();
     }
 }

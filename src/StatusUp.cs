@@ -34,6 +34,8 @@ public class StatusUp : Magic
         BattlePlayer player = RPGSceneManager.BattleManager.Party[target];
         string statusName = "";
         bool hitStatus = false;
+        // A dead target's stats are left alone.
+        if (!player.BattleParameter.Dead)
         switch (statusNum)
         {
             case 0:
@@ -118,8 +120,7 @@ public class StatusUp : Magic
                 break;
         }
 
-        // The stat has already been raised before this check, so a dead target still gets +1 even
-        // though false is yielded and no message is shown.
+        // A dead target yields false with no message.
         if (player.BattleParameter.Dead)
         {
             yield return false;
