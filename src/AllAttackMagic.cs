@@ -77,9 +77,9 @@ public class AllAttackMagic : Magic
                     RPGSceneManager.BattleSystem.EnemyImageController.PlayAnime(i, "EnemyHitMagic");
             }
         }
-        GameObject obj = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.EnemyImageController.transform);
-        obj.gameObject.transform.localPosition = new Vector3(enemyPosition, 2.25f, 0);
-        obj.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+        GameObject effect = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.EnemyImageController.transform);
+        effect.gameObject.transform.localPosition = new Vector3(enemyPosition, 2.25f, 0);
+        effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
         RPGSceneManager.BattleSystem.SystemMessage = Localize.Get(BattleMessageKey);
         // Every wait is divided by battleSpeed, so speed 2 halves it.
         yield return new WaitForSeconds(waitTime / battleSpeed);
@@ -95,7 +95,7 @@ public class AllAttackMagic : Magic
                 // the roll is used as it is.
                 if (enemyMagicResistance >= 1)
                 {
-                    damage = (int)((float)BattleManager.RandomInt(minDamage, maxDamage) * enemyMagicResistance);
+                    damage = (int)(BattleManager.RandomInt(minDamage, maxDamage) * enemyMagicResistance);
                 }
                 else
                 {
