@@ -39,9 +39,9 @@ public class AllRebornMagic : Magic
         {
             if (TargetList[i])
             {
-                GameObject fab = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition, Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
-                fab.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
-                fab.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+                GameObject effect = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition, Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
+                effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
+                effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
                 // Sound effects are turned off after the first effect is spawned so later ones
                 // stay silent, then turned back on.
                 AudioManager.IsEnablePlaySE = false;

@@ -40,11 +40,11 @@ public class BreathGuardMagic : Magic
         {
             if (TargetList[i] == false)
                 continue;
-            GameObject obj = Instantiate(BattleEffect,
+            GameObject effect = Instantiate(BattleEffect,
                 RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition,
                 Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
-            obj.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
-            obj.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+            effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
+            effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
             BattleManager.Party[i].BattleParameter.BreathGurad = true;
             message = true;
             yield return new WaitForSeconds(0.2f / battleSpeed);

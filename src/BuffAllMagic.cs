@@ -104,11 +104,11 @@ public class BuffAllMagic : Magic
         {
             if (TargetList[i] == false || HitList[i] == false)
                 continue;
-            GameObject obj = Instantiate(BattleEffect,
+            GameObject effect = Instantiate(BattleEffect,
                 RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition,
                 Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
-            obj.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
-            obj.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+            effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
+            effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
             yield return new WaitForSeconds(0.2f / battleSpeed);
         }
         for (int i = 0; i < BattleManager.Party.Length; i++)
