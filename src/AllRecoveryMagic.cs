@@ -42,11 +42,11 @@ public class AllRecoveryMagic : Magic
         {
             if (TargetList[i] == false)
                 continue;
-            GameObject obj = Instantiate(BattleEffect,
+            GameObject effect = Instantiate(BattleEffect,
                 RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition,
                 Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
-            obj.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
-            obj.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+            effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject.transform.localPosition;
+            effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
             // An effect's OnEnable runs inside Instantiate, so the first effect is created with
             // the flag still on. Every later one in this loop is created with it off. The flag is
             // switched back on after the loop.
@@ -105,14 +105,13 @@ public class AllRecoveryMagic : Magic
             {
                 if (TargetList[i] == false)
                     continue;
-                int idx = i;
-                BattleManager.Party[idx].BattleParameter.HP += BattleManager.RandomInt(minRecover, maxRecover);
+                BattleManager.Party[i].BattleParameter.HP += BattleManager.RandomInt(minRecover, maxRecover);
 
-                GameObject obj = Instantiate(BattleEffect,
-                    RPGSceneManager.MainMenu.MagicImage.battlePlayerImages[idx].gameObject.transform.localPosition,
+                GameObject effect = Instantiate(BattleEffect,
+                    RPGSceneManager.MainMenu.MagicImage.battlePlayerImages[i].gameObject.transform.localPosition,
                     Quaternion.identity, RPGSceneManager.MainMenu.MagicImage.transform);
-                obj.gameObject.transform.localPosition = RPGSceneManager.MainMenu.MagicImage.battlePlayerImages[idx].gameObject.transform.localPosition;
-                obj.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+                effect.gameObject.transform.localPosition = RPGSceneManager.MainMenu.MagicImage.battlePlayerImages[i].gameObject.transform.localPosition;
+                effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
                 AudioManager.IsEnablePlaySE = false;
             }
             AudioManager.IsEnablePlaySE = true;
