@@ -11,7 +11,6 @@ public class BuffResetMagic : Magic
     public override IEnumerator BattleAction(RPGSceneManager RPGSceneManager, int party, int target)
     {
         float battleSpeed = RPGSceneManager.BattleSystem.battleSpeed;
-        var BattleManager = RPGSceneManager.BattleManager;
         yield return base.BattleAction(RPGSceneManager, party, target);
 
         // One effect is shown centred over the enemy area rather than one per combatant.
