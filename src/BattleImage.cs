@@ -73,7 +73,7 @@ public abstract class BattleImage : MonoBehaviour
         ConditionAnimator.Play("Normal");
     }
 
-    protected virtual void SetStorn()
+    protected virtual void SetStone()
     {
     }
 }
