@@ -255,7 +255,7 @@ public class BattleManager : MonoBehaviour
         }
     }
 
-    public int MainCharacterNunmber
+    public int MainCharacterNumber
     {
         get
         {
@@ -279,11 +279,11 @@ public class BattleManager : MonoBehaviour
     {
         get
         {
-            if (MainCharacterNunmber < 0)
+            if (MainCharacterNumber < 0)
             {
                 return null;
             }
-            return Party[MainCharacterNunmber];
+            return Party[MainCharacterNumber];
         }
     }
 
@@ -327,8 +327,7 @@ public class BattleManager : MonoBehaviour
 
     public bool RandomFloat(float f)
     {
-        float temp = UnityEngine.Random.Range(0.0f, 1.0f);
-        if (f > temp)
+        if (f > UnityEngine.Random.Range(0.0f, 1.0f))
         {
             return true;
         }
@@ -413,10 +412,10 @@ public class BattleManager : MonoBehaviour
         }
         for (int i = 0; i < max; i++)
         {
-            int num = UnityEngine.Random.Range(0, 20);
+            int roll = UnityEngine.Random.Range(0, 20);
             // Later swings lose up to 4 points of chance spread over all swings; with max 4 the
             // penalties are 0, 1, 2, 3.
-            if (rate - i * 4 / max > num)
+            if (rate - i * 4 / max > roll)
             {
                 numHit++;
             }
@@ -436,23 +435,23 @@ public class BattleManager : MonoBehaviour
 
     public bool EnemySpecialAttack(BattleParameterBase battleParameterBase, Enemy enemy)
     {
-        bool b = false;
+        bool isSpecial = false;
 
         if (battleParameterBase.SkillManager.IsSpecialOrga(battleParameterBase) && enemy.Data.EnemyType == EnemyType.まじゅう)
         {
-            b = true;
+            isSpecial = true;
         }
         else if (battleParameterBase.SkillManager.IsSpecialGolem(battleParameterBase) && enemy.Data.EnemyType == EnemyType.ぶっしつ)
         {
-            b = true;
+            isSpecial = true;
         }
         else if (battleParameterBase.SkillManager.IsSpecialMetal(battleParameterBase) && enemy.Data.EnemyType == EnemyType.メタル)
         {
-            b = true;
+            isSpecial = true;
         }
         else if (battleParameterBase.AttackWeapon == null)
         {
-            b = false;
+            isSpecial = false;
         }
         else
         {
@@ -460,13 +459,13 @@ public class BattleManager : MonoBehaviour
             {
                 if (battleParameterBase.AttackWeapon.SpecialAttackTypes[i] == enemy.Data.EnemyType)
                 {
-                    b = true;
+                    isSpecial = true;
                     break;
                 }
             }
         }
 
-        return b;
+        return isSpecial;
     }
 
     public bool StatusAttack(ParameterBase param, ParameterBase enemy, Condition Condition)
@@ -485,9 +484,9 @@ public class BattleManager : MonoBehaviour
             rate = (int)(rate * enemy.ConditionResistance(Condition));
         }
 
-        int num = UnityEngine.Random.Range(0, 20);
+        int roll = UnityEngine.Random.Range(0, 20);
 
-        if (rate > num)
+        if (rate > roll)
         {
             hit = true;
         }
@@ -501,9 +500,9 @@ public class BattleManager : MonoBehaviour
 
         int rate = Mathf.Clamp(param.Level + param.PIE + param.LUC - enemy.Level
             - enemy.LUC + 5, 1, 19);
-        int num = UnityEngine.Random.Range(0, 20);
+        int roll = UnityEngine.Random.Range(0, 20);
 
-        if (rate > num)
+        if (rate > roll)
         {
             hit = true;
         }
@@ -576,13 +575,11 @@ public class BattleManager : MonoBehaviour
     {
         int N = (int)BattleParameterBase.ClassParameter.hpGrowthRate;
         int ret = 0;
-        int num = 0;
         // One die per level plus one; each die rolls 1 to hpGrowthRate and adds half the VIT above
         // 10.
-        for (int i = 0; i < BattleParameterBase.Level + 1 + num; i++)
+        for (int i = 0; i < BattleParameterBase.Level + 1; i++)
         {
-            int n = UnityEngine.Random.Range(0, N) + 1 + Mathf.Clamp(BattleParameterBase.VIT - 10, 0, 999) / 2;
-            ret += n;
+            ret += UnityEngine.Random.Range(0, N) + 1 + Mathf.Clamp(BattleParameterBase.VIT - 10, 0, 999) / 2;
         }
 
         // The total is raised to at least hpGrowthRate.
