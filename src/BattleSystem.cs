@@ -208,13 +208,13 @@ public class BattleSystem : MonoBehaviour
 
         if (loop == null)
         {
-            this.introBGM = introBGMDefault;
-            this.loopBGM = loopBGMDefault;
+            introBGM = introBGMDefault;
+            loopBGM = loopBGMDefault;
         }
         else
         {
-            this.introBGM = intro;
-            this.loopBGM = loop;
+            introBGM = intro;
+            loopBGM = loop;
         }
 
         Encounter = encounter.Clone();
@@ -280,11 +280,11 @@ public class BattleSystem : MonoBehaviour
             if (i == backgroundGridNumber)
             {
                 backgroundGrid = backgroundGridList[i];
-                backgroundGridList[i].gameObject.SetActive(true); ;
+                backgroundGridList[i].gameObject.SetActive(true);
             }
             else
             {
-                backgroundGridList[i].gameObject.SetActive(false); ;
+                backgroundGridList[i].gameObject.SetActive(false);
             }
         }
         GridSize = 0.5f;
@@ -391,7 +391,6 @@ public class BattleSystem : MonoBehaviour
     private void UpdateTargetMenu()
     {
 
-        var enemies = Encounter.Enemies;
         int j;
 
         foreach (MenuItem menu in MenuTarget.MenuItems)
@@ -403,7 +402,7 @@ public class BattleSystem : MonoBehaviour
         {
             MenuItem menu = MenuTarget.MenuItems[i];
 
-            var flag = true;
+            var isNewName = true;
             if (j >= Encounter.Enemies.Count)
             {
                 menu.gameObject.SetActive(false);
@@ -419,11 +418,11 @@ public class BattleSystem : MonoBehaviour
                 if (menus.content == Encounter.Enemies[j].Name)
                 {
                     menus.count++;
-                    flag = false;
+                    isNewName = false;
                 }
             }
 
-            if (flag)
+            if (isNewName)
             {
                 menu.gameObject.SetActive(true);
                 menu.content = Encounter.Enemies[j].Name;
@@ -530,16 +529,14 @@ public class BattleSystem : MonoBehaviour
     }
     public int RandomTarget()
     {
-        int number;
-        int temp;
+        int target;
         do
         {
-            temp = Random.Range(0, Encounter.Enemies.Count);
+            target = Random.Range(0, Encounter.Enemies.Count);
         }
-        while (Encounter.Enemies[temp].Data.Dead);
+        while (Encounter.Enemies[target].Data.Dead);
 
-        number = temp;
-        return number;
+        return target;
     }
     public int RandomTargetEnemyGroup()
     {
@@ -548,34 +545,32 @@ public class BattleSystem : MonoBehaviour
 
     public int RandomTargetParty()
     {
-        int number;
-        int temp;
+        int target;
         do
         {
-            temp = Random.Range(0, RPGSceneManager.BattleManager.Party.Length);
+            target = Random.Range(0, RPGSceneManager.BattleManager.Party.Length);
         }
-        while (RPGSceneManager.BattleManager.Party[temp] == null || RPGSceneManager.BattleManager.Party[temp].BattleParameter.Dead);
+        while (RPGSceneManager.BattleManager.Party[target] == null || RPGSceneManager.BattleManager.Party[target].BattleParameter.Dead);
 
-        number = temp;
-        return number;
+        return target;
     }
 
     private bool TargetGroupDead(int target)
     {
         string name = TargetNameList[Mathf.Clamp(target, 0, TargetNameList.Count - 1)];
-        int flag;
-        bool flag2 = true;
-        for (flag = 0; flag < Encounter.Enemies.Count; flag++)
+        int i;
+        bool isAllDead = true;
+        for (i = 0; i < Encounter.Enemies.Count; i++)
         {
-            if (name == Encounter.Enemies[flag].Name)
+            if (name == Encounter.Enemies[i].Name)
             {
-                if (Encounter.Enemies[flag].Data.Dead == false)
+                if (Encounter.Enemies[i].Data.Dead == false)
                 {
-                    flag2 = false;
+                    isAllDead = false;
                 }
             }
         }
-        return flag2;
+        return isAllDead;
     }
     public void ResetBuffBattle()
     {
@@ -621,7 +616,7 @@ public class BattleSystem : MonoBehaviour
         InputCommands.Clear();
         RefleshBattleStatusWindow();
         UpdateTargetMenu();
-        this.BattleWindow.Init();
+        BattleWindow.Init();
         yield return new WaitForSeconds(0.2f / battleSpeed);
         TargetNameList.Clear();
 
@@ -636,18 +631,18 @@ public class BattleSystem : MonoBehaviour
         i = 0;
         if (isSenseiMonster)
         {
-            StartCoroutine(UpdateTrun(false, true));
+            StartCoroutine(UpdateTurn(false, true));
             yield break;
         }
         while (i < BattleManager.Party.Length)
         {
             var isInput = false;
-            var isMinus = false;
+            var isMoving = false;
             TempInputCommand.Item = null;
             if (BattleManager.Party[i] != null)
             {
-                isMinus = TimeStop == 0 || BattleManager.Party[i].BattleParameter.IsActiveInTimeStop;
-                isInput = BattleManager.ActionEnable(BattleManager.Party[i].BattleParameter) & isMinus;
+                isMoving = TimeStop == 0 || BattleManager.Party[i].BattleParameter.IsActiveInTimeStop;
+                isInput = BattleManager.ActionEnable(BattleManager.Party[i].BattleParameter) & isMoving;
             }
             if (BattleManager.Party[i] != null & isInput)
             {
@@ -658,22 +653,22 @@ public class BattleSystem : MonoBehaviour
                 systemMessage.text = BattleManager.Party[i].charaName + "は　どうする？";
                 TempInputCommand = BattleManager.Party[i].PreInputCommand;
                 AudioManager.PlayDecideSE();
-                this.BattleWindow.Open();
+                BattleWindow.Open();
                 bool isRun = false;
                 while (NowInput)
                 {
                     if (playerInput.currentActionMap[RPGSceneManager.INPUT_RIGHT].IsPressed()
                         && playerInput.currentActionMap[RPGSceneManager.INPUT_LEFT].IsPressed()
-                        && this.BattleWindow.IsEnableInput)
+                        && BattleWindow.IsEnableInput)
                     {
                         // Closed before the run fills every slot: closing resets the spell pages by the inputting member.
-                        this.BattleWindow.Close();
-                        var tempCommand = new InputCommand();
-                        tempCommand.SelectedCommand = SelectedCommand.Run;
+                        BattleWindow.Close();
+                        var runCommand = new InputCommand();
+                        runCommand.SelectedCommand = SelectedCommand.Run;
                         InputCommands.Clear();
                         for (int ii = 0; ii < BattleManager.Party.Length; ii++)
                         {
-                            InputCommands.Add(tempCommand);
+                            InputCommands.Add(runCommand);
                         }
                         isRun = true;
                         break;
@@ -682,7 +677,7 @@ public class BattleSystem : MonoBehaviour
                 }
                 if (isRun)
                     break;
-                this.BattleWindow.Close();
+                BattleWindow.Close();
 
                 if (CancelInput)
                 {
@@ -714,15 +709,14 @@ public class BattleSystem : MonoBehaviour
         {
             AudioManager.PlayDecideSE();
         }
-        StartCoroutine(UpdateTrun(isSenseiPlayer, isSenseiMonster));
+        StartCoroutine(UpdateTurn(isSenseiPlayer, isSenseiMonster));
         yield return null;
     }
-    private IEnumerator UpdateTrun(bool isSenseiPlayer = false, bool isSenseiMonster = false)
+    private IEnumerator UpdateTurn(bool isSenseiPlayer = false, bool isSenseiMonster = false)
     {
         turnNum++;
         systemMessageLog.Add(Localize.Get("LOG_MESSAGE01").Replace("{num}",StringWidthConverter.ConvertToFullWidth(turnNum.ToString())));
         BattleManager BattleManager = RPGSceneManager.BattleManager;
-        var random = new System.Random();
         bool wait = false;
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
@@ -734,8 +728,8 @@ public class BattleSystem : MonoBehaviour
             {
                 if (RPGSceneManager.BattleManager.Party[i] != null)
                 {
-                    var isMinus = TimeStop == 0 || BattleManager.Party[i].BattleParameter.IsActiveInTimeStop;
-                    if (BattleManager.ActionEnable(BattleManager.Party[i].BattleParameter) & isMinus)
+                    var isMoving = TimeStop == 0 || BattleManager.Party[i].BattleParameter.IsActiveInTimeStop;
+                    if (BattleManager.ActionEnable(BattleManager.Party[i].BattleParameter) & isMoving)
 
                     {
                         switch (InputCommands[i].SelectedCommand)
@@ -783,15 +777,13 @@ public class BattleSystem : MonoBehaviour
         var agiList = new List<Sort>();
         for (i = 0; i < Encounter.Enemies.Count; i++)
         {
-            var temp = new Sort(false, BattleManager.SortAgi(Encounter.Enemies[i].Data), i);
-            agiList.Add(temp);
+            agiList.Add(new Sort(false, BattleManager.SortAgi(Encounter.Enemies[i].Data), i));
         }
         for (i = 0; i < BattleManager.Party.Length; i++)
         {
             if (BattleManager.Party[i] != null)
             {
-                var temp = new Sort(true, BattleManager.SortAgi(BattleManager.Party[i].BattleParameter), i);
-                agiList.Add(temp);
+                agiList.Add(new Sort(true, BattleManager.SortAgi(BattleManager.Party[i].BattleParameter), i));
             }
         }
 
@@ -806,8 +798,8 @@ public class BattleSystem : MonoBehaviour
                 {
                     continue;
                 }
-                var isMinus = TimeStop == 0 || BattleManager.Party[agiList[i].Number].BattleParameter.IsActiveInTimeStop;
-                if (BattleManager.ActionEnable(BattleManager.Party[agiList[i].Number].BattleParameter) & isMinus)
+                var isMoving = TimeStop == 0 || BattleManager.Party[agiList[i].Number].BattleParameter.IsActiveInTimeStop;
+                if (BattleManager.ActionEnable(BattleManager.Party[agiList[i].Number].BattleParameter) & isMoving)
                 {
                     switch (InputCommands[agiList[i].Number].SelectedCommand)
                     {
@@ -907,7 +899,6 @@ public class BattleSystem : MonoBehaviour
             }
             for (i = 0; i < Encounter.Enemies.Count; i++)
             {
-                var condition = Encounter.Enemies[i].Data.Condition;
                 switch (Encounter.Enemies[i].Data.Condition)
                 {
                     case Condition.まひ:
@@ -987,7 +978,7 @@ public class BattleSystem : MonoBehaviour
     }
     IEnumerator Victory()
     {
-        this.BattleImageController.PlayerVictory();
+        BattleImageController.PlayerVictory();
 
         MenuTarget.gameObject.SetActive(false);
         AudioManager.DestroyBgm();
@@ -1186,7 +1177,7 @@ public class BattleSystem : MonoBehaviour
             Encounter.Enemies[targetNumber].Data.defBuffTurn++;
         }
 
-        this.BattleImageController.PlayAnime(party, "PlayerAttackZenshin");
+        BattleImageController.PlayAnime(party, "PlayerAttackZenshin");
 
         bool isTouteki = false;
 
@@ -1232,7 +1223,7 @@ public class BattleSystem : MonoBehaviour
                 }
                 if (i > 0)
                 {
-                    this.BattleImageController.PlayAnime(party, "PlayerAttackHit");
+                    BattleImageController.PlayAnime(party, "PlayerAttackHit");
                 }
                 yield return new WaitForSeconds(0.03f / battleSpeed);
                 if (isCritical && i == 0)
@@ -1254,9 +1245,9 @@ public class BattleSystem : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.2f / battleSpeed);
             }
-            this.BattleImageController.PlayAnime(party, "PlayerAttackKoutai");
+            BattleImageController.PlayAnime(party, "PlayerAttackKoutai");
             yield return new WaitForSeconds(0.3f / battleSpeed);
-            this.EnemyImageController.PlayAnime(targetNumber, "EnemyHitKoutai");
+            EnemyImageController.PlayAnime(targetNumber, "EnemyHitKoutai");
             yield return new WaitForSeconds(0.2f / battleSpeed);
         }
         else
@@ -1264,7 +1255,7 @@ public class BattleSystem : MonoBehaviour
             AudioManager.EnableReverb = false;
             AudioManager.PlaySE(MissSE);
             yield return new WaitForSeconds(0.3f / battleSpeed);
-            this.BattleImageController.PlayAnime(party, "PlayerAttackKoutai");
+            BattleImageController.PlayAnime(party, "PlayerAttackKoutai");
             yield return new WaitForSeconds(0.3f / battleSpeed);
         }
         RPGSceneManager.BattleSystem.BackgroundColor = Color.black;
@@ -1402,20 +1393,20 @@ public class BattleSystem : MonoBehaviour
     {
         if (hit != 0)
         {
-            this.EnemyImageController.PlayHit(targetNumber, hit);
+            EnemyImageController.PlayHit(targetNumber, hit);
             yield return new WaitForSeconds(0.7f / battleSpeed);
         }
         yield return null;
     }
     public IEnumerator EnemyMiss(int targetNumber, bool isGuard = false)
     {
-        this.EnemyImageController.PlayMiss(targetNumber, isGuard);
+        EnemyImageController.PlayMiss(targetNumber, isGuard);
         yield return new WaitForSeconds(1.5f / battleSpeed);
     }
 
     public IEnumerator EnemyDamage(int targetNumber, int damage, bool isWeak = false)
     {
-        this.EnemyImageController.PlayDamage(targetNumber, damage, isWeak);
+        EnemyImageController.PlayDamage(targetNumber, damage, isWeak);
         Encounter.Enemies[targetNumber].Data.HP -= damage;
 
         yield return new WaitForSeconds(1.5f / battleSpeed);
@@ -1426,7 +1417,7 @@ public class BattleSystem : MonoBehaviour
         Encounter.Enemies[targetNumber].Data.HP += recover;
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
-        this.EnemyImageController.PlayRecover(targetNumber, recover);
+        EnemyImageController.PlayRecover(targetNumber, recover);
         yield return new WaitForSeconds(1.5f / battleSpeed);
         yield return null;
     }
@@ -1436,13 +1427,13 @@ public class BattleSystem : MonoBehaviour
         bool isPlaySound = false;
         for (i = 0; i < Encounter.Enemies.Count; i++)
         {
-            if (Encounter.Enemies[i].Data.Dead && this.EnemyImageController.EnemyImagesList[i].active)
+            if (Encounter.Enemies[i].Data.Dead && EnemyImageController.EnemyImagesList[i].active)
             {
                 if (isGetExp)
                 {
                     expGet += Encounter.Enemies[i].Data.Exp;
                 }
-                this.EnemyImageController.DeathEnemy(i);
+                EnemyImageController.DeathEnemy(i);
                 if (!isPlaySound)
                 {
                     AudioManager.PlaySE(EnemyDeadSE);
@@ -1468,20 +1459,20 @@ public class BattleSystem : MonoBehaviour
     public IEnumerator EnemyHide()
     {
         int i;
-        bool isPlaySound = false;
+        bool isHidden = false;
         for (i = 0; i < Encounter.Enemies.Count; i++)
         {
-            if (Encounter.Enemies[i].Data.Dead && this.EnemyImageController.EnemyImagesList[i].active)
+            if (Encounter.Enemies[i].Data.Dead && EnemyImageController.EnemyImagesList[i].active)
             {
 
-                this.EnemyImageController.HideEnemy(i);
-                if (!isPlaySound)
+                EnemyImageController.HideEnemy(i);
+                if (!isHidden)
                 {
-                    isPlaySound = true;
+                    isHidden = true;
                 }
             }
         }
-        if (isPlaySound)
+        if (isHidden)
         {
             CheckVictory();
             yield return new WaitForSeconds(0.66f / battleSpeed);
@@ -1494,14 +1485,14 @@ public class BattleSystem : MonoBehaviour
         if (hit != 0)
         {
             AudioManager.PlaySE(EnemyAttackSE);
-            this.BattleImageController.PlayHit(party, hit);
+            BattleImageController.PlayHit(party, hit);
             yield return new WaitForSeconds(0.1f / battleSpeed);
         }
         yield return null;
     }
     public IEnumerator PlayerMiss(int party, bool isGuard = false)
     {
-        this.BattleImageController.PlayMiss(party, isGuard);
+        BattleImageController.PlayMiss(party, isGuard);
         yield return new WaitForSeconds(1.5f / battleSpeed);
     }
     public IEnumerator PlayerDamage(int party, int damage, bool isResist = false)
@@ -1515,7 +1506,7 @@ public class BattleSystem : MonoBehaviour
         RefleshBattleStatusWindow();
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
-        this.BattleImageController.PlayDamage(party, damage, isResist);
+        BattleImageController.PlayDamage(party, damage, isResist);
         yield return new WaitForSeconds(1.5f / battleSpeed);
 
         if (RPGSceneManager.BattleManager.Party[party].BattleParameter.Dead)
@@ -1531,13 +1522,13 @@ public class BattleSystem : MonoBehaviour
         RefleshBattleStatusWindow();
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
-        this.BattleImageController.PlayRecover(party, recover);
+        BattleImageController.PlayRecover(party, recover);
         yield return new WaitForSeconds(1.5f / battleSpeed);
         yield return null;
     }
     public IEnumerator PlayerDead()
     {
-        this.BattleImageController.SetCondition();
+        BattleImageController.SetCondition();
         yield return null;
         CheckLose();
     }
@@ -1545,34 +1536,34 @@ public class BattleSystem : MonoBehaviour
     public IEnumerator PlayerAndEnemyDamage(int party, int pDamage, int target, int eDamage)
     {
 
-        Coroutine enumeratorPlayer = null, enumeratorEnemy = null;
+        Coroutine playerCoroutine = null, enemyCoroutine = null;
         bool waitPlayer = false, waitEnemy = false;
 
         if (pDamage != 0)
         {
             waitPlayer = true;
-            enumeratorPlayer = StartCoroutine(PlayerDamage(party, pDamage));
+            playerCoroutine = StartCoroutine(PlayerDamage(party, pDamage));
             yield return new WaitForSeconds(0.3f / battleSpeed);
         }
         if (eDamage != 0)
         {
             waitEnemy = true;
-            enumeratorEnemy = StartCoroutine(EnemyDamage(target, eDamage));
+            enemyCoroutine = StartCoroutine(EnemyDamage(target, eDamage));
         }
         if (waitPlayer)
         {
-            yield return enumeratorPlayer;
+            yield return playerCoroutine;
         }
         if (waitEnemy)
         {
-            yield return enumeratorEnemy;
+            yield return enemyCoroutine;
         }
     }
     //呪い、毒、麻痺等が付与されたとき
     public void RefleshCondition()
     {
-        this.BattleImageController.SetCondition();
-        this.EnemyImageController.SetCondition();
+        BattleImageController.SetCondition();
+        EnemyImageController.SetCondition();
         RefleshBattleStatusWindow();
     }
     private void CheckVictory()
@@ -1648,14 +1639,14 @@ public class BattleSystem : MonoBehaviour
         var charaName = BattleManager.Party[party].charaName;
 
 
-        int level = parameter.Level + parameter.AGI + parameter.LUC - Encounter.LevelEnemies - Encounter.LevelEnemies;
+        int runRate = parameter.Level + parameter.AGI + parameter.LUC - Encounter.LevelEnemies - Encounter.LevelEnemies;
 
         if (RPGSceneManager.SkillManager.IsUpRunRate(parameter))
         {
-            level += 10;
+            runRate += 10;
         }
 
-        if (level >= Random.Range(0, 20) || isSensei)
+        if (runRate >= Random.Range(0, 20) || isSensei)
         {
             if (BattleManager.NumberPartyMember == 1)
             {
@@ -1667,7 +1658,7 @@ public class BattleSystem : MonoBehaviour
             }
             IsRun = true;
             AudioManager.PlaySE(RunSE);
-            this.BattleImageController.PlayerRun();
+            BattleImageController.PlayerRun();
             yield return new WaitForSeconds(3.0f / battleSpeed);
             CloseBattle();
         }
