@@ -45,7 +45,7 @@ public class BattleTreasureManager : MonoBehaviour
         // Treasure is found when the clamped chance exceeds a roll of 0–19, so the odds run from
         // 5/20 up to 19/20. For example, a party level plus luck of 10 against enemy level plus
         // luck of 8 gives 7, a 35% chance.
-        int n = Random.Range(0, 20);
+        int roll = Random.Range(0, 20);
         int checkNumber = 5 + RPGSceneManager.BattleManager.LevelParty + RPGSceneManager.BattleManager.LucParty
             - encounterEnemies.LevelEnemies -encounterEnemies.LucEnemies;
         if(RPGSceneManager.SkillManager.IsHighProbabilityGetTreasure(RPGSceneManager.BattleManager.Party))
@@ -55,7 +55,7 @@ public class BattleTreasureManager : MonoBehaviour
         // The clamp keeps at least a 25% chance and never a certain drop, whatever the level gap
         // or skill bonus.
         checkNumber = Mathf.Clamp(checkNumber, 5, 19);
-        if (checkNumber <= n)
+        if (checkNumber <= roll)
         {
             yield break;
         }
@@ -100,18 +100,18 @@ public class BattleTreasureManager : MonoBehaviour
 
     private void GetItem(EncounterEnemies encounterEnemies, SpriteRenderer icon)
     {
-        int enemieNum = Random.Range(0, encounterEnemies.Enemies.Count);
-        Item dropItem = encounterEnemies.Enemies[enemieNum].GetItem();
+        int enemyNum = Random.Range(0, encounterEnemies.Enemies.Count);
+        Item dropItem = encounterEnemies.Enemies[enemyNum].GetItem();
 
         // An item the party already holds nine or more of turns into gold instead.
-        if ( RPGSceneManager.BattleManager.Items.Count(obj => obj == dropItem) >= 9)
+        if ( RPGSceneManager.BattleManager.Items.Count(held => held == dropItem) >= 9)
         {
             dropItem = null;
         }
 
         if (dropItem == null)
         {
-            int money = encounterEnemies.Enemies[enemieNum].Money;
+            int money = encounterEnemies.Enemies[enemyNum].Money;
             itemText.text += "　" + StringWidthConverter.ConvertToFullWidth(money.ToString()) + "Ｇ";
             icon.sprite = coin;
             RPGSceneManager.BattleManager.Money += money;
