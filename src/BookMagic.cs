@@ -65,14 +65,14 @@ public class BookMagic : Magic
 
             // Spells come three per level, so slot 7 affects MP pool 2. MaxMP for a pool only
             // rises while it is below 9.
-            int magicClassNum = Number / 3;
-            if (battlePlayer.BattleParameter.MaxMP[magicClassNum] < 9)
+            int magicLevel = Number / 3;
+            if (battlePlayer.BattleParameter.MaxMP[magicLevel] < 9)
             {
                 // MP rises by however much MaxMPHosei changed when MaxMP went up. For example, a
                 // change from 2 to 3 adds 1 MP.
-                int beforeMaxMpHosei = battlePlayer.BattleParameter.MaxMPHosei[magicClassNum];
-                battlePlayer.BattleParameter.MaxMP[magicClassNum]++;
-                battlePlayer.BattleParameter.MP[magicClassNum] += battlePlayer.BattleParameter.MaxMPHosei[magicClassNum] - beforeMaxMpHosei;
+                int beforeMaxMpHosei = battlePlayer.BattleParameter.MaxMPHosei[magicLevel];
+                battlePlayer.BattleParameter.MaxMP[magicLevel]++;
+                battlePlayer.BattleParameter.MP[magicLevel] += battlePlayer.BattleParameter.MaxMPHosei[magicLevel] - beforeMaxMpHosei;
             }
             yield return RPGSceneManager.MessageBox.Open(message);
             AudioManager.PlayDecideSE();
