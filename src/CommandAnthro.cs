@@ -30,8 +30,8 @@ public class CommandAnthro : SpecialCommand
         if (maxDamage == 0) {
             maxDamage = 1;
         }
-        int Damage = battleManager.RandomInt(1, maxDamage);
-        yield return RPGSceneManager.BattleSystem.EnemyDamage(randomTarget, Damage, false);
+        int damage = battleManager.RandomInt(1, maxDamage);
+        yield return RPGSceneManager.BattleSystem.EnemyDamage(randomTarget, damage, false);
         // Dead enemies are handled before the paralysis roll.
         yield return RPGSceneManager.BattleSystem.EnemyDead();
         // The paralysis roll passes when a value in 0 to 5 falls at or below the enemy's
@@ -40,10 +40,10 @@ public class CommandAnthro : SpecialCommand
                 && Random.Range(0f, 5f) <= RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].Data.ConditionResistance(Condition.まひ)) {
             //成功
 
-            GameObject ob = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[randomTarget],
+            GameObject effect = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[randomTarget],
                 Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
-            ob.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[randomTarget];
-            ob.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+            effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[randomTarget];
+            effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
             yield return new WaitForSeconds(1 / battleSpeed);
             RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].Data.Condition = Condition.まひ;
             RPGSceneManager.BattleSystem.RefleshCondition();
@@ -56,9 +56,9 @@ public class CommandAnthro : SpecialCommand
 
     private IEnumerator MovePlayer(int party, int enemy)
     {
-        Transform playerTranform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
+        Transform playerTransform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
 
-        Vector3 defaultPos = playerTranform.position;
+        Vector3 defaultPos = playerTransform.position;
         Vector3 targetPos = rpgSceneManager.BattleSystem.EnemyImageController.EnemyImagesList[enemy].transform.position + new Vector3(1, 0, 0);
         // A negative offset bends the leap downward, unlike the Thief's upward arc.
         Vector3 centerPos = (defaultPos + targetPos) / 2 + new Vector3(0, -3.0f, 0);
@@ -72,7 +72,7 @@ public class CommandAnthro : SpecialCommand
         while (count * deltaT < 1) {
             //楕円
             Vector3 relativeCenterPos = Vector3.Slerp(defaultPos - centerPos, targetPos - centerPos, count * deltaT * 1.5f);
-            playerTranform.position = relativeCenterPos + centerPos;
+            playerTransform.position = relativeCenterPos + centerPos;
 
             count++;
             yield return null;
@@ -85,12 +85,12 @@ public class CommandAnthro : SpecialCommand
             }
         }
 
-        playerTranform.position = targetPos;
+        playerTransform.position = targetPos;
         rpgSceneManager.BattleSystem.EnemyImageController.PlayAnime(enemy, "EnemyHitKoutai");
 
         yield return new WaitForSeconds(0.2f / rpgSceneManager.BattleSystem.battleSpeed);
 
-        playerTranform.localScale = new Vector3(-1, 1, 1);
+        playerTransform.localScale = new Vector3(-1, 1, 1);
 
         rpgSceneManager.BattleSystem.BattleImageController.PlayAnime(party, "PlayerDefault");
 
@@ -98,14 +98,14 @@ public class CommandAnthro : SpecialCommand
 
         while (count * deltaT < 1) {
             //直線移動
-            playerTranform.position = Vector3.Lerp(targetPos, defaultPos, count * deltaT);
+            playerTransform.position = Vector3.Lerp(targetPos, defaultPos, count * deltaT);
 
             count++;
             yield return null;
         }
 
-        playerTranform.position = defaultPos;
-        playerTranform.localScale = new Vector3(1, 1, 1);
+        playerTransform.position = defaultPos;
+        playerTransform.localScale = new Vector3(1, 1, 1);
     }
 
     public override IEnumerator PreBattleAction(RPGSceneManager RPGSceneManager, int party, int target)

@@ -21,10 +21,10 @@ public class CommandFighter : SpecialCommand
         int targetNumber = RPGSceneManager.BattleSystem.TargetNumber(target);
 
         int damage = 0;
-        int _ = 0;
-        bool _1 = false;
+        int hit = 0;
+        bool isSpecial = false;
 
-        RPGSceneManager.BattleSystem.TargetChangeAttack(party, ref targetNumber, ref damage, ref _, ref _1, false);
+        RPGSceneManager.BattleSystem.TargetChangeAttack(party, ref targetNumber, ref damage, ref hit, ref isSpecial, false);
 
         BattleManager.Party[party].BattleParameter.atkBuffTurn -= 1;
         string cName = BattleManager.Party[party].charaName;
@@ -51,9 +51,9 @@ public class CommandFighter : SpecialCommand
     //キャラ移動
     private IEnumerator MovePlayer(int party, int enemy)
     {
-        Transform playerTranform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
+        Transform playerTransform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
 
-        Vector3 defaultPos = playerTranform.position;
+        Vector3 defaultPos = playerTransform.position;
         Vector3 targetPos = rpgSceneManager.BattleSystem.EnemyImageController.EnemyImagesList[enemy].transform.position + new Vector3(1f, 0f, 0f);
         // The arc centre sits 10 units below the midpoint, so the move swings round that point
         // instead of a straight line.
@@ -63,55 +63,55 @@ public class CommandFighter : SpecialCommand
 
         // Step size is taken from the first frame's deltaTime and kept for the whole move.
         float deltaT = 3f * Time.deltaTime * rpgSceneManager.BattleSystem.battleSpeed;
-        int af = 0;
+        int count = 0;
         bool playEnemyAnime = false;
         //接敵
         while (true)
         {
             // Slerp runs 2.5 times faster than the loop, so the swing finishes at 0.4 of the loop
             // and then holds at the target.
-            Vector3 interPos = Vector3.Slerp(defaultPos - centerPos, targetPos - centerPos, af * deltaT * 2.5f);
-            playerTranform.position = interPos + centerPos;
+            Vector3 interPos = Vector3.Slerp(defaultPos - centerPos, targetPos - centerPos, count * deltaT * 2.5f);
+            playerTransform.position = interPos + centerPos;
 
-            af++;
+            count++;
             yield return null;
             // The enemy hit animation starts once 70% of the loop has passed, and only once.
-            if (af * deltaT >= 0.7f && !playEnemyAnime)
+            if (count * deltaT >= 0.7f && !playEnemyAnime)
             {
                 rpgSceneManager.BattleSystem.EnemyImageController.PlayHit(enemy, 0);
                 playEnemyAnime = true;
             }
-            if (af * deltaT >= 1f)
+            if (count * deltaT >= 1f)
             {
                 break;
             }
         }
         // Snaps to the exact target, since the last frame can overshoot.
-        playerTranform.position = targetPos;
+        playerTransform.position = targetPos;
 
         rpgSceneManager.BattleSystem.EnemyImageController.PlayAnime(enemy, "EnemyHitKoutai");
 
         yield return new WaitForSeconds(0.2f / rpgSceneManager.BattleSystem.battleSpeed);
         //後退
-        playerTranform.localScale = new Vector3(-1f, 1f, 1f);
+        playerTransform.localScale = new Vector3(-1f, 1f, 1f);
 
         rpgSceneManager.BattleSystem.BattleImageController.PlayAnime(party, "PlayerDefault");
 
-        af = 0;
+        count = 0;
         while (true)
         {
-            playerTranform.position = Vector3.Lerp(targetPos, defaultPos, af * deltaT);
-            af++;
+            playerTransform.position = Vector3.Lerp(targetPos, defaultPos, count * deltaT);
+            count++;
             yield return null;
 
-            if (af * deltaT >= 1f)
+            if (count * deltaT >= 1f)
             {
                 break;
             }
         }
-        playerTranform.position = defaultPos;
+        playerTransform.position = defaultPos;
 
-        playerTranform.localScale = new Vector3(1f, 1f, 1f);
+        playerTransform.localScale = new Vector3(1f, 1f, 1f);
     }
 
     public override IEnumerator PreBattleAction(RPGSceneManager RPGSceneManager, int party, int target)

@@ -30,21 +30,21 @@ public class CommandThief : SpecialCommand
 
         // Only a true result here counts as a successful steal, and it is rolled before the
         // IsEnableSteal check.
-        bool Owkward = battleManager.StatusAttack(battleManager.Party[party].BattleParameter,
+        bool isSuccess = battleManager.StatusAttack(battleManager.Party[party].BattleParameter,
             RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].Data, Condition.ふつう);
 
         if (!RPGSceneManager.BattleSystem.IsEnableSteal) {
             //盗めない時
             RPGSceneManager.BattleSystem.SystemMessage = Localize.Get("BATTLE_PARTY_ACTION7");
         }
-        else if (Owkward) {
+        else if (isSuccess) {
             //盗めた
             Item dropItem = RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].GetItem();
 
             if (dropItem != null) {
                 // Holding nine or more of this item counts as a full stack, so the steal pays the
                 // enemy's money instead of the item.
-                if (battleManager.Items.Count(obj => obj == dropItem) >= 9) {
+                if (battleManager.Items.Count(held => held == dropItem) >= 9) {
                     dropItem = null;
                 }
             }
@@ -77,9 +77,9 @@ public class CommandThief : SpecialCommand
     /// </summary>
     private IEnumerator MovePlayer(int party, int enemy)
     {
-        Transform playerTranform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
+        Transform playerTransform = rpgSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].transform;
 
-        Vector3 defaultPos = playerTranform.position;
+        Vector3 defaultPos = playerTransform.position;
         Vector3 targetPos = rpgSceneManager.BattleSystem.EnemyImageController.EnemyImagesList[enemy].transform.position + new Vector3(1, 0, 0);
         // Raising the midpoint by 5 makes the Slerp bow upward. At 1.5x the arc runs out by two
         // thirds of the loop and Slerp then overshoots past the target, so the position is snapped
@@ -94,19 +94,19 @@ public class CommandThief : SpecialCommand
         while (count * deltaT < 1) {
             //楕円
             Vector3 relativeCenterPos = Vector3.Slerp(defaultPos - centerPos, targetPos - centerPos, count * deltaT * 1.5f);
-            playerTranform.position = relativeCenterPos + centerPos;
+            playerTransform.position = relativeCenterPos + centerPos;
 
             count++;
             yield return null;
         }
 
         // Snaps to the exact target, since the loop ends before the lerp factor reaches 1.
-        playerTranform.position = targetPos;
+        playerTransform.position = targetPos;
 
         yield return new WaitForSeconds(0.2f / rpgSceneManager.BattleSystem.battleSpeed);
 
         // Mirrors the sprite so it faces home on the way back. It is reset to 1 at the end.
-        playerTranform.localScale = new Vector3(-1, 1, 1);
+        playerTransform.localScale = new Vector3(-1, 1, 1);
 
         rpgSceneManager.BattleSystem.BattleImageController.PlayAnime(party, "PlayerDefault");
 
@@ -114,14 +114,14 @@ public class CommandThief : SpecialCommand
 
         while (count * deltaT < 1) {
             //直線移動
-            playerTranform.position = Vector3.Lerp(targetPos, defaultPos, count * deltaT);
+            playerTransform.position = Vector3.Lerp(targetPos, defaultPos, count * deltaT);
 
             count++;
             yield return null;
         }
 
-        playerTranform.position = defaultPos;
-        playerTranform.localScale = new Vector3(1, 1, 1);
+        playerTransform.position = defaultPos;
+        playerTransform.localScale = new Vector3(1, 1, 1);
     }
 
     public override IEnumerator PreBattleAction(RPGSceneManager RPGSceneManager, int party, int target)
@@ -135,23 +135,23 @@ public class CommandThief : SpecialCommand
         string name = RPGSceneManager.BattleManager.Party[party].CharaName;
 
         Vector3Int frontPos = RPGSceneManager.Player.Pos + RPGSceneManager.Player.PlayerDirection;
-        Map.Mass MassProperty = RPGSceneManager.ActiveMap.GetMassData(frontPos);
+        Map.Mass frontMass = RPGSceneManager.ActiveMap.GetMassData(frontPos);
         // Null when the tile holds no character or a non-NPC.
-        NPC nPC = MassProperty.character as NPC;
+        NPC npc = frontMass.character as NPC;
 
-        if (nPC != null && !nPC.IsNotHuman) {
+        if (npc != null && !npc.IsNotHuman) {
             message.Add(Localize.Get("BATTLE_PARTY_ACTION10").Replace("{name}", name));
             // One steal per NPC; an NPC with an empty list reports the same failure message.
-            if (nPC.IsStolen == true || nPC.Items.Count == 0) {
+            if (npc.IsStolen == true || npc.Items.Count == 0) {
                 message.Add(Localize.Get("BATTLE_PARTY_ACTION7"));
                 yield return RPGSceneManager.MessageWindow.ShowMessage("", message, true);
                 yield break;
             }
-            Item item = nPC.Items[Random.Range(0, nPC.Items.Count)];
+            Item item = npc.Items[Random.Range(0, npc.Items.Count)];
 
             // Same nine-item cap as in battle. Here the steal fails outright instead of giving
             // money.
-            if (RPGSceneManager.BattleManager.Items.Count(obj => obj == item) >= 9) {
+            if (RPGSceneManager.BattleManager.Items.Count(held => held == item) >= 9) {
                 message.Add(Localize.Get("BATTLE_PARTY_ACTION9"));
                 yield return RPGSceneManager.MessageWindow.ShowMessage("", message, true);
                 yield break;
@@ -162,10 +162,10 @@ public class CommandThief : SpecialCommand
             yield return RPGSceneManager.MessageWindow.ShowMessage("", message, true);
             // The item is given and the NPC marked only after the message has finished.
             RPGSceneManager.BattleManager.Items.Add(item);
-            nPC.IsStolen = true;
+            npc.IsStolen = true;
         }
-        else if (nPC != null && nPC.IsEnableUseCommand(this)) {
-            yield return nPC.UseCommandNPC(this);
+        else if (npc != null && npc.IsEnableUseCommand(this)) {
+            yield return npc.UseCommandNPC(this);
         }
         else {
             yield return RPGSceneManager.MessageWindow.ShowMessage(Localize.Get("BATTLE_PARTY_ACTION11"), null, true);
