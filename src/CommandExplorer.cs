@@ -26,9 +26,9 @@ public class CommandExplorer : SpecialCommand
         }
         // The effect is parented under the enemy images and then placed at the enemy's local
         // position, since the spawn position is in world space.
-        GameObject g = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[targetNumber], Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
-        g.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[targetNumber];
-        g.GetComponent<Animator>().SetFloat("speed", battleSpeed);
+        GameObject effect = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[targetNumber], Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
+        effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[targetNumber];
+        effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
         // Waits scale with battle speed: at speed 2 this waits 1 second.
         yield return new WaitForSeconds(2f / battleSpeed);
 
