@@ -78,13 +78,13 @@ public class CommandHero : SpecialCommand
         List<string> messageList = new List<string>();
         messageList.Add(RPGSceneManager.BattleManager.Party[party].CharaName + "は　ゆうきをふりしぼった！");
         Vector3Int PlayerDirectionPos = RPGSceneManager.Player.Pos + RPGSceneManager.Player.PlayerDirection;
-        Map.Mass DirectionMap = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
-        if (DirectionMap.mapEventTile != null && DirectionMap.mapEventTile.IsEnableUseCommand(this) && RPGSceneManager.EventFlag.HasBraveSword && !RPGSceneManager.EventFlag.IsClearFloor10Event)
+        Map.Mass frontMass = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
+        if (frontMass.mapEventTile != null && frontMass.mapEventTile.IsEnableUseCommand(this) && RPGSceneManager.EventFlag.HasBraveSword && !RPGSceneManager.EventFlag.IsClearFloor10Event)
         {
             // The opening message is shown before the tile event runs, so the event's own output
             // follows it.
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
-            yield return DirectionMap.mapEventTile.UseCommandTile(this);
+            yield return frontMass.mapEventTile.UseCommandTile(this);
         }
         else
         {

@@ -42,25 +42,25 @@ public class CommandMage : SpecialCommand
         AudioManager.PlaySE(commandSE);
         // The flash uses the spell's own colour, not this command's color field.
         yield return RPGSceneManager.BattleSystem.MagicFlash(weapon.Magic.Color);
-        int target1;
+        int randomTarget;
         // The incoming target is ignored and a random one is picked from the side the spell aims
         // at. None and unknown kinds fall back to index 0.
         switch (weapon.Magic.MagicBattleTarget)
         {
             case BattleTarget.Enemy:
-                target1 = RPGSceneManager.BattleSystem.RandomTargetEnemyGroup();
+                randomTarget = RPGSceneManager.BattleSystem.RandomTargetEnemyGroup();
                 break;
             case BattleTarget.Party:
-                target1 = RPGSceneManager.BattleSystem.RandomTargetParty();
+                randomTarget = RPGSceneManager.BattleSystem.RandomTargetParty();
                 break;
             case BattleTarget.None:
-                target1 = 0;
+                randomTarget = 0;
                 break;
             default:
-                target1 = 0;
+                randomTarget = 0;
                 break;
         }
-        yield return weapon.Magic.BattleAction(RPGSceneManager, party, target1);
+        yield return weapon.Magic.BattleAction(RPGSceneManager, party, randomTarget);
     }
 
     public override IEnumerator PreBattleAction(RPGSceneManager RPGSceneManager, int party, int target)
@@ -75,21 +75,21 @@ public class CommandMage : SpecialCommand
         messageList.Add(partyCharaName + "は　まほうのちからを　ねりあげた！");
         Vector3Int PlayerOnPos = RPGSceneManager.Player.Pos;
         Vector3Int PlayerDirectionPos = RPGSceneManager.Player.Pos + RPGSceneManager.Player.PlayerDirection;
-        Map.Mass DirectionMap = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
-        Map.Mass OnMap = RPGSceneManager.ActiveMap.GetMassData(PlayerOnPos);
+        Map.Mass frontMass = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
+        Map.Mass onMass = RPGSceneManager.ActiveMap.GetMassData(PlayerOnPos);
         // The tile in front is checked before the tile underfoot. Only the first usable one fires,
         // so a tile underfoot is skipped when the tile in front accepts the command.
-        if (DirectionMap.mapEventTile != null && DirectionMap.mapEventTile.IsEnableUseCommand(this))
+        if (frontMass.mapEventTile != null && frontMass.mapEventTile.IsEnableUseCommand(this))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
-            yield return DirectionMap.mapEventTile.UseCommandTile(this);
+            yield return frontMass.mapEventTile.UseCommandTile(this);
         }
-        else if (OnMap.mapEventTile != null && OnMap.mapEventTile.IsEnableUseCommand(this))
+        else if (onMass.mapEventTile != null && onMass.mapEventTile.IsEnableUseCommand(this))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
-            yield return OnMap.mapEventTile.UseCommandTile(this);
+            yield return onMass.mapEventTile.UseCommandTile(this);
         }
         else
         {

@@ -38,22 +38,22 @@ public class CommandPriest : SpecialCommand
         messageList.Add(partyCharaName + "は　ふしぎな　おまじないをした！");
         Vector3Int PlayerOnPos = RPGSceneManager.Player.Pos;
         Vector3Int PlayerDirectionPos = RPGSceneManager.Player.Pos + RPGSceneManager.Player.PlayerDirection;
-        Map.Mass DirectionMap = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
-        Map.Mass OnMap = RPGSceneManager.ActiveMap.GetMassData(PlayerOnPos);
+        Map.Mass frontMass = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
+        Map.Mass onMass = RPGSceneManager.ActiveMap.GetMassData(PlayerOnPos);
         // Order of checks: tile in front, then tile underfoot, then the NPC in front. Only the
         // first one that accepts the command runs.
-        NPC npc = DirectionMap.character as NPC;
-        if (DirectionMap.mapEventTile != null && DirectionMap.mapEventTile.IsEnableUseCommand(this))
+        NPC npc = frontMass.character as NPC;
+        if (frontMass.mapEventTile != null && frontMass.mapEventTile.IsEnableUseCommand(this))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
-            yield return DirectionMap.mapEventTile.UseCommandTile(this);
+            yield return frontMass.mapEventTile.UseCommandTile(this);
         }
-        else if (OnMap.mapEventTile != null && OnMap.mapEventTile.IsEnableUseCommand(this))
+        else if (onMass.mapEventTile != null && onMass.mapEventTile.IsEnableUseCommand(this))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
             yield return RPGSceneManager.Flash.FlashMagic(color, RPGSceneManager.Player, true);
-            yield return OnMap.mapEventTile.UseCommandTile(this);
+            yield return onMass.mapEventTile.UseCommandTile(this);
         }
         else if (npc != null && npc.IsEnableUseCommand(this))
         {

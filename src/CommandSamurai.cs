@@ -49,16 +49,15 @@ public class CommandSamurai : SpecialCommand
         // ダメージを決定
         for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
         {
-            int target1 = i;
             int damage = 0;
             if (TargetList[i])
             {
                 // Each living enemy gets its own hit count, and the damage of each hit is added
                 // up. Example: 3 hits of 4, 0 and 5 deal 9.
-                int atkCount = BattleManager.HitToEnemy(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[target1].Data);
+                int atkCount = BattleManager.HitToEnemy(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data);
                 for (int attackCount = 0; attackCount < atkCount; attackCount++)
                 {
-                    damage += BattleManager.AttackToEnemy(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[target1].Data, false);
+                    damage += BattleManager.AttackToEnemy(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data, false);
                 }
                 RPGSceneManager.BattleSystem.EnemyImageController.PlayAnime(i, "EnemyHitMagic");
             }
@@ -107,10 +106,10 @@ public class CommandSamurai : SpecialCommand
         }
 
         Vector3Int PlayerDirectionPos = RPGSceneManager.Player.Pos + RPGSceneManager.Player.PlayerDirection;
-        Map.Mass DirectionMap = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
+        Map.Mass frontMass = RPGSceneManager.ActiveMap.GetMassData(PlayerDirectionPos);
 
         // Any character in front blocks the field use before any sound plays.
-        if (DirectionMap.character != null)
+        if (frontMass.character != null)
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage("ここで　カタナをぬくのは　やめておこう…", null, true, false);
             yield break;
@@ -121,9 +120,9 @@ public class CommandSamurai : SpecialCommand
         yield return new WaitForSeconds(0.2f);
         AudioManager.PlaySE(katanaSE);
         yield return new WaitForSeconds(2.0f);
-        if (DirectionMap.mapEventTile != null && DirectionMap.mapEventTile.IsEnableUseCommand(this))
+        if (frontMass.mapEventTile != null && frontMass.mapEventTile.IsEnableUseCommand(this))
         {
-            yield return DirectionMap.mapEventTile.UseCommandTile(this);
+            yield return frontMass.mapEventTile.UseCommandTile(this);
         }
         else
         {
