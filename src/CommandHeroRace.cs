@@ -34,11 +34,10 @@ public class CommandHeroRace : SpecialCommand
         yield return new WaitForSeconds(1f / battleSpeed);
         RPGSceneManager.BattleSystem.BattleImageController.PlayAnime(party, "PlayerDefault");
 
-        int num = party;
         // The effect is parented to the image controller and placed at the party member's local
         // position, so it sits over that member's portrait.
-        GameObject battleEffect = Instantiate<GameObject>(BattleEffect, RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[num].gameObject.transform.localPosition, Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
-        battleEffect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[num].gameObject.transform.localPosition;
+        GameObject battleEffect = Instantiate<GameObject>(BattleEffect, RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].gameObject.transform.localPosition, Quaternion.identity, RPGSceneManager.BattleSystem.BattleImageController.transform);
+        battleEffect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[party].gameObject.transform.localPosition;
         battleEffect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
         yield return new WaitForSeconds(1.4f / battleSpeed);
     }
