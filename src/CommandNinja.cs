@@ -55,9 +55,9 @@ public class CommandNinja : SpecialCommand
             // ailment is never overwritten.
             if (TargetList[i] && RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition == Condition.ふつう)
             {
-                bool anim = BattleManager.StatusAttack(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data, conditionHitList[i]);
-                HitList.Add(anim);
-                if (anim)
+                bool isHit = BattleManager.StatusAttack(BattleManager.Party[party].BattleParameter, RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data, conditionHitList[i]);
+                HitList.Add(isHit);
+                if (isHit)
                 {
                     message = true;
                 }
@@ -108,7 +108,7 @@ public class CommandNinja : SpecialCommand
         messageList.Add(charaName + "は　にんじゅつをつかった！");
         messageList.Add("しばらくのあいだ　よわいモンスターが　よりつかなくなった！");
         yield return RPGSceneManager.MessageWindow.ShowMessage("", messageList, true, false);
-        // The shown code sets IsNinjutsu but never clears it; the flag lives on the active map.
+        // IsNinjutsu is set here and never cleared; the flag lives on the active map.
         RPGSceneManager.ActiveMap.IsNinjutsu = true;
     }
 }
