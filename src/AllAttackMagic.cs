@@ -50,7 +50,7 @@ public class AllAttackMagic : Magic
         for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
         {
             float resistance = RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.MagicResistance(MagicType);
-            HitList.Add(BattleManager.RandomFloat(resistance));
+            HitList.Add(BattleManager.RandomChance(resistance));
             if (resistance == 0)
             {
                 WeakList.Add(false);

@@ -325,7 +325,7 @@ public class BattleManager : MonoBehaviour
         return Mathf.Clamp((int)ret, min, max);
     }
 
-    public bool RandomFloat(float f)
+    public bool RandomChance(float f)
     {
         if (f > UnityEngine.Random.Range(0.0f, 1.0f))
         {

@@ -60,7 +60,7 @@ public class GroupAttackMagic : Magic
             // The resistance acts as the hit chance, decided for every enemy up front, targeted or
             // not.
             var resist = RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.MagicResistance(MagicType);
-            HitList.Add(BattleManager.RandomFloat(resist));
+            HitList.Add(BattleManager.RandomChance(resist));
             // A resistance of 0 marks the enemy as guarding, above 1 as weak; the guard and weak
             // flags only choose how the hit or miss is displayed.
             if (resist == 0)

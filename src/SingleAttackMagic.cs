@@ -66,7 +66,7 @@ public class SingleAttackMagic : Magic
         {
             damage = (int)((BattleManager.RandomInt(minDamage, maxDamage)) * magicResistance);
         }
-        else if (BattleManager.RandomFloat(magicResistance))
+        else if (BattleManager.RandomChance(magicResistance))
         {
             damage = BattleManager.RandomInt(minDamage, maxDamage);
         }
