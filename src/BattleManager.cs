@@ -325,9 +325,9 @@ public class BattleManager : MonoBehaviour
         return Mathf.Clamp((int)ret, min, max);
     }
 
-    public bool RandomChance(float f)
+    public bool RandomChance(float rate)
     {
-        if (f > UnityEngine.Random.Range(0.0f, 1.0f))
+        if (rate > UnityEngine.Random.Range(0.0f, 1.0f))
         {
             return true;
         }
