@@ -78,7 +78,7 @@ public class BattleImageController : MonoBehaviour
             if (battlePlayerImages[i].gameObject.activeInHierarchy)
             {
                 // Only active images reach this point, and those have a party member because of
-                // Refresh.
+                // Reflesh.
                 if (battleManager.Party[i].BattleParameter.Condition == Condition.し)
                 {
                     Dead(i);
