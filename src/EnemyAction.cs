@@ -41,7 +41,7 @@ public abstract class EnemyAction : ScriptableObject
     protected int GetPartyTargetRandom(RPGSceneManager RPGSceneManager)
     {
         BattlePlayer[] battlePlayers = RPGSceneManager.BattleManager.Party;
-        System.Collections.Generic.List<int> nums = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> mamonoyobiMembers = new System.Collections.Generic.List<int>();
         for (int i = 0; i < battlePlayers.Length; i++)
         {
             if (battlePlayers[i] != null)
@@ -50,15 +50,15 @@ public abstract class EnemyAction : ScriptableObject
                 if (battlePlayers[i].BattleParameter.IsMamonoyobi)
                 {
                     if (!battlePlayers[i].BattleParameter.Dead)
-                        nums.Add(i);
+                        mamonoyobiMembers.Add(i);
                 }
             }
         }
-        int num = 0;
-        if (nums.Count != 0)
+        int target = 0;
+        if (mamonoyobiMembers.Count != 0)
         {
-            int randomNum = UnityEngine.Random.Range(0, nums.Count);
-            num = nums[randomNum];
+            int randomNum = UnityEngine.Random.Range(0, mamonoyobiMembers.Count);
+            target = mamonoyobiMembers[randomNum];
         }
         else
         {
@@ -66,10 +66,10 @@ public abstract class EnemyAction : ScriptableObject
             // exists.
             do
             {
-                num = UnityEngine.Random.Range(0, battlePlayers.Length);
-            } while (battlePlayers[num] == null || battlePlayers[num].BattleParameter.Dead);
+                target = UnityEngine.Random.Range(0, battlePlayers.Length);
+            } while (battlePlayers[target] == null || battlePlayers[target].BattleParameter.Dead);
         }
-        return num;
+        return target;
     }
 
 
