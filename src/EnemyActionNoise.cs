@@ -49,23 +49,23 @@ public class EnemyActionNoise : EnemyAction
 
         // True once at least one member is hit; it picks the success or miss message and gates the
         // condition refresh.
-        var message = false;
+        var isHit = false;
         for (var i = 0; i < BattleManager.Party.Length; i++)
         {
             if (TargetList[i] && HitList[i])
             {
                 RPGSceneManager.BattleSystem.BattleImageController.PlayAnime(i, "PlayerHitMagic");
-                message = true;
+                isHit = true;
                 // Every entry of the MP array is halved with integer division, rounding down: 7
                 // becomes 3, 1 becomes 0, 0 stays 0.
                 for (var m = 0; m < BattleManager.Party[i].BattleParameter.MP.Length; m++)
                 {
-                    int cost = BattleManager.Party[i].BattleParameter.MP[m];
-                    BattleManager.Party[i].BattleParameter.MP[m] = cost / 2;
+                    int mp = BattleManager.Party[i].BattleParameter.MP[m];
+                    BattleManager.Party[i].BattleParameter.MP[m] = mp / 2;
                 }
             }
         }
-        if(message == true)
+        if(isHit == true)
         {
             RPGSceneManager.BattleSystem.SystemMessage = Localize.Get("BATTLE_EMENY_ACTION4");
             yield return new WaitForSeconds(2f / battleSpeed);
@@ -87,7 +87,7 @@ public class EnemyActionNoise : EnemyAction
         }
 
         yield return new WaitForSeconds(1.5f / battleSpeed);
-        if (message)
+        if (isHit)
             RPGSceneManager.BattleSystem.RefleshCondition();
         yield return RPGSceneManager.BattleSystem.PlayerDead();
     }
