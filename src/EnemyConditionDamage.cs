@@ -59,7 +59,7 @@ public class EnemyConditionDamage : EnemyAction
             }
         }
 
-        var message = false;
+        var isHit = false;
         for (var i = 0; i < BattleManager.Party.Length; i++)
         {
             if (TargetList[i] && HitList[i])
@@ -71,12 +71,12 @@ public class EnemyConditionDamage : EnemyAction
                 // Set without checking the current condition, unlike the single-target condition
                 // attack; IsHitCondition alone decides.
                 BattleManager.Party[i].BattleParameter.Condition = condition;
-                message = true;
+                isHit = true;
                 // Each afflicted member adds a 0.2 second stagger before the result message.
                 yield return new WaitForSeconds(0.2f / battleSpeed);
             }
         }
-        if(message == true)
+        if(isHit == true)
         {
             RPGSceneManager.BattleSystem.SystemMessage = Localize.Get(messageKey2);
         }
@@ -97,7 +97,7 @@ public class EnemyConditionDamage : EnemyAction
 
         yield return new WaitForSeconds(1.5f / battleSpeed);
         // Condition icons refresh only if someone was afflicted.
-        if (message)
+        if (isHit)
             RPGSceneManager.BattleSystem.RefleshCondition();
         yield return RPGSceneManager.BattleSystem.PlayerDead();
     }
