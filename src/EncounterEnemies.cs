@@ -27,9 +27,9 @@ public class EncounterEnemies : ScriptableObject
     /// <returns></returns>
     public EncounterEnemies Clone()
     {
-        EncounterEnemies obj = CreateInstance<EncounterEnemies>();
-        obj.Enemies = new List<Enemy>();
-        obj.EnemiesPosition = new List<Vector3>();
+        EncounterEnemies clone = CreateInstance<EncounterEnemies>();
+        clone.Enemies = new List<Enemy>();
+        clone.EnemiesPosition = new List<Vector3>();
         for (int i = 0; i < EnemyGroups.Count; i++)
         {
             // The upper bound is exclusive, so MaxNum + 1 makes MaxNum itself possible; MinNum is
@@ -45,13 +45,13 @@ public class EncounterEnemies : ScriptableObject
                     // without acting.
                     enemy.Data.HP = 0;
                 }
-                obj.Enemies.Add(enemy);
+                clone.Enemies.Add(enemy);
                 // Positions are added in step with enemies, so index i in both lists always refers
                 // to the same enemy.
-                obj.EnemiesPosition.Add(EnemyGroups[i].EnemyPos(j, max));
+                clone.EnemiesPosition.Add(EnemyGroups[i].EnemyPos(j, max));
             }
         }
-        return obj;
+        return clone;
     }
 
     /// <summary>
@@ -81,15 +81,15 @@ public class EncounterEnemies : ScriptableObject
     {
         get
         {
-            int maxLevel = 0;
+            int maxLuc = 0;
             for (int i = 0; i < Enemies.Count; i++)
             {
-                if (maxLevel < Enemies[i].Data.LUC)
+                if (maxLuc < Enemies[i].Data.LUC)
                 {
-                    maxLevel = Enemies[i].Data.LUC;
+                    maxLuc = Enemies[i].Data.LUC;
                 }
             }
-            return maxLevel;
+            return maxLuc;
         }
     }
 }
