@@ -17,19 +17,19 @@ public class EnemyImageController : MonoBehaviour
         for (int i = 0; i < encounter.Enemies.Count; i++)
         {
             GameObject enemyImage = Instantiate(EnemyPrefab, encounter.EnemiesPosition[i], Quaternion.identity, transform);
-            enemyImage.transform.gameObject.transform.localPosition = encounter.EnemiesPosition[i];
+            enemyImage.transform.localPosition = encounter.EnemiesPosition[i];
         }
         // Pairs the children with enemies by their order in the hierarchy. This needs no other
         // EnemyImage children under this transform.
         EnemyImage[] enemyImages = GetComponentsInChildren<EnemyImage>();
-        int num = 0;
+        int index = 0;
         foreach (EnemyImage enemyImage in enemyImages)
         {
             EnemyImagesList.Add(enemyImage);
             enemyImage.SetAnimationSpeed(RPGSceneManager.BattleSystem.battleSpeed);
             enemyImage.SetLayer();
-            enemyImage.image.GetComponent<SpriteRenderer>().sprite = encounter.Enemies[num].Sprite;
-            num++;
+            enemyImage.image.GetComponent<SpriteRenderer>().sprite = encounter.Enemies[index].Sprite;
+            index++;
         }
         // Enemies that are already dead are hidden and marked inactive as soon as they spawn.
         for (int i = 0; i < encounter.Enemies.Count; i++)
@@ -144,8 +144,7 @@ public class EnemyImageController : MonoBehaviour
         {
             EnemyImagesList[enemyNum].Hit = "";
             EnemyImagesList[enemyNum].Damage = "";
-            Condition con = Condition.ふつう;
-            EnemyImagesList[enemyNum].SetCondition(con);
+            EnemyImagesList[enemyNum].SetCondition(Condition.ふつう);
             PlayAnime(enemyNum, "EnemyDeath");
             EnemyImagesList[enemyNum].active = false;
         }
@@ -157,8 +156,7 @@ public class EnemyImageController : MonoBehaviour
         {
             EnemyImagesList[enemyNum].Hit = "";
             EnemyImagesList[enemyNum].Damage = "";
-            Condition con = Condition.ふつう;
-            EnemyImagesList[enemyNum].SetCondition(con);
+            EnemyImagesList[enemyNum].SetCondition(Condition.ふつう);
             PlayAnime(enemyNum, "EnemyHide");
             EnemyImagesList[enemyNum].active = false;
         }
@@ -170,8 +168,7 @@ public class EnemyImageController : MonoBehaviour
         {
             EnemyImagesList[enemyNum].Hit = "";
             EnemyImagesList[enemyNum].Damage = "";
-            Condition con = Condition.ふつう;
-            EnemyImagesList[enemyNum].SetCondition(con);
+            EnemyImagesList[enemyNum].SetCondition(Condition.ふつう);
             PlayAnime(enemyNum, "PlayerDefault");
             EnemyImagesList[enemyNum].active = true;
         }
@@ -182,8 +179,7 @@ public class EnemyImageController : MonoBehaviour
         // Expects EnemyImagesList to hold at least as many entries as the encounter's enemies.
         for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
         {
-            Condition con = RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition;
-            EnemyImagesList[i].SetCondition(con);
+            EnemyImagesList[i].SetCondition(RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition);
         }
     }
 }
