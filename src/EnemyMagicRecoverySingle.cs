@@ -42,16 +42,16 @@ public class EnemyMagicRecoverySingle : EnemyAction
         // second enemy.
         for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
         {
-            Enemy target_emeny = RPGSceneManager.BattleSystem.Encounter.Enemies[target];
-            Enemy Now_emeny = RPGSceneManager.BattleSystem.Encounter.Enemies[i];
+            Enemy targetEnemy = RPGSceneManager.BattleSystem.Encounter.Enemies[target];
+            Enemy currentEnemy = RPGSceneManager.BattleSystem.Encounter.Enemies[i];
 
-            if (target_emeny.Data.Dead)
+            if (targetEnemy.Data.Dead)
             {
                 target = i;
             }
-            else if (!Now_emeny.Data.Dead)
+            else if (!currentEnemy.Data.Dead)
             {
-                if (target_emeny.Data.MaxHP - target_emeny.Data.HP < Now_emeny.Data.MaxHP - Now_emeny.Data.HP)
+                if (targetEnemy.Data.MaxHP - targetEnemy.Data.HP < currentEnemy.Data.MaxHP - currentEnemy.Data.HP)
                 {
                     target = i;
                 }
