@@ -90,7 +90,7 @@ public class EnemyMagicSingleTarget : EnemyAction
             // Every living member gets a rolled damage and a score of 999 minus that damage, with
             // 999 more added when the roll would kill.
             List<int> damageList = new List<int>();
-            List<int> dethPointList = new List<int>();
+            List<int> deathPointList = new List<int>();
             for (int i = 0; i < BattleManager.Party.Length; i++)
             {
                 if (TargetList[i])
@@ -99,19 +99,19 @@ public class EnemyMagicSingleTarget : EnemyAction
                     damageList.Add(currentDamage);
                     // Example: a roll of 30 on someone with 20 HP scores 969 + 999 = 1968, above
                     // any non-lethal score, which stays at most 999.
-                    int dethPoint = 999 - currentDamage;
+                    int deathPoint = 999 - currentDamage;
                     if (currentDamage >= RPGSceneManager.BattleManager.Party[i].BattleParameter.HP)
                     {
-                        dethPoint += 999;
+                        deathPoint += 999;
                     }
-                    dethPointList.Add(dethPoint);
+                    deathPointList.Add(deathPoint);
                 }
                 else
                 {
                     damageList.Add(0);
                     // Empty or dead slots get -9999 so they lose every comparison to a living
                     // member.
-                    dethPointList.Add(-9999);
+                    deathPointList.Add(-9999);
                 }
             }
             // Keeps the highest score, starting from slot 0; strict less-than keeps the earliest
@@ -119,7 +119,7 @@ public class EnemyMagicSingleTarget : EnemyAction
             // again.
             for (int i = 0; i < BattleManager.Party.Length; i++)
             {
-                if (dethPointList[party] < dethPointList[i]) party = i;
+                if (deathPointList[party] < deathPointList[i]) party = i;
             }
             damage = damageList[party];
             if (RPGSceneManager.BattleManager.Party[party].BattleParameter.IsCutMagicDamage)
