@@ -28,11 +28,11 @@ public class EnemyZoushoku : EnemyAction
             // Scans from the acting enemy's own index, wrapping past the end, so the first dead
             // enemy after it is chosen; e.g. with 4 enemies and enemyNum 2 the order is 2, 3, 0,
             // 1.
-            int num = i + enemyNum;
-            if (num >= RPGSceneManager.BattleSystem.Encounter.Enemies.Count) num -= RPGSceneManager.BattleSystem.Encounter.Enemies.Count;
-            if (RPGSceneManager.BattleSystem.Encounter.Enemies[num].Data.Dead)
+            int index = i + enemyNum;
+            if (index >= RPGSceneManager.BattleSystem.Encounter.Enemies.Count) index -= RPGSceneManager.BattleSystem.Encounter.Enemies.Count;
+            if (RPGSceneManager.BattleSystem.Encounter.Enemies[index].Data.Dead)
             {
-                targetZoushoku = num;
+                targetZoushoku = index;
                 isExistZoushoku = true;
                 break;
             }
