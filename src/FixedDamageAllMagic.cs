@@ -57,10 +57,9 @@ public class FixedDamageAllMagic : Magic
         {
             if (TargetList[i])
             {
-                int damage = fixedDamage;
                 // Damage coroutines run in parallel; the 1.5 second wait lets them finish before
                 // deaths are resolved.
-                RPGSceneManager.BattleSystem.StartCoroutine(RPGSceneManager.BattleSystem.EnemyDamage(i, damage, false));
+                RPGSceneManager.BattleSystem.StartCoroutine(RPGSceneManager.BattleSystem.EnemyDamage(i, fixedDamage, false));
             }
         }
         yield return new WaitForSeconds(1.5f / battleSpeed);
