@@ -30,14 +30,14 @@ public class GroupAttackMagic : Magic
         var BattleManager = RPGSceneManager.BattleManager;
         yield return base.BattleAction(RPGSceneManager, party, target);
         List<bool> TargetList = new List<bool>();
-        var num = 0;
+        var targetCount = 0;
         var sumPosX = 0f;
         for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
         {
             if (RPGSceneManager.BattleSystem.TargetCheck(target, i))
             {
                 TargetList.Add(true);
-                num++;
+                targetCount++;
                 // The x positions of targeted enemies are summed here for the effect's centre;
                 // three enemies at -2, 0 and 2 average to 0.
                 sumPosX += RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i].x;
@@ -48,9 +48,9 @@ public class GroupAttackMagic : Magic
             }
         }
 
-        // num is 0 when nothing matches; the float division then gives NaN rather than an
+        // targetCount is 0 when nothing matches; the float division then gives NaN rather than an
         // exception.
-        sumPosX /= num;
+        sumPosX /= targetCount;
 
         List<bool> HitList = new List<bool>();
         List<bool> WeakList = new List<bool>();
@@ -101,7 +101,7 @@ public class GroupAttackMagic : Magic
         }
         else
         {
-            bool message = false;
+            bool isHit = false;
             for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
             {
 
@@ -110,12 +110,12 @@ public class GroupAttackMagic : Magic
                     GameObject effect = Instantiate(BattleEffect, RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i], Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
                     effect.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i];
                     effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
-                    message = true;
+                    isHit = true;
                     yield return new WaitForSeconds(0.2f / battleSpeed);
                 }
             }
 
-            if (message)
+            if (isHit)
             {
                 RPGSceneManager.BattleSystem.SystemMessage = battleMessage;
                 yield return new WaitForSeconds(waitTime / battleSpeed);
