@@ -35,7 +35,7 @@ public class KillDevilMagic : Magic
         }
         else
         {
-            if (this.flash)
+            if (flash)
             {
                 RPGSceneManager.BattleSystem.EnemyImageController.PlayAnime(targetNumber, "EnemyHitMagic");
             }

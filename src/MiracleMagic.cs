@@ -23,7 +23,7 @@ public class MiracleMagic : Magic
 
         // The miracle is single-use: the caster's learned flag for this slot is cleared before
         // anything else.
-        switch (this.MagicClass)
+        switch (MagicClass)
         {
             case MagicClass.Mage:
                 BattleManager.Party[party].BattleParameter.MageMagic[MagicNum] = false;
