@@ -88,8 +88,8 @@ public class LiftMagic : Magic
 
         if (isUp)
         {
-            Vector3Int p = RPGSceneManager.Player.Pos;
-            int l = RPGSceneManager.Player.GetLayer;
+            Vector3Int pos = RPGSceneManager.Player.Pos;
+            int layer = RPGSceneManager.Player.GetLayer;
             // Each frame adds i/100, so the 100 frames rise by 0+1+…+99 over 100, which is 49.5
             // units in all.
             for (int i = 0; i < 100; i++)
@@ -99,14 +99,14 @@ public class LiftMagic : Magic
             }
             // Layer 0 is set during the floor change and the saved layer is put back afterwards.
             RPGSceneManager.Player.SetLayer(0);
-            RPGSceneManager.Player.Pos = p;
+            RPGSceneManager.Player.Pos = pos;
             yield return RPGSceneManager.MapManager.UpStair();
-            RPGSceneManager.Player.SetLayer(l);
+            RPGSceneManager.Player.SetLayer(layer);
 
         }
         else
         {
-            Vector3Int p = RPGSceneManager.Player.PosFloor;
+            Vector3Int pos = RPGSceneManager.Player.PosFloor;
             // Rises 4.35 units over 30 frames and the second loop lowers the same total, so the
             // sprite ends where it started.
             for(int i = 0; i < 30; i++)
@@ -121,7 +121,7 @@ public class LiftMagic : Magic
                 yield return null;
             }
             // Restores the grid position saved before the bump.
-            RPGSceneManager.Player.Pos = p;
+            RPGSceneManager.Player.Pos = pos;
             msg = Localize.Get("MAGIC_FIELD_MESSAGE02").Replace("{name}", charaName);
             yield return RPGSceneManager.MessageWindow.ShowMessage(msg, null, true, false);
         }
