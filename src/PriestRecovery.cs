@@ -42,8 +42,7 @@ public class PriestRecovery : Magic
         }
         // Runs the chosen heal to the end, then passes on the last value it yielded as this
         // spell's result.
-        Coroutine co = RPGSceneManager.StartCoroutine(magicCo);
-        yield return co;
+        yield return RPGSceneManager.StartCoroutine(magicCo);
         // Needs the inner FieldAction to yield a bool last, or this cast fails at runtime.
         result = (bool)magicCo.Current;
         yield return result;
