@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 
 /// <summary>
-/// Shortcut window for field actions: escape, light, map reveal, and setting or using one stored
-/// special command.
+/// Shortcut window for field actions: monster ward, light, map reveal, and setting or using one
+/// stored special command.
 /// </summary>
 public class ShortCutCommand : MonoBehaviour
 {
@@ -74,7 +74,7 @@ public class ShortCutCommand : MonoBehaviour
 
 
         // Magic index to MP level: three spells share one level, e.g. index 7 uses MP[2].
-        int useMAgicID = magicNum / 3;
+        int mpLevel = magicNum / 3;
 
         //魔法持ちか判定
         for (int i = 0; i < RPGSceneManager.BattleManager.Party.Length; i++)
@@ -94,7 +94,7 @@ public class ShortCutCommand : MonoBehaviour
                 && searchPlayer.BattleParameter.Condition != Condition.ちんもく
                 && searchPlayer.BattleParameter.Condition != Condition.まひ
                 && searchPlayer.BattleParameter.Condition != Condition.ねむり
-                && searchPlayer.BattleParameter.MP[useMAgicID] >= 1)
+                && searchPlayer.BattleParameter.MP[mpLevel] >= 1)
             {
                 switch (magicClass)
                 {
@@ -126,7 +126,7 @@ public class ShortCutCommand : MonoBehaviour
         // MP is only spent after a caster is found, so a failed search costs nothing.
         if (returnParty != -1 && isUse)
         {
-            RPGSceneManager.BattleManager.Party[returnParty].BattleParameter.MP[useMAgicID]--;
+            RPGSceneManager.BattleManager.Party[returnParty].BattleParameter.MP[mpLevel]--;
         }
         return returnParty;
     }
@@ -163,7 +163,7 @@ public class ShortCutCommand : MonoBehaviour
         yield return new WaitForSeconds(0.15f);
 
         windowObj.SetActive(false);
-        // The escape item is consumed only after the escape has been started.
+        // The ward item is consumed only after the ward has been set.
         if (RPGSceneManager.BattleManager.Items.Contains(itemMayoke))
         {
             yield return RPGSceneManager.MessageWindow.ShowMessage(Localize.Get("ENENT_MESSAGE13"), isEnableAutoPrefix: false);
@@ -185,8 +185,8 @@ public class ShortCutCommand : MonoBehaviour
 
         //魔法を使う
         MagicClass MagicClass = MagicClass.Mage;
-        int num = -1;
-        int playerNum = PlayerNumMagic(magicLight, ref MagicClass, ref num, RPGSceneManager.TopCharacterNum, true);
+        int magicNum = -1;
+        int playerNum = PlayerNumMagic(magicLight, ref MagicClass, ref magicNum, RPGSceneManager.TopCharacterNum, true);
         if (playerNum != -1)
         {
             string playerName = RPGSceneManager.BattleManager.Party[playerNum].charaName;
@@ -224,8 +224,8 @@ public class ShortCutCommand : MonoBehaviour
         windowObj.SetActive(false);
         //魔法を使う
         MagicClass MagicClass = MagicClass.Mage;
-        int num = -1;
-        int playerNum = PlayerNumMagic(magicMap, ref MagicClass, ref num, RPGSceneManager.TopCharacterNum, true);
+        int magicNum = -1;
+        int playerNum = PlayerNumMagic(magicMap, ref MagicClass, ref magicNum, RPGSceneManager.TopCharacterNum, true);
         if (playerNum != -1)
         {
             string playerName = RPGSceneManager.BattleManager.Party[playerNum].charaName;
