@@ -110,20 +110,20 @@ public class BattlePlayer : MonoBehaviour
                 Weapon weapon = (Weapon)item;
                 if (weapon.WeaponKind == WeaponKind.Swowd)
                 {
-                    result = result || RPGSceneManager.SkillManager.IsEnableEqipSword(BattleParameter);
+                    result = result || RPGSceneManager.SkillManager.IsEnableEquipSword(BattleParameter);
                 }
                 else if(weapon.WeaponKind == WeaponKind.Ax)
                 {
-                    result = result || RPGSceneManager.SkillManager.IsEnableEqipAx(BattleParameter);
+                    result = result || RPGSceneManager.SkillManager.IsEnableEquipAx(BattleParameter);
                 }
             }
             else if (item.ItemKind == ItemKind.Armor)
             {
-                result = result || RPGSceneManager.SkillManager.IsEnableEqipArmor(BattleParameter);
+                result = result || RPGSceneManager.SkillManager.IsEnableEquipArmor(BattleParameter);
             }
             else if (item.ItemKind == ItemKind.Shield)
             {
-                result = result || RPGSceneManager.SkillManager.IsEnableEqipShield(BattleParameter);
+                result = result || RPGSceneManager.SkillManager.IsEnableEquipShield(BattleParameter);
             }
         }
         return result;

@@ -149,22 +149,22 @@ public class SkillManager : MonoBehaviour
         return battleParameter.Skills.Contains(fukkatsu);
     }
 
-    public bool IsEnableEqipSword(BattleParameterBase battleParameter)
+    public bool IsEnableEquipSword(BattleParameterBase battleParameter)
     {
         return battleParameter.Skills.Contains(equipSword);
     }
 
-    public bool IsEnableEqipAx(BattleParameterBase battleParameter)
+    public bool IsEnableEquipAx(BattleParameterBase battleParameter)
     {
         return battleParameter.Skills.Contains(equipAx);
     }
 
-    public bool IsEnableEqipShield(BattleParameterBase battleParameter)
+    public bool IsEnableEquipShield(BattleParameterBase battleParameter)
     {
         return battleParameter.Skills.Contains(equipShield);
     }
 
-    public bool IsEnableEqipArmor(BattleParameterBase battleParameter)
+    public bool IsEnableEquipArmor(BattleParameterBase battleParameter)
     {
         return battleParameter.Skills.Contains(equipArmor);
     }
