@@ -62,7 +62,7 @@ public class StatusDamageMagic : Magic
 			GuardList.Add(RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.ConditionResistance(Condition) == 0);
 		}
 
-		bool message = false;
+		bool isHit = false;
 		for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
 		{
 			if (TargetList[i] && HitList[i])
@@ -74,12 +74,12 @@ public class StatusDamageMagic : Magic
 				g.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i];
 				g.GetComponent<Animator>().SetFloat("speed", battleSpeed);
 				RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition = Condition;
-				message = true;
+				isHit = true;
 				// Staggers the effects by 0.2s per enemy hit, scaled by battle speed.
 				yield return new WaitForSeconds(0.2f / battleSpeed);
 			}
 		}
-		if (message)
+		if (isHit)
 		{
 			RPGSceneManager.BattleSystem.SystemMessage = Localize.Get(BattleMessageKey);
 		}
@@ -99,7 +99,7 @@ public class StatusDamageMagic : Magic
 			}
 		}
 		yield return new WaitForSeconds(waitTime / battleSpeed);
-		if (message)
+		if (isHit)
 		{
 			// Refreshed only when some condition actually changed.
 			RPGSceneManager.BattleSystem.RefleshCondition();

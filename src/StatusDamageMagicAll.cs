@@ -62,7 +62,7 @@ public class StatusDamageMagicAll : Magic
 			GuardList.Add(RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.ConditionResistance(Condition) == 0);
 		}
 
-		bool message = false;
+		bool isHit = false;
 		for (int i = 0; i < RPGSceneManager.BattleSystem.Encounter.Enemies.Count; i++)
 		{
 			if (TargetList[i] && HitList[i])
@@ -74,13 +74,13 @@ public class StatusDamageMagicAll : Magic
 				g.gameObject.transform.localPosition = RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i];
 				g.GetComponent<Animator>().SetFloat("speed", battleSpeed);
 				RPGSceneManager.BattleSystem.Encounter.Enemies[i].Data.Condition = Condition;
-				message = true;
+				isHit = true;
 				// Each hit adds a 0.2s stagger, so casting on more enemies makes the action
 				// longer.
 				yield return new WaitForSeconds(0.2f / battleSpeed);
 			}
 		}
-		if (message)
+		if (isHit)
 		{
 			RPGSceneManager.BattleSystem.SystemMessage = Localize.Get(BattleMessageKey);
 		}
@@ -99,7 +99,7 @@ public class StatusDamageMagicAll : Magic
 			}
 		}
 		yield return new WaitForSeconds(waitTime / battleSpeed);
-		if (message)
+		if (isHit)
 		{
 			// Skipped when nothing changed.
 			RPGSceneManager.BattleSystem.RefleshCondition();
