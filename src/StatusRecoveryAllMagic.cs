@@ -17,24 +17,25 @@ public class StatusRecoveryAllMagic : Magic
 		yield return base.BattleAction(RPGSceneManager, party, target);
 
 		bool valid = false;
-		List<bool> data = new List<bool>();
-		// data stays index-aligned with Party; empty slots add false so data[i] matches Party[i].
+		List<bool> TargetList = new List<bool>();
+		// TargetList stays index-aligned with Party; empty slots add false so TargetList[i] matches
+		// Party[i].
 		for (int i = 0; i < BattleManager.Party.Length; i++)
 		{
 			if (BattleManager.Party[i] == null)
 			{
-				data.Add(false);
+				TargetList.Add(false);
 				continue;
 			}
 
 			if (BattleManager.Party[i].BattleParameter.Condition == Condition)
 			{
-				data.Add(true);
+				TargetList.Add(true);
 				valid = true;
 			}
 			else
 			{
-				data.Add(false);
+				TargetList.Add(false);
 			}
 		}
 
@@ -43,7 +44,7 @@ public class StatusRecoveryAllMagic : Magic
 		{
 			for (int i = 0; i < BattleManager.Party.Length; i++)
 			{
-				if (data[i])
+				if (TargetList[i])
 				{
 					GameObject g = Instantiate(BattleEffect,
 						RPGSceneManager.BattleSystem.BattleImageController.battlePlayerImages[i].gameObject
