@@ -128,7 +128,7 @@ public class EnemyActionBuffAll : EnemyAction
                 if (HitList[i])
                 {
                     //先に生成したほうが見栄えが良い
-                    GameObject battleEffect = (GameObject)Instantiate(buffAllMagic.BattleEffect
+                    GameObject battleEffect = Instantiate(buffAllMagic.BattleEffect
                         , RPGSceneManager.BattleSystem.Encounter.EnemiesPosition[i]
                         , Quaternion.identity, RPGSceneManager.BattleSystem.EnemyImageController.transform);
                     // localPosition is set again after parenting, so the stored position is
