@@ -28,6 +28,8 @@ public class EnemyMagicGroupAttack : EnemyAction
         RPGSceneManager.BattleSystem.EnemyImageController.EnemyImagesList[enemyNum].Animator.Play("EnemyAction", 0, 0f);
         yield return new WaitForSeconds(0.4f / battleSpeed);
 
+        // A silenced enemy still shows the cast message and animation, then ends its turn without
+        // any effect.
         if (enemy.Data.Condition == Condition.ちんもく)
         {
             yield return new WaitForSeconds(0.5f / battleSpeed);
@@ -36,8 +38,6 @@ public class EnemyMagicGroupAttack : EnemyAction
             yield break;
         }
 
-        // A silenced enemy still shows the cast message and animation, then ends its turn without
-        // any effect.
         yield return RPGSceneManager.BattleSystem.MagicFlash(groupAttackMagic.Color, true);
 
         List<bool> TargetList = new List<bool>();
