@@ -58,7 +58,7 @@ public class EscapeMagic : Magic
     }
     /// <summary>
     /// Usable only in a dungeon: it yields true after queueing the exit routine for the menu to
-    /// run, and false elsewhere, presumably telling the caller whether the spell was used.
+    /// run, and false elsewhere, telling the caller whether the spell was used.
     /// </summary>
     public override IEnumerator FieldAction(RPGSceneManager RPGSceneManager, int party, int target)
     {
