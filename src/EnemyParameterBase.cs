@@ -263,8 +263,7 @@ public class EnemyParameterBase : ParameterBase
                     case EnemyType.ひこう: rate = 2f; break;
                     case EnemyType.ほのお: rate = 0.5f; break;
                     case EnemyType.こおり: rate = 0.5f; break;
-                    // かみなり is fully immune to まひ but only halved against other effects where its
-                    // element siblings are 0.
+                    // かみなり is immune to まひ, which the other two elemental types only halve.
                     case EnemyType.かみなり: rate = 0f; break;
                     case EnemyType.メタル: rate = 0f; break;
                     case EnemyType.ボス: rate = 0f; break;
@@ -386,8 +385,7 @@ public class EnemyParameterBase : ParameterBase
                     case EnemyType.ぶっしつ: rate = 0.5f; break;
                     case EnemyType.しょくぶつ: rate = 1f; break;
                     case EnemyType.こんちゅう: rate = 1f; break;
-                    // アンデッド is immune to instant death but only halved nowhere else on this row.
-                    // Its 0 here sits beside the 2 it takes from せい.
+                    // アンデッド is immune to instant death, though せい hits it double.
                     case EnemyType.アンデッド: rate = 0f; break;
                     case EnemyType.すいせい: rate = 1f; break;
                     case EnemyType.あくま: rate = 0.5f; break;
