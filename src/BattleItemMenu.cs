@@ -23,7 +23,7 @@ public class BattleItemMenu : ItemInventoryMenuRoot
         // it is gone, the cursor goes back to the top.
         if(GameManager.IsRememberCommand && RPGSceneManager.BattleManager.Party[party].PreInputCommand.Item != null)
         {
-			bool isFind = false;
+			bool isFound = false;
 
 			for (int i = 0; i < MaxScroll; i++)
             {
@@ -32,20 +32,20 @@ public class BattleItemMenu : ItemInventoryMenuRoot
                 {
                     if (MenuItems[y].content == RPGSceneManager.BattleManager.Party[party].PreInputCommand.Item.NameItem)
                     {
-						isFind = true;
+						isFound = true;
 
 						Index = y;
                         break;
                     }
                 }
 
-				if (isFind)
+				if (isFound)
 				{
 					break;
 				}
             }
 
-			if (!isFind)
+			if (!isFound)
 			{
 				Scroll = 0;
 				Index = 0;
@@ -116,7 +116,7 @@ public class BattleItemMenu : ItemInventoryMenuRoot
     {
         base.UpdateMenuList();
         int i;
-        Item hoge = null;
+        Item item = null;
         for (i = 0; i < ActiveItemCount; i++)
         {
             int x = 0;
@@ -130,16 +130,16 @@ public class BattleItemMenu : ItemInventoryMenuRoot
                 MenuItems[i].CurrentKind = MenuItem.Kind.NextMenu;
                 for (; RPGSceneManager.BattleManager.Items.Count > x; x++)
                 {
-                    // If no name matches, the loop leaves hoge as the last item it checked.
-                    hoge = RPGSceneManager.BattleManager.Items[x];
-                    if (hoge.NameItem == MenuItems[i].content)
+                    // If no name matches, the loop leaves item as the last item it checked.
+                    item = RPGSceneManager.BattleManager.Items[x];
+                    if (item.NameItem == MenuItems[i].content)
                     {
                         break;
                     }
                 }
-                if (hoge.Magic != null)
+                if (item.Magic != null)
                 {
-                    switch (hoge.Magic.MagicBattleTarget)
+                    switch (item.Magic.MagicBattleTarget)
                     {
                         case BattleTarget.Enemy:
                             MenuItems[i].MoveTargetObj = MenuEnemy;
