@@ -77,31 +77,31 @@ public class BattleMagicMenuRoot : MenuRoot
         MagicManager magicManager = RPGSceneManager.MagicManager;
         int party = Party;
         bool[] master = battleManager.Party[party].BattleParameter.MageMagic;
-        Magic[] Magsters = magicManager.MageMagic;
+        Magic[] magics = magicManager.MageMagic;
         switch (MagicClass)
         {
             case MagicClass.Mage:
                 master = battleManager.Party[party].BattleParameter.MageMagic;
-                Magsters = magicManager.MageMagic;
+                magics = magicManager.MageMagic;
                 break;
             case MagicClass.Priest:
                 master = battleManager.Party[party].BattleParameter.PriestMagic;
-                Magsters = magicManager.PriestMagic;
+                magics = magicManager.PriestMagic;
                 break;
             case MagicClass.Hero:
                 master = battleManager.Party[party].BattleParameter.HeroMagic;
-                Magsters = magicManager.HeroMagic;
+                magics = magicManager.HeroMagic;
                 break;
             default:
                 master = battleManager.Party[party].BattleParameter.MageMagic;
-                Magsters = magicManager.MageMagic;
+                magics = magicManager.MageMagic;
                 break;
         }
 
         // Spells that are not yet learned show a placeholder instead of their real description.
         if (master[Index])
         {
-            Description.text = Magsters[Index].Description;
+            Description.text = magics[Index].Description;
         }
         else
         {
@@ -118,9 +118,9 @@ public class BattleMagicMenuRoot : MenuRoot
             ErrorMessage.MenuItems[0].Text = NoMP;
         }
 
-        if (Magsters[Index] != null)
+        if (magics[Index] != null)
         {
-            if (Battle && !Magsters[Index].Battle || Field && !Magsters[Index].Field)
+            if (Battle && !magics[Index].Battle || Field && !magics[Index].Field)
             {
                 MenuItems[Index].MoveTargetObj = ErrorMessage;
                 ErrorMessage.MenuItems[0].Text = NgLocation;
@@ -160,7 +160,7 @@ public class BattleMagicMenuRoot : MenuRoot
     {
         BattleManager battleManager = RPGSceneManager.BattleManager;
         MagicManager magicManager = RPGSceneManager.MagicManager;
-        int Master,i;
+        int count, i;
         int party = Party;
 
         // Returns early for an empty party slot, which also leaves the MP text unchanged.
@@ -172,8 +172,8 @@ public class BattleMagicMenuRoot : MenuRoot
         switch (MagicClass)
         {
             case MagicClass.Mage:
-                Master = battleManager.Party[party].BattleParameter.MageMagic.Length;
-                for (i = 0; i < Master; i++)
+                count = battleManager.Party[party].BattleParameter.MageMagic.Length;
+                for (i = 0; i < count; i++)
                 {
                     // The spell's name is only read when it has been learned, so an empty entry
                     // that has not been learned never reaches Name.
@@ -213,8 +213,8 @@ public class BattleMagicMenuRoot : MenuRoot
                 break;
 
             case MagicClass.Priest:
-                Master = battleManager.Party[party].BattleParameter.PriestMagic.Length;
-                for (i = 0; i < Master; i++)
+                count = battleManager.Party[party].BattleParameter.PriestMagic.Length;
+                for (i = 0; i < count; i++)
                 {
                     MenuItems[i].Text = battleManager.Party[party].BattleParameter.PriestMagic[i] ? magicManager.PriestMagic[i].Name : "- ？ -";
                     MenuItems[i].TextObj.color = new Color(0.46f, 0.46f, 0.46f, 1f);
@@ -251,8 +251,8 @@ public class BattleMagicMenuRoot : MenuRoot
                 break;
 
             case MagicClass.Hero:
-                Master = battleManager.Party[party].BattleParameter.HeroMagic.Length;
-                for (i = 0; i < Master; i++)
+                count = battleManager.Party[party].BattleParameter.HeroMagic.Length;
+                for (i = 0; i < count; i++)
                 {
                     MenuItems[i].Text = battleManager.Party[party].BattleParameter.HeroMagic[i] ? magicManager.HeroMagic[i].Name : "- ？ -";
                     MenuItems[i].TextObj.color = new Color(0.46f, 0.46f, 0.46f, 1f);
@@ -289,8 +289,8 @@ public class BattleMagicMenuRoot : MenuRoot
                 break;
 
             default:
-                Master = battleManager.Party[party].BattleParameter.MageMagic.Length;
-                for (i = 0; i < Master; i++)
+                count = battleManager.Party[party].BattleParameter.MageMagic.Length;
+                for (i = 0; i < count; i++)
                 {
                     MenuItems[i].Text = battleManager.Party[party].BattleParameter.MageMagic[i] ? magicManager.MageMagic[i].Name : "- ？ -";
                     MenuItems[i].TextObj.color = new Color(0.46f, 0.46f, 0.46f, 1f);
