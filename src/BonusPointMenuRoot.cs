@@ -50,7 +50,7 @@ public class BonusPointMenuRoot : MenuRoot
         // The last class image of race 0 is used as the classless picture, so every race needs the
         // same number of class images.
         int classNum = RPGSceneManager.PlayerImageManager.RaceImage[0].classImage.Length - 1;
-        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[(int)raceNum].classImage[classNum]);
+        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[raceNum].classImage[classNum]);
 
         MoveTargetError.MenuItems[0].Text = "ボーナスポイントを　すべてふりわけてください";
     }

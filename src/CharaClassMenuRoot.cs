@@ -36,7 +36,7 @@ public class CharaClassMenuRoot : ClassJobMenuRoot
             description.text = "ステータスが　たりません";
             skill.text = "スキル『？？？』";
         }
-        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[(int)raceNum].classImage[classNum]);
+        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[raceNum].classImage[classNum]);
     }
 
     public override void DecideItem()
