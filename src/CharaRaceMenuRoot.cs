@@ -20,8 +20,8 @@ public class CharaRaceMenuRoot : MenuRoot
         int idx = _index;
         // The last class image index comes from race 0 and is used for the selected race, so every
         // race's classImage array must be at least as long as race 0's.
-        int lastLength = RPGSceneManager.PlayerImageManager.RaceImage[0].classImage.Length - 1;
-        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[idx].classImage[lastLength]);
+        int lastIndex = RPGSceneManager.PlayerImageManager.RaceImage[0].classImage.Length - 1;
+        RPGSceneManager.CharaMake.BattlePlayerImage.SetImages(RPGSceneManager.PlayerImageManager.RaceImage[idx].classImage[lastIndex]);
         CharaMakeParam.UpdatePoint(RPGSceneManager.CharaMake.InitParameterManager.RaceParameters[Index].InitialParameter.Data);
         description.text = RPGSceneManager.CharaMake.InitParameterManager.RaceParameters[Index].Description;
         // skillDescription needs one entry per race index.
