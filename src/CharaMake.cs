@@ -284,29 +284,29 @@ public class CharaMake : Menu
                 // 10, so two Left presses are allowed.
                 if (BonusPoint != bonusPointMax && countH == 0)
                 {
-                    bool flag = false;
+                    bool isAboveBase = false;
                     switch (current.Index)
                     {
                         case 0:
-                            flag = newBattlePlayer.BattleParameter.str > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.str;
+                            isAboveBase = newBattlePlayer.BattleParameter.str > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.str;
                             break;
                         case 1:
-                            flag = newBattlePlayer.BattleParameter.vit > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.vit;
+                            isAboveBase = newBattlePlayer.BattleParameter.vit > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.vit;
                             break;
                         case 2:
-                            flag = newBattlePlayer.BattleParameter.agi > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.agi;
+                            isAboveBase = newBattlePlayer.BattleParameter.agi > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.agi;
                             break;
                         case 3:
-                            flag = newBattlePlayer.BattleParameter.iq > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.iq;
+                            isAboveBase = newBattlePlayer.BattleParameter.iq > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.iq;
                             break;
                         case 4:
-                            flag = newBattlePlayer.BattleParameter.pie > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.pie;
+                            isAboveBase = newBattlePlayer.BattleParameter.pie > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.pie;
                             break;
                         case 5:
-                            flag = newBattlePlayer.BattleParameter.luc > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.luc;
+                            isAboveBase = newBattlePlayer.BattleParameter.luc > InitParameterManager.RaceParameters[(int)newBattlePlayer.BattleParameter.Race].InitialParameter.Data.luc;
                             break;
                     }
-                    if (flag)
+                    if (isAboveBase)
                     {
                         BonusPoint++;
                         switch (current.Index)
@@ -415,10 +415,10 @@ public class CharaMake : Menu
         newBattlePlayer.RefleshStatus();
         newBattlePlayer.BattleParameter.SkillManager = RPGSceneManager.SkillManager;
 
-        var temp = Instantiate(defaultBattlePlayer, RPGSceneManager.BattleManager.transform);
-        newBattlePlayer.BattleParameter.CopyTo(temp.BattleParameter);
-        temp.CharaName = newBattlePlayer.CharaName;
-        RPGSceneManager.BattleManager.PlayableChara.Add(temp);
+        var registered = Instantiate(defaultBattlePlayer, RPGSceneManager.BattleManager.transform);
+        newBattlePlayer.BattleParameter.CopyTo(registered.BattleParameter);
+        registered.CharaName = newBattlePlayer.CharaName;
+        RPGSceneManager.BattleManager.PlayableChara.Add(registered);
 
         statusMenu.UpdateText(newBattlePlayer);
     }
