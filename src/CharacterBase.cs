@@ -122,7 +122,7 @@ public class CharacterBase : MonoBehaviour
         {
             // Sprite pivot offset: half a tile right and 11/16 of a tile up (1 - 5/16), so the
             // character stands inside its tile. Pos and PosFloat must use the same offset.
-            transform.position = (Vector3Int)value + new Vector3(0.5f, 1f - 5f / 16f, 0f);
+            transform.position = value + new Vector3(0.5f, 1f - 5f / 16f, 0f);
         }
     }
 
@@ -165,10 +165,10 @@ public class CharacterBase : MonoBehaviour
         }
     }
 
-    public IEnumerator SetDirection(float waitTime, Vector3Int pos)
+    public IEnumerator SetDirection(float waitTime, Vector3Int direction)
     {
         yield return new WaitForSeconds(waitTime);
-        PlayerDirection = pos;
+        PlayerDirection = direction;
         StopAnime(PlayerDirection);
     }
 
@@ -254,7 +254,7 @@ public class CharacterBase : MonoBehaviour
             // begins.
             MovingEvent(PlayerDirection);
 
-            targetPos = (Vector3)PosFloat + (Vector3)direction;
+            targetPos = PosFloat + (Vector3)direction;
 
             while (true)
             {
@@ -349,28 +349,28 @@ public class CharacterBase : MonoBehaviour
     }
 
     // 16ドットキャラのアニメ処理
-    protected void MoveAnime(Vector3Int pos)
+    protected void MoveAnime(Vector3Int direction)
     {
         Animator.speed = 1f;
 
-        if (pos.x == 1 && pos.y == 0)
+        if (direction.x == 1 && direction.y == 0)
         {
             // Sideways frames face left; flipping x with scale -1 shows right. Directions other
             // than the four unit vectors leave the animation unchanged.
             transform.localScale = new Vector2(-1, 1f);
             triggerName = moveLR;
         }
-        else if (pos.x == -1 && pos.y == 0)
+        else if (direction.x == -1 && direction.y == 0)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveLR;
         }
-        else if (pos.x == 0 && pos.y == 1)
+        else if (direction.x == 0 && direction.y == 1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveBack;
         }
-        else if (pos.x == 0 && pos.y == -1)
+        else if (direction.x == 0 && direction.y == -1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveFront;
@@ -378,26 +378,26 @@ public class CharacterBase : MonoBehaviour
     }
 
     // 16ドットキャラのアニメ処理
-    protected void StopAnime(Vector3Int pos)
+    protected void StopAnime(Vector3Int direction)
     {
         Animator.speed = 1f;
 
-        if (pos.x == 1 && pos.y == 0)
+        if (direction.x == 1 && direction.y == 0)
         {
             transform.localScale = new Vector2(-1, 1f);
             triggerName = stopLR;
         }
-        else if (pos.x == -1 && pos.y == 0)
+        else if (direction.x == -1 && direction.y == 0)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = stopLR;
         }
-        else if (pos.x == 0 && pos.y == 1)
+        else if (direction.x == 0 && direction.y == 1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = stopBack;
         }
-        else if (pos.x == 0 && pos.y == -1)
+        else if (direction.x == 0 && direction.y == -1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = stopFront;
@@ -405,28 +405,28 @@ public class CharacterBase : MonoBehaviour
     }
 
     // 16ドットキャラのアニメ処理
-    protected void HitAnime(Vector3Int pos)
+    protected void HitAnime(Vector3Int direction)
     {
         // Walking animation at half speed, used as the bump reaction when the target tile is
         // blocked.
         Animator.speed = 0.5f;
 
-        if (pos.x == 1 && pos.y == 0)
+        if (direction.x == 1 && direction.y == 0)
         {
             transform.localScale = new Vector2(-1, 1f);
             triggerName = moveLR;
         }
-        else if (pos.x == -1 && pos.y == 0)
+        else if (direction.x == -1 && direction.y == 0)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveLR;
         }
-        else if (pos.x == 0 && pos.y == 1)
+        else if (direction.x == 0 && direction.y == 1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveBack;
         }
-        else if (pos.x == 0 && pos.y == -1)
+        else if (direction.x == 0 && direction.y == -1)
         {
             transform.localScale = new Vector2(1f, 1f);
             triggerName = moveFront;
