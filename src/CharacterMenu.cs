@@ -13,10 +13,10 @@ public class CharacterMenu : MonoBehaviour
         // With no party member the panel hides itself and leaves both texts as they were.
         if (party == null)
         {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             return;
         }
-        this.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 
         // Both texts are rebuilt from empty on every call, so repeated updates never pile up.
         Name.text = "";
