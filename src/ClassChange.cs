@@ -40,33 +40,33 @@ public class ClassChange : MonoBehaviour
         }
         // Cleared so a skill chosen for an earlier character is not carried over.
         SkillKeisho = null;
-        bool flag = false;
-        bool flag2 = false;
+        bool hasNonInheritable = false;
+        bool hasInheritable = false;
         for (int id = 0; id < BattlePlayer.BattleParameter.Skills.Count; id++)
         {
             if (BattlePlayer.BattleParameter.Skills[id].IsInheritable)
             {
-                flag2 = true;
+                hasInheritable = true;
             }
             else
             {
-                flag = true;
+                hasNonInheritable = true;
             }
         }
-        if (flag && flag2)
+        if (hasNonInheritable && hasInheritable)
         {
             confirmItem.CurrentKind = MenuItem.Kind.NextMenu;
             confirmItem.MoveTargetObj = selectKeishoSkill;
             selectKeishoSkill.SetNextMenu(KeishoSkill);
             KeishoSkill.SetEventAndNext(statusMenuRoot);
         }
-        else if (!flag && flag2)
+        else if (!hasNonInheritable && hasInheritable)
         {
             confirmItem.CurrentKind = MenuItem.Kind.NextMenu;
             confirmItem.MoveTargetObj = KeishoSkill;
             KeishoSkill.SetEventAndNext(statusMenuRoot);
         }
-        else if (flag && !flag2)
+        else if (hasNonInheritable && !hasInheritable)
         {
             confirmItem.CurrentKind = MenuItem.Kind.NextMenu;
             confirmItem.MoveTargetObj = selectKeishoSkill;
