@@ -156,7 +156,7 @@ public class ConfigManager : MonoBehaviour
         // The same settings are written to the given file and also to the fixed config file that
         // Awake loads.
         SaveDataConfig(fileName);
-        SaveDataConfig("SaveFileConfig.es3");
+        SaveDataConfig(GameManager.CONFIG_FILE_NAME);
     }
 
     /// <summary>
@@ -203,7 +203,7 @@ public class ConfigManager : MonoBehaviour
     private void Awake()
     {
         // Runs in Awake so stored settings are applied before any menu shows them.
-        LoadData("SaveFileConfig.es3");
+        LoadData(GameManager.CONFIG_FILE_NAME);
     }
 
     // Update is called once per frame
