@@ -42,9 +42,9 @@ public class DungeonMapMenu : Menu {
         // Creates a 20×20 grid of 400 items, spaced 0.5 units apart, before base.Awake runs, so
         // that the base class can see them.
         for (int i = 0; i < 400; i++) {
-            var obj = Instantiate(menuItem, FirstMenuRoot.transform);
-            obj.transform.localPosition = new Vector3(i % 20 * 0.5f, -i / 20 * 0.5f, 0);
-            obj.Callbacks = menuEvent;
+            var item = Instantiate(menuItem, FirstMenuRoot.transform);
+            item.transform.localPosition = new Vector3(i % 20 * 0.5f, -i / 20 * 0.5f, 0);
+            item.Callbacks = menuEvent;
         }
         base.Awake();
     }
