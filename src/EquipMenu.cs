@@ -46,17 +46,17 @@ public class EquipMenu : ItemInventoryMenuRoot
     {
         base.IndexSetting();
 
-        int num1 = 0;
-        int num2 = 0;
+        int before = 0;
+        int after = 0;
 
         int id = 0;
 
         Item item = null;
 
-        bool attackFlag = true;
+        bool isAttack = true;
 
         bool isBow = false;
-        bool BowFlag = false;
+        bool isBowRemoved = false;
 
         if (RPGSceneManager.BattleManager.Party[Party] != null)
         {
@@ -88,11 +88,11 @@ public class EquipMenu : ItemInventoryMenuRoot
             switch (EquipKind)
             {
                 case ItemKind.Weapon:
-                    num1 = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Attack;
+                    before = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Attack;
 
                     TempBattleBattleParameter.Data.AttackWeapon = (Weapon)item;
 
-                    attackFlag = true;
+                    isAttack = true;
 
                     if (item != null)
                     {
@@ -101,13 +101,13 @@ public class EquipMenu : ItemInventoryMenuRoot
 
                     break;
                 case ItemKind.Shield:
-                    num1 = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
+                    before = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
 
                     TempBattleBattleParameter.Data.Shield = (Shield)item;
 
-                    attackFlag = false;
+                    isAttack = false;
 
-                    // A bow blocks non-ring shields; BowFlag marks that equipping this shield
+                    // A bow blocks non-ring shields; isBowRemoved marks that equipping this shield
                     // would take the bow off.
                     if (RPGSceneManager.BattleManager.Party[Party].BattleParameter.AttackWeapon != null)
                     {
@@ -117,7 +117,7 @@ public class EquipMenu : ItemInventoryMenuRoot
                             {
                                 if (!((Shield)item).isYubiwa)
                                 {
-                                    BowFlag = true;
+                                    isBowRemoved = true;
                                 }
                             }
                         }
@@ -125,58 +125,58 @@ public class EquipMenu : ItemInventoryMenuRoot
 
                     break;
                 case ItemKind.Armor:
-                    num1 = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
+                    before = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
 
                     TempBattleBattleParameter.Data.Armor = (Armor)item;
 
-                    attackFlag = false;
+                    isAttack = false;
 
                     break;
                 case ItemKind.Helmet:
-                    num1 = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
+                    before = RPGSceneManager.BattleManager.Party[Party].BattleParameter.Defense;
 
                     TempBattleBattleParameter.Data.Helmet = (Helmet)item;
 
-                    attackFlag = false;
+                    isAttack = false;
 
                     break;
             }
         }
 
-        if (attackFlag)
+        if (isAttack)
         {
             Debug.Log(TempBattleBattleParameter.Data.ClassParameter.atkHosei);
 
-            num2 = TempBattleBattleParameter.Data.Attack;
+            after = TempBattleBattleParameter.Data.Attack;
         }
         else
         {
-            num2 = TempBattleBattleParameter.Data.Defense;
+            after = TempBattleBattleParameter.Data.Defense;
         }
 
-        string stt;
+        string color;
 
         // Red when the stat falls, white when equal, green when it rises.
-        if (num2 < num1)
+        if (after < before)
         {
-            stt = "<color=#FFBFB3>"; //赤色
+            color = "<color=#FFBFB3>"; //赤色
         }
-        else if (num2 == num1)
+        else if (after == before)
         {
-            stt = "<color=#FFFFFF>"; //白色
+            color = "<color=#FFFFFF>"; //白色
         }
         else
         {
-            stt = "<color=#ABF3BF>"; //緑色
+            color = "<color=#ABF3BF>"; //緑色
         }
 
         StatusChange.text = null;
 
-        if (attackFlag) //ATK
+        if (isAttack) //ATK
         {
-            StatusChange.text += stt;
+            StatusChange.text += color;
             StatusChange.text += "→　";
-            StatusChange.text += num2;
+            StatusChange.text += after;
 
             // Choosing a bow also shows the defense lost from the shield it will drop.
             if (isBow && TempBattleBattleParameter.Data.Shield != null && !TempBattleBattleParameter.Data.Shield.isYubiwa)
@@ -191,24 +191,24 @@ public class EquipMenu : ItemInventoryMenuRoot
                 StatusChange.text += "\r\n ";
             }
         }
-        else if (BowFlag)
+        else if (isBowRemoved)
         {
             StatusChange.text += "<color=#FFBFB3>"; //赤色
             StatusChange.text += "→　";
             // A shield that removes the bow shows the attack lost first, then the new defense.
             StatusChange.text += (TempBattleBattleParameter.Data.Attack - TempBattleBattleParameter.Data.AttackWeapon.Power).ToString();
 
-            StatusChange.text += stt;
+            StatusChange.text += color;
             StatusChange.text += "\r\n";
             StatusChange.text += "→　";
-            StatusChange.text += num2;
+            StatusChange.text += after;
         }
         else
         {
-            StatusChange.text += stt;
+            StatusChange.text += color;
             StatusChange.text += "\r\n";
             StatusChange.text += "→　";
-            StatusChange.text += num2;
+            StatusChange.text += after;
         }
 
         equipSetting.SetDescription(item);
@@ -349,8 +349,8 @@ public class EquipMenu : ItemInventoryMenuRoot
             }
         }
 
-        // With no name match, id equals Count and it becomes null.
-        Item it = id < RPGSceneManager.BattleManager.Items.Count ? RPGSceneManager.BattleManager.Items[id] : null;
+        // With no name match, id equals Count and selected becomes null.
+        Item selected = id < RPGSceneManager.BattleManager.Items.Count ? RPGSceneManager.BattleManager.Items[id] : null;
 
         if (MenuItems[Index].content == lastMenuItem)
         {
@@ -366,7 +366,7 @@ public class EquipMenu : ItemInventoryMenuRoot
 
             EquipItem = null;
         }
-        else if (EquipKind == ItemKind.Weapon && ((Weapon)it).WeaponKind == WeaponKind.Bow &&
+        else if (EquipKind == ItemKind.Weapon && ((Weapon)selected).WeaponKind == WeaponKind.Bow &&
                  RPGSceneManager.BattleManager.Party[Party].BattleParameter.Shield != null &&
                  !RPGSceneManager.BattleManager.Party[Party].BattleParameter.Shield.isYubiwa &&
                  RPGSceneManager.BattleManager.Party[Party].BattleParameter.CursedItem == ItemKind.Shield)
@@ -374,7 +374,7 @@ public class EquipMenu : ItemInventoryMenuRoot
             // Refused: the equipped shield is cursed and a bow would have to remove it.
             equipSetting.CursedME();
         }
-        else if (EquipKind == ItemKind.Shield && !((Shield)it).isYubiwa &&
+        else if (EquipKind == ItemKind.Shield && !((Shield)selected).isYubiwa &&
                  RPGSceneManager.BattleManager.Party[Party].BattleParameter.AttackWeapon != null &&
                  RPGSceneManager.BattleManager.Party[Party].BattleParameter.AttackWeapon.WeaponKind == WeaponKind.Bow &&
                  RPGSceneManager.BattleManager.Party[Party].BattleParameter.CursedItem == ItemKind.Weapon)
@@ -391,7 +391,7 @@ public class EquipMenu : ItemInventoryMenuRoot
                 Sorting();
             }
 
-            EquipItem = it;
+            EquipItem = selected;
 
             // Bow and non-ring shield cannot be worn together; the one already worn goes back to
             // the bag.
@@ -430,7 +430,7 @@ public class EquipMenu : ItemInventoryMenuRoot
             }
 
             // The new item leaves the bag last, after the old one has been added back.
-            RPGSceneManager.BattleManager.Items.Remove(it);
+            RPGSceneManager.BattleManager.Items.Remove(selected);
         }
 
         Scroll = 0;
@@ -447,9 +447,7 @@ public class EquipMenu : ItemInventoryMenuRoot
         ItemLists.RemoveAt(ItemLists.Count - 1);
         ItemLists.Reverse();
 
-        ItemList list = new ItemList(lastMenuItem, 1, null);
-
-        ItemLists.Add(list);
+        ItemLists.Add(new ItemList(lastMenuItem, 1, null));
     }
 
     /// <summary>
@@ -457,20 +455,20 @@ public class EquipMenu : ItemInventoryMenuRoot
     /// </summary>
     protected override bool ItemJudge(Item item)
     {
-        var result1 = ItemKindList.Contains(item.ItemKind);
+        var isKind = ItemKindList.Contains(item.ItemKind);
 
-        if (result1 == false)
+        if (isKind == false)
         {
             return false;
         }
 
-        bool result2 = false;
+        bool canEquip = false;
 
         if (RPGSceneManager.BattleManager.Party[Party] != null)
         {
-            result2 = RPGSceneManager.BattleManager.Party[Party].IsEnableEquip(item);
+            canEquip = RPGSceneManager.BattleManager.Party[Party].IsEnableEquip(item);
         }
 
-        return result1 && result2;
+        return isKind && canEquip;
     }
 }
