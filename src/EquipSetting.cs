@@ -104,7 +104,7 @@ public class EquipSetting : MenuRoot
     /// <summary>
     /// Make sure idx≦3
     /// </summary>
-    ItemKind GetItenKind(int idx)
+    ItemKind GetItemKind(int idx)
     {
         // Falls back to ItemKind.Item for indexes past 3, so IsCursed is asked about a kind that
         // no equipment slot holds.
@@ -129,19 +129,19 @@ public class EquipSetting : MenuRoot
         CurrentItem.MoveTargetObj.ColorOff();
         UpdateStatus();
 
-        string debug = "";
+        string cursedName = "";
         // A cursed slot becomes an Event item instead of opening the next menu, which locks that
         // piece in place; the error text names the last cursed item found.
         for (int i = 0; i < MenuItems.Length; i++)
         {
-            if (RPGSceneManager.BattleManager.Party[Party].IsCursed(GetItenKind(i)))
+            if (RPGSceneManager.BattleManager.Party[Party].IsCursed(GetItemKind(i)))
             {
                 MenuItems[i].CurrentKind = MenuItem.Kind.Event;
                 // An empty cursed slot keeps the name from an earlier slot, or the empty string if
                 // none came before.
                 if (GetItem(i) != null)
-                    debug = GetItem(i).NameItem;
-                errorMessage.MenuItems[0].Text = Localize.Get("MENU_MESSAGE01").Replace("{item}", debug);
+                    cursedName = GetItem(i).NameItem;
+                errorMessage.MenuItems[0].Text = Localize.Get("MENU_MESSAGE01").Replace("{item}", cursedName);
             }
             else
             {
@@ -153,7 +153,7 @@ public class EquipSetting : MenuRoot
         // warning plays only once per opening.
         if (IsOpenCursed)
         {
-            errorMessage.MenuItems[0].Text = Localize.Get("MENU_MESSAGE02").Replace("{item}", debug);
+            errorMessage.MenuItems[0].Text = Localize.Get("MENU_MESSAGE02").Replace("{item}", cursedName);
             IsOpenCursed = false;
             MoveEventCursed();
         }
@@ -219,7 +219,7 @@ public class EquipSetting : MenuRoot
             } else
             {
                 MenuItems[i].Text = "　" + GetItem(i).NameItem;
-                if (RPGSceneManager.BattleManager.Party[Party].IsCursed(GetItenKind(i)))
+                if (RPGSceneManager.BattleManager.Party[Party].IsCursed(GetItemKind(i)))
                 {
                     // A cursed slot shows the curse sprite in place of the item's own icon.
                     MenuItems[i].Icon.GetComponent<SpriteRenderer>().sprite = cursedSprite;
