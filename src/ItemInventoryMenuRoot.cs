@@ -81,38 +81,36 @@ public class ItemInventoryMenuRoot : MenuRoot
         // to each other.
         Sorting();
         List<Item> items = RPGSceneManager.BattleManager.Items;
-        int i2 = 0;
+        int j = 0;
 
         for (int i = 0; i < items.Count; i++)
         {
-            bool hasSameItem = true;
+            bool isNewName = true;
             if (ItemLists.Count != 0)
             {
-                for (i2 = 0; i2 < ItemLists.Count; i2++)
+                for (j = 0; j < ItemLists.Count; j++)
                 {
                     // A name that already has a row only raises that row's count, so duplicates
                     // never add a second row.
-                    if (ItemLists[i2].NameItem == items[i].NameItem)
+                    if (ItemLists[j].NameItem == items[i].NameItem)
                     {
-                        ItemLists[i2].Num++;
-                        hasSameItem = false;
+                        ItemLists[j].Num++;
+                        isNewName = false;
                     }
                 }
             }
-            if (hasSameItem)
+            if (isNewName)
             {
                 // Only the first copy of a name is checked against the kind filter; a rejected
                 // first copy never gets a row.
                 if (ItemJudge(items[i]))
                 {
-                    ItemList newItemData = new ItemList(items[i].NameItem, 1, items[i].Icon);
-                    ItemLists.Add(newItemData);
+                    ItemLists.Add(new ItemList(items[i].NameItem, 1, items[i].Icon));
                 }
             }
         }
         // The back entry is always last and counts as an entry for scrolling.
-        ItemList lastItem = new ItemList(lastMenuItem, 1, null);
-        ItemLists.Add(lastItem);
+        ItemLists.Add(new ItemList(lastMenuItem, 1, null));
     }
 
     /// <summary>
