@@ -58,11 +58,10 @@ public class MainMenu : Menu
             // until it lands on a non-null member. Example with five slots where slot 4 is empty:
             // setting 4 from 3 moves right, skips 4 and wraps to 0. If every slot is null this
             // loop never ends, so at least one member must be present.
-            int tempInt = party;
             int target = value;
             // Assigning the current value counts as moving right, so re-setting an empty slot
             // searches forward.
-            bool isRight = tempInt <= target;
+            bool isRight = party <= target;
             if (target < 0)
             {
                 target = RPGSceneManager.BattleManager.Party.Length - 1;
@@ -287,8 +286,7 @@ public class MainMenu : Menu
                     break;
                 }
             case "MagicTarget":
-                int m = current.Index;
-                yield return FieldMagic(m);
+                yield return FieldMagic(current.Index);
                 break;
         }
 
@@ -483,7 +481,7 @@ public class MainMenu : Menu
                     MenuRootSkill menuRootSkill = (MenuRootSkill)current;
                     // Pressing left in Skill opens the linked menu and hides the skill list
                     // instead of moving the cursor.
-                    _menuRootStack.Push((MenuRoot)menuRootSkill.NextMenuRoot);
+                    _menuRootStack.Push(menuRootSkill.NextMenuRoot);
                     ChangeMenuItem(_menuRootStack.Peek());
                     current.StartAnime("Hidden");
                     current.ColorOff();
