@@ -27,7 +27,7 @@ public class MainMenuPlayer : PlayersMenuRoot
         // MenuItems is indexed against Party, so it must not be longer than Party.
         for (int i = 0; i < items.Length; i++)
         {
-            items[i].IsSelecting = i == _index ? true : false;
+            items[i].IsSelecting = i == _index;
             if (RPGSceneManager.BattleManager.Party[i] != null)
             {
                 if (i == _index)
