@@ -4,22 +4,22 @@
 public class StringWidthConverter
 {
     // const定数として変換に使用する定数を作っておくとよい
-    private const int ConvertionConstant = 'Ａ' - 'A';
+    private const int ConversionConstant = 'Ａ' - 'A';
     /// <summary>
     /// 半角から全角に変換する
     /// </summary>
     public static string ConvertToFullWidth(string halfWidthStr)
     {
         // Starts as null, so an empty input returns null, not an empty string.
-        string FullWidthStr = null;
+        string fullWidthStr = null;
         // 文字列を一文字づつ処理する為にforで回す
         for (var i = 0; i < halfWidthStr.Length; i++)
         {
             // 足した値をstringにして項目に追加していく
-            FullWidthStr += ((char)(halfWidthStr[i] + ConvertionConstant)).ToString();
+            fullWidthStr += ((char)(halfWidthStr[i] + ConversionConstant)).ToString();
         }
         // 返す
-        return FullWidthStr;
+        return fullWidthStr;
     }
 
     /// <summary>
@@ -32,7 +32,7 @@ public class StringWidthConverter
         for (var i = 0; i < fullWidthStr.Length; i++)
         {
             // 引いた値をstringにして項目に追加していく
-            halfWidthStr += ((char)(fullWidthStr[i] - ConvertionConstant)).ToString();
+            halfWidthStr += ((char)(fullWidthStr[i] - ConversionConstant)).ToString();
         }
         // 返す
         return halfWidthStr;
