@@ -64,7 +64,7 @@ public class MenuRootConfig : MenuRoot
     /// <summary>
     /// 操作ガイドのタイプ
     /// </summary>
-    private const string CONTORL_DEVICE = "そうさガイド";
+    private const string CONTROL_DEVICE = "そうさガイド";
 
     /// <summary>
     /// レトログラフィック
@@ -163,38 +163,38 @@ public class MenuRootConfig : MenuRoot
     private void SettingConfig(bool right)
     {
         AudioManager.PlayDecideSE();
-        int num;
+        int device;
         // Items are matched by their display text, so the constants below must equal the menu item
         // labels exactly.
         switch (CurrentItem.Text)
         {
-            case CONTORL_DEVICE:
+            case CONTROL_DEVICE:
                 //ゲームパッド
                 //キーボード
                 //マウス
-                num = (int)configManager.ControlDevice;
+                device = (int)configManager.ControlDevice;
                 if (right)
                 {
-                    num++;
+                    device++;
                     // The count comes from the enum values, so the cycle assumes ControlDevice
                     // values run from 0 with no gaps. Example: with three values, right from 2
                     // wraps to 0 and left from 0 wraps to 2.
-                    if (num >= Enum.GetValues(typeof(ControlDevice)).Length)
+                    if (device >= Enum.GetValues(typeof(ControlDevice)).Length)
                     {
-                        num = 0;
+                        device = 0;
                     }
                 }
                 else
                 {
-                    num--;
-                    if (num < 0)
+                    device--;
+                    if (device < 0)
                     {
-                        num = Enum.GetValues(typeof(ControlDevice)).Length - 1;
+                        device = Enum.GetValues(typeof(ControlDevice)).Length - 1;
                     }
                 }
                 // The label is the enum name from ToString, so renaming an enum member changes the
                 // on-screen text.
-                configManager.ControlDevice = (ControlDevice)num;
+                configManager.ControlDevice = (ControlDevice)device;
 
                 //テキストの置き換え
                 textControlDevice.text = configManager.ControlDevice.ToString();
@@ -291,7 +291,7 @@ public class MenuRootConfig : MenuRoot
     {
         switch (CurrentItem.Text)
         {
-            case CONTORL_DEVICE:
+            case CONTROL_DEVICE:
                 //操作ガイド
                 textDescription.text = "ゲームちゅうの　そうさガイドの　タイプを　へんこうします";
                 break;
