@@ -20,7 +20,7 @@ public class MenuRootPassword : MenuRoot
             CurrentItem.count++;
         }
         // Redraws the password after every digit change.
-        MessageWindow.RefleshPassword();
+        MessageWindow.RefreshPassword();
         AudioManager.PlayDecideSE();
     }
 
@@ -36,7 +36,7 @@ public class MenuRootPassword : MenuRoot
         {
             CurrentItem.count--;
         }
-        MessageWindow.RefleshPassword();
+        MessageWindow.RefreshPassword();
         AudioManager.PlayDecideSE();
     }
 
@@ -44,6 +44,6 @@ public class MenuRootPassword : MenuRoot
     {
         base.ChangeMenuRoot();
         // Redraws when switching roots so the display matches the new selection.
-        MessageWindow.RefleshPassword();
+        MessageWindow.RefreshPassword();
     }
 }

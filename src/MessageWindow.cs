@@ -54,7 +54,7 @@ public class MessageWindow : MonoBehaviour
     /// <summary>
     /// Reading this recomputes the value from the four digit items and redraws their labels first.
     /// </summary>
-    public int Password { get { RefleshPassword(); return password; } }
+    public int Password { get { RefreshPassword(); return password; } }
 
     private void Start()
     {
@@ -72,8 +72,7 @@ public class MessageWindow : MonoBehaviour
     }
     IEnumerator HideCo()
     {
-        // Steps of 16 from 120 give 0 on the eighth step, so the box ends fully shut before Hide
-        // runs.
+        // Steps of 16 from 120 end at 8 on the eighth step; Hide then shuts the box fully.
         for (int height = 120; height >= 0; height -= 16)
         {
             rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, height);
@@ -261,7 +260,7 @@ public class MessageWindow : MonoBehaviour
             if (i == tList.Count - 1)//最後に選択肢を表示する
             {
                 AudioManager.PlaySE(yesNoSE);
-                SetFlootMenuRoot();
+                SetFloorMenuRoot();
                 floorNum = 0;
                 yield return menuElevator.OpenMenuCo();
             }
@@ -284,7 +283,7 @@ public class MessageWindow : MonoBehaviour
     /// Lists every floor but the current one: items below it keep their own number and later items
     /// move up by one. With floor 3 and four items, the labels are 1F, 2F, 4F, 5F.
     /// </summary>
-    void SetFlootMenuRoot()
+    void SetFloorMenuRoot()
     {
         for (int i = 0; i < menuElevator.FirstMenuRoot.MenuItems.Length; i++)
         {
@@ -361,20 +360,20 @@ public class MessageWindow : MonoBehaviour
     /// Reads the first four items as digits, most significant first: counts 1,2,3,4 give 1234. The
     /// menu must hold at least four items.
     /// </summary>
-    public void RefleshPassword()
+    public void RefreshPassword()
     {
-        int num = 0;
-        num += menuPassword.FirstMenuRoot.MenuItems[0].count * 1000;
-        num += menuPassword.FirstMenuRoot.MenuItems[1].count * 100;
-        num += menuPassword.FirstMenuRoot.MenuItems[2].count * 10;
-        num += menuPassword.FirstMenuRoot.MenuItems[3].count;
+        int code = 0;
+        code += menuPassword.FirstMenuRoot.MenuItems[0].count * 1000;
+        code += menuPassword.FirstMenuRoot.MenuItems[1].count * 100;
+        code += menuPassword.FirstMenuRoot.MenuItems[2].count * 10;
+        code += menuPassword.FirstMenuRoot.MenuItems[3].count;
 
         var items = menuPassword.FirstMenuRoot.MenuItems;
         for (int i = 0; i < items.Length; i++)
         {
             items[i].Text = StringWidthConverter.ConvertToFullWidth(items[i].count.ToString());
         }
-        password = num;
+        password = code;
     }
 
 }
