@@ -26,7 +26,7 @@ public class BossDragon : Boss
         if (!RPGSceneManager.BattleManager.Items.Contains(item))
         {
             yield return new WaitForSeconds(0.2f);
-            yield return RPGSceneManager.MessageWindow.ShowMessageSE2(Localize.Get("ENENT_MESSAGE16").Replace("{item}", item.NameItem), null);
+            yield return RPGSceneManager.MessageWindow.ShowMessageYesNoSE(Localize.Get("ENENT_MESSAGE16").Replace("{item}", item.NameItem), null);
             RPGSceneManager.BattleManager.Items.Add(item);
         }
 
@@ -45,7 +45,7 @@ public class BossDragon : Boss
             }
             else
             {
-                yield return RPGSceneManager.MessageWindow.ShowMessageSE2(
+                yield return RPGSceneManager.MessageWindow.ShowMessageYesNoSE(
                     Localize.Get("BATTLE_PARTY_ACTION6").Replace("{item}", item.NameItem), null);
                 RPGSceneManager.BattleManager.Items.Add(item);
             }

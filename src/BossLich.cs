@@ -94,7 +94,7 @@ public class BossLich : Boss
         if (!RPGSceneManager.BattleManager.Items.Contains(item))
         {
             yield return new WaitForSeconds(0.2f);
-            yield return RPGSceneManager.MessageWindow.ShowMessageSE2(Localize.Get("ENENT_MESSAGE16").Replace("{item}", item.NameItem));
+            yield return RPGSceneManager.MessageWindow.ShowMessageYesNoSE(Localize.Get("ENENT_MESSAGE16").Replace("{item}", item.NameItem));
             RPGSceneManager.BattleManager.Items.Add(item);
         }
         
@@ -113,7 +113,7 @@ public class BossLich : Boss
             }
             else
             {
-                yield return RPGSceneManager.MessageWindow.ShowMessageSE2(Localize.Get("BATTLE_PARTY_ACTION6").Replace("{item}", item.NameItem));
+                yield return RPGSceneManager.MessageWindow.ShowMessageYesNoSE(Localize.Get("BATTLE_PARTY_ACTION6").Replace("{item}", item.NameItem));
                 RPGSceneManager.BattleManager.Items.Add(item);
             }
         }

@@ -22,7 +22,7 @@ public class MessageWindow : MonoBehaviour
     [SerializeField] private RectTransform rectTransform;
     [SerializeField] private AudioClip messageSE;
     /// <summary>
-    /// Sound for the opening chime; ShowMessageSE2 switches it to the yes/no clip for one message
+    /// Sound for the opening chime; ShowMessageYesNoSE switches it to the yes/no clip for one message
     /// only.
     /// </summary>
     AudioClip MessageSE
@@ -94,7 +94,7 @@ public class MessageWindow : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
     }
-    public IEnumerator ShowMessageSE2(string text = "", List<string> textList = null)
+    public IEnumerator ShowMessageYesNoSE(string text = "", List<string> textList = null)
     {
         // Restored after the message so later calls go back to the normal sound.
         seType = SeType.YesNo;

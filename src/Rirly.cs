@@ -43,7 +43,7 @@ public class Rirly : NPC
             {
                 yield return RPGSceneManager.MessageWindow.ShowMessage("", Messages, true, true);
                 yield return new WaitForSeconds(0.5f);
-                yield return RPGSceneManager.MessageWindow.ShowMessageSE2(Localize.Get("ENENT_MESSAGE32").Replace("{item}", item.NameItem));
+                yield return RPGSceneManager.MessageWindow.ShowMessageYesNoSE(Localize.Get("ENENT_MESSAGE32").Replace("{item}", item.NameItem));
 
                 // The flag is set with the item being added, so on the next talk the
                 // MessagesHasSword lines are shown.
