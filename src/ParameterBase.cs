@@ -100,21 +100,21 @@ public class ParameterBase
     {
         get
         {
-            bool back = false;
+            bool dead = false;
             switch (Condition)
             {
-                case Condition.ふつう: back = false; break;
-                case Condition.どく: back = false; break;
-                case Condition.まひ: back = false; break;
-                case Condition.ねむり: back = false; break;
+                case Condition.ふつう: dead = false; break;
+                case Condition.どく: dead = false; break;
+                case Condition.まひ: dead = false; break;
+                case Condition.ねむり: dead = false; break;
                 // Petrified and dead both end participation. No other condition does.
-                case Condition.せきか: back = true; break;
-                case Condition.ちんもく: back = false; break;
-                case Condition.くらやみ: back = false; break;
-                case Condition.のろい: back = false; break;
-                case Condition.し: back = true; break;
+                case Condition.せきか: dead = true; break;
+                case Condition.ちんもく: dead = false; break;
+                case Condition.くらやみ: dead = false; break;
+                case Condition.のろい: dead = false; break;
+                case Condition.し: dead = true; break;
             }
-            return back;
+            return dead;
         }
     }
 
