@@ -353,7 +353,7 @@ public class BattleManager : MonoBehaviour
     {
         int maxAttack;
         int attackIndexAtk = param.AttackBack ? 2 : 1;
-        int attackIndexDef = enemy.DeffenceBack ? 2 : 1;
+        int attackIndexDef = enemy.DefenseBack ? 2 : 1;
         // Level adds to attack before defence is taken off; the bound of at least 1 keeps
         // RandomInt's range valid.
         maxAttack = param.Attack + param.Level - enemy.Defense;

@@ -69,7 +69,7 @@ public class ParameterBase
             return Back;
         }
     }
-    public virtual bool DeffenceBack
+    public virtual bool DefenseBack
     {
         get
         {
