@@ -29,7 +29,7 @@ public class MenuRoot : MonoBehaviour
             UpdateMenuItemSelecting(!value && !rememberCursor);
             // With setInactive off, a deactivated menu stays visible and only loses its highlight.
             gameObject.SetActive(value || !setInactive);
-            ActiveTogather(value);
+            ActiveTogether(value);
 
             if (value)
             {
@@ -65,7 +65,7 @@ public class MenuRoot : MonoBehaviour
 
     public virtual void ChangeMenuRoot()
     {
-        ActiveTogather(true);
+        ActiveTogether(true);
         Index = Index;
         ScrollBarUpdate();
     }
@@ -79,7 +79,7 @@ public class MenuRoot : MonoBehaviour
             Scroll = Scroll;
         }
     }
-    public void ActiveTogather(bool active)
+    public void ActiveTogether(bool active)
     {
         foreach (GameObject obj in activeTogather)
         {
@@ -270,7 +270,7 @@ public class MenuRoot : MonoBehaviour
     /// <summary>
     /// This counts activeSelf, so items count even while the menu itself is hidden.
     /// </summary>
-    public int ActiveItemCount { get { return MenuItems.Count(_i => _i.gameObject.activeSelf); } }
+    public int ActiveItemCount { get { return MenuItems.Count(item => item.gameObject.activeSelf); } }
     protected virtual void UpdateMenuItemSelecting(bool allDeactive)
     {
         // Only active items are listed here, so i indexes active items, unlike MenuItems.
