@@ -125,7 +125,7 @@ public class EquipSetting : MenuRoot
         base.ChangeMenuRoot();
         // The slot's target menu is refreshed and uncoloured before the status is redrawn, so it
         // opens with the current equipment.
-        CurrentItem.MoveTargetObj.Reflesh();
+        CurrentItem.MoveTargetObj.Refresh();
         CurrentItem.MoveTargetObj.ColorOff();
         UpdateStatus();
 

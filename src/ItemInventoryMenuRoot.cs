@@ -39,20 +39,20 @@ public class ItemInventoryMenuRoot : MenuRoot
         }
     }
 
-    public override void Reflesh()
+    public override void Refresh()
     {
         // Items are rebuilt before the visible rows are filled and the scroll bar is sized from
         // the new count.
         UpdateItems();
         UpdateMenuList();
         ScrollBarUpdate();
-        base.Reflesh();
+        base.Refresh();
     }
 
     public override void ChangeMenuRoot()
     {
         base.ChangeMenuRoot();
-        Reflesh();
+        Refresh();
     }
 
     /// <summary>

@@ -216,7 +216,7 @@ public class MainMenu : Menu
                                 if ((bool)coroutine.Current)
                                 {
                                     RPGSceneManager.BattleManager.Items.Remove(decideItem);
-                                    tempItemInventoryMenuRoot.Reflesh();
+                                    tempItemInventoryMenuRoot.Refresh();
                                     if (decideItem.Magic.IsCloseMenu)
                                     {
                                         Close();
@@ -264,7 +264,7 @@ public class MainMenu : Menu
                         AudioManager.PlayCancelSE();
                     }
                 }
-                tempItemInventoryMenuRoot.Reflesh();
+                tempItemInventoryMenuRoot.Refresh();
                 tempItemInventoryMenuRoot.ColorOff();
                 break;
             case "MagicClass":

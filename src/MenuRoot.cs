@@ -329,14 +329,14 @@ public class MenuRoot : MonoBehaviour
     protected virtual void OnEnable()
     {
         // This runs every time the menu is shown, not only once.
-        Reflesh();
+        Refresh();
     }
     public void CancelMenuRoot()
     {
         MenuParent.InputCancelKey();
     }
 
-    public virtual void Reflesh() { }
+    public virtual void Refresh() { }
     public virtual void InputUp() { }
     public virtual void InputDown() { }
     public virtual void InputRight() { }

@@ -13,11 +13,11 @@ public class NowPartyCharaMake : MenuRoot
     /// <summary>エラー説明用</summary>
     [SerializeField] private MenuItem errorItem;
 
-    public override void Reflesh()
+    public override void Refresh()
     {
-        // The list is updated before base.Reflesh, so the refresh sees current kinds and targets.
+        // The list is updated before base.Refresh, so the refresh sees current kinds and targets.
         UpdateMenuList();
-        base.Reflesh();
+        base.Refresh();
     }
 
     public override void ChangeMenuRoot()
