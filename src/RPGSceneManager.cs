@@ -235,14 +235,14 @@ public class RPGSceneManager : MonoBehaviour
                   && playerInput.currentActionMap[INPUT_RIGHT].triggered
                   && !Player.IsMoving)
                 {
-                    yield return SubMenu.CurorMove(true);
+                    yield return SubMenu.CursorMove(true);
                 }
                 // 左向き　サブメニュー
                 if (IsInputEnable
                   && playerInput.currentActionMap[INPUT_LEFT].triggered
                   && !Player.IsMoving)
                 {
-                    yield return SubMenu.CurorMove(false);
+                    yield return SubMenu.CursorMove(false);
                 }
 
                 IsMovableNPC = true;

@@ -98,7 +98,7 @@ public class SubMenu : MonoBehaviour
 
     public BattlePlayer TopCharacter => subMenuItems[Index / 2].BattlePlayer;
 
-    public IEnumerator CurorMove(bool isUp)
+    public IEnumerator CursorMove(bool isUp)
     {
         AudioManager.PlaySE(cursorMoveSE);
         if (isUp)
