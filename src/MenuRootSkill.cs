@@ -24,18 +24,18 @@ public class MenuRootSkill : MenuRoot
     {
         get 
         {
-            this.party = RPGSceneManager.MainMenu.Party;
-            return this.party;
+            party = RPGSceneManager.MainMenu.Party;
+            return party;
         }
         set 
         {
             RPGSceneManager.MainMenu.Party = value;
-            this.party = RPGSceneManager.MainMenu.Party;
-            setParty(this.party);
+            party = RPGSceneManager.MainMenu.Party;
+            SetParty(party);
         }
     }
 
-    void setParty(int party)
+    void SetParty(int party)
     {
         // 画像を表示
         battlePlayerImage.SetImagesAndWeapon(RPGSceneManager.BattleManager.Party[party]);

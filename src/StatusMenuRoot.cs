@@ -12,18 +12,18 @@ public class StatusMenuRoot : MenuRoot
     {
         get
         {
-            this.party = RPGSceneManager.MainMenu.Party;
-            return this.party;
+            party = RPGSceneManager.MainMenu.Party;
+            return party;
         }
         set
         {
             RPGSceneManager.MainMenu.Party = value;
-            this.party = RPGSceneManager.MainMenu.Party;
-            setParty(this.party);
+            party = RPGSceneManager.MainMenu.Party;
+            SetParty(party);
         }
     }
 
-    private void setParty(int party)
+    private void SetParty(int party)
     {
         StatusMenu.UpdateText(RPGSceneManager.BattleManager.Party[party]);
         AudioManager.PlayDecideSE();
