@@ -26,16 +26,16 @@ public class SubMenuItem : MonoBehaviour
     /// </summary>
     public void InitStatus(int num, RPGSceneManager manager = null)
     {
-        if (manager != null && this.RPGSceneManager == null)
+        if (manager != null && RPGSceneManager == null)
         {
-            this.RPGSceneManager = manager;
+            RPGSceneManager = manager;
         }
         partyNum = num;
 
         // ResetParameter is skipped for an empty slot; UpdateStatus then hides this item.
-        if (this.RPGSceneManager.BattleManager.Party[partyNum] != null)
+        if (RPGSceneManager.BattleManager.Party[partyNum] != null)
         {
-            statusItem.ResetParameter(this.RPGSceneManager.BattleManager.Party[partyNum]);
+            statusItem.ResetParameter(RPGSceneManager.BattleManager.Party[partyNum]);
         }
         UpdateStatus();
 
@@ -46,10 +46,10 @@ public class SubMenuItem : MonoBehaviour
         // An empty slot hides the whole item, which also hides its cursor rows in SubMenu.
         if (RPGSceneManager.BattleManager.Party[partyNum] == null)
         {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             return;
         }
-        this.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 
         statusItem.UpdateParameter(RPGSceneManager.BattleManager.Party[partyNum]);
         player.SetImage(PlayerImages);
