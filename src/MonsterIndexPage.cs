@@ -23,7 +23,7 @@ public class MonsterIndexPage : MonoBehaviour
     /// </summary>
     void Start()
     {
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
     /// <summary>
     /// Shows the page in battle mode, pushed down 32 units, then restores its position on close.
@@ -31,8 +31,8 @@ public class MonsterIndexPage : MonoBehaviour
     public IEnumerator LookMonsterCo(Enemy enemy)
     {
         SetText(enemy, true);
-        this.transform.localPosition = new Vector3(0, -32, 0);
-        this.gameObject.SetActive(true);
+        transform.localPosition = new Vector3(0, -32, 0);
+        gameObject.SetActive(true);
 
         // One-second delay keeps the key press that opened the page from closing it at once.
         yield return new WaitForSeconds(1);
@@ -40,8 +40,8 @@ public class MonsterIndexPage : MonoBehaviour
         {
             yield return null;
         }
-        this.gameObject.SetActive(false);
-        this.transform.localPosition = Vector3.zero;
+        gameObject.SetActive(false);
+        transform.localPosition = Vector3.zero;
     }
 
     /// <summary>
