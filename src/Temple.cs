@@ -71,7 +71,7 @@ public class Temple : Menu
     protected override void ChangeMenuItem(MenuRoot menuRoot)
     {
         base.ChangeMenuItem(menuRoot);
-        if (menuRoot == this.FirstMenuRoot)
+        if (menuRoot == FirstMenuRoot)
         {
             Message.text = "サリア「なにか　おこまりでしょうか？」";
         }
