@@ -119,8 +119,7 @@ public class TextInputMenuRoot : MenuRoot
         {
             // Needs a SortingGroup on this object. Its layer is applied again after the labels
             // change.
-            SortingGroup sortingGroup = this.GetComponent<SortingGroup>();
-            SetLayer(sortingGroup.sortingLayerID);
+            SetLayer(GetComponent<SortingGroup>().sortingLayerID);
         }
     }
 
