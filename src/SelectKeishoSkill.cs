@@ -106,10 +106,10 @@ public class SelectKeishoSkill : MenuRoot
     /// </summary>
     public void SetNextMenu(MenuRoot next)
     {
-        for (int Index = 0; Index < MenuItems.Length; Index++)
+        for (int i = 0; i < MenuItems.Length; i++)
         {
-            MenuItems[Index].CurrentKind = MenuItem.Kind.NextMenu;
-            MenuItems[Index].MoveTargetObj = next;
+            MenuItems[i].CurrentKind = MenuItem.Kind.NextMenu;
+            MenuItems[i].MoveTargetObj = next;
         }
     }
     /// <summary>
@@ -117,10 +117,10 @@ public class SelectKeishoSkill : MenuRoot
     /// </summary>
     public void SetEventAndNext(MenuRoot next)
     {
-        for (int Index = 0; Index < MenuItems.Length; Index++)
+        for (int i = 0; i < MenuItems.Length; i++)
         {
-            MenuItems[Index].CurrentKind = MenuItem.Kind.EventAndNext;
-            MenuItems[Index].MoveTargetObj = next;
+            MenuItems[i].CurrentKind = MenuItem.Kind.EventAndNext;
+            MenuItems[i].MoveTargetObj = next;
         }
     }
 
