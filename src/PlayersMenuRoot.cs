@@ -68,19 +68,19 @@ public class PlayersMenuRoot : MenuRoot
     {
         base.ChangeMenuRoot();
 
-        bool IsAfterNull = false;
+        bool visible = false;
         // Walks from the bottom, so trailing empty slots are hidden but empty slots above an
         // occupied one stay shown.
         for (int i = MenuItems.Length - 1; i >= 0; i--)
         {
-            if (IsAfterNull)
+            if (visible)
             {
-                MenuItems[i].gameObject.SetActive(IsAfterNull);
+                MenuItems[i].gameObject.SetActive(visible);
             }
             else
             {
-                IsAfterNull = nullPlayerIndex || RPGSceneManager.BattleManager.Party[i] != null;
-                MenuItems[i].gameObject.SetActive(IsAfterNull);
+                visible = nullPlayerIndex || RPGSceneManager.BattleManager.Party[i] != null;
+                MenuItems[i].gameObject.SetActive(visible);
             }
         }
 
@@ -104,10 +104,10 @@ public class PlayersMenuRoot : MenuRoot
 
     protected override void ResetIndex() 
     {
-        int num = 0;
+        int first = 0;
         // Assumes at least one occupied slot; an all-null party runs off the end of the array.
-        while (RPGSceneManager.BattleManager.Party[num] == null) { num++; }
-        _index = num;
+        while (RPGSceneManager.BattleManager.Party[first] == null) { first++; }
+        _index = first;
         IndexSetting();
     }
 }
