@@ -120,20 +120,20 @@ public class PartyMake : MonoBehaviour
         }
         else
         {
-            // flag stays true when no empty slot exists; a full party leaves everything unchanged,
+            // isFull stays true when no empty slot exists; a full party leaves everything unchanged,
             // with no sound or refresh.
-            bool flag = true;
+            bool isFull = true;
             for (int num = 0; num < RPGSceneManager.BattleManager.Party.Length; num++)
             {
                 if (RPGSceneManager.BattleManager.Party[num] == null)
                 {
-                    flag = false;
+                    isFull = false;
                     RPGSceneManager.BattleManager.Party[num] = BattlePlayer;
                     RPGSceneManager.BattleManager.PlayableChara.Remove(BattlePlayer);
                     break;
                 }
             }
-            if (!flag)
+            if (!isFull)
             {
                 nowPartyCharaMake.MenuParent.CancelForce();
                 partyMakeMenuRoot.UpdateMenuList(); partyMakeMenuRoot.ScrollBarUpdate();
