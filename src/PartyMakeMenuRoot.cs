@@ -127,14 +127,14 @@ public class PartyMakeMenuRoot : MenuRoot
     {
         base.InputLeft();
         int idx = Index;
-        MenuItem.Kind temp = CurrentItem.CurrentKind;
+        MenuItem.Kind kind = CurrentItem.CurrentKind;
         // The item is pointed at PartyMenu only for this simulated decide. Its target and kind are
         // restored afterwards, so a later decide still goes to NextMenu.
         MenuItems[idx].MoveTargetObj = PartyMenu;
         MenuItems[idx].CurrentKind = MenuItem.Kind.NextMenu;
         MenuParent.InputDecideKey();
         MenuItems[idx].MoveTargetObj = NextMenu;
-        MenuItems[idx].CurrentKind = temp;
+        MenuItems[idx].CurrentKind = kind;
         StartAnime("Hidden");
     }
 }
