@@ -30,27 +30,27 @@ public class ShopItemNumberMenuRoot : MenuRoot
 
         // Buying, the smaller of free carry space and affordable copies. Example: holding 7 with
         // 100G at 30G each gives min(2, 3) = 2.
-        int n1 = 9, n2 = 9;
+        int roomLimit = 9, supplyLimit = 9;
         switch(Shop.ShopMode)
         {
             case ShopMode.buy:
                 //移動元の所持数
-                n1 = 9 - RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
+                roomLimit = 9 - RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
 
                 //所持金から購入できる数
-                n2 = Shop.Money / item.Money;
+                supplyLimit = Shop.Money / item.Money;
                 break;
 
             case ShopMode.sell:
                 //移動元の所持数
-                n2 = RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
+                supplyLimit = RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
 
                 //売る量は移動元の所持数で決まる
-                n1 = 9;
+                roomLimit = 9;
                 break;
         }
 
-        _maxNum = Mathf.Min(n1, n2);
+        _maxNum = Mathf.Min(roomLimit, supplyLimit);
     }
 
     public void UpdateNum(int num)
