@@ -26,15 +26,15 @@ public class SellMenuRoot : ShopItemsMenuRoot
             Item item = RPGSceneManager.BattleManager.Items[i];
             if(listedItems.Contains(item) == false)
             {
-                int num = RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
+                int heldCount = RPGSceneManager.BattleManager.Items.Count((s) => { return s == item; });
                 // The held count goes into the stock column, so the row shows how many can be
                 // sold.
-                this.items.Add(new ShopItem(item, num));
+                items.Add(new ShopItem(item, heldCount));
                 listedItems.Add(item);
             }
         }
 
-        this.items.Add(null);
+        items.Add(null);
     }
 
     public override void ChangeMenuRoot()
