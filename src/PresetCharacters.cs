@@ -29,8 +29,7 @@ public class PresetCharacters : MonoBehaviour
 
     public BattlePlayer NewGameCharacter(string charaName)
     {
-        BattlePlayer status = MakeNewCharacter(MainCharacter, charaName);
-        return status;
+        return MakeNewCharacter(MainCharacter, charaName);
     }
 
     public void AddSecondCharacter(string charaName)
