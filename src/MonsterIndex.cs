@@ -16,23 +16,23 @@ public class MonsterIndex : MonoBehaviour
     /// </summary>
     public void RegisterIndex(Enemy enemy, bool isUseInspectSkill = false)
     {
-        Enemy enemyRefleshed = null;
+        Enemy listedEnemy = null;
         for (int i=0;i< EnemyList.Count; i++)
         {
             if(EnemyList[i].Name== enemy.Name)
             {
-                enemyRefleshed = EnemyList[i];
+                listedEnemy = EnemyList[i];
                 break;
             }
         }
         // The list holds no duplicates; entries are added only when the inspect skill was used.
-        if (!EnemyIndexList.Contains(enemyRefleshed) & isUseInspectSkill)
+        if (!EnemyIndexList.Contains(listedEnemy) & isUseInspectSkill)
         {
-            EnemyIndexList.Add(enemyRefleshed);
+            EnemyIndexList.Add(listedEnemy);
         }
-        if (!EnemyIndexLookList.Contains(enemyRefleshed))
+        if (!EnemyIndexLookList.Contains(listedEnemy))
         {
-            EnemyIndexLookList.Add(enemyRefleshed);
+            EnemyIndexLookList.Add(listedEnemy);
         }
     }
 
