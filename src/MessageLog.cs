@@ -17,7 +17,7 @@ public class MessageLog : MonoBehaviour
     /// <summary>
     /// Number of messages per page.
     /// </summary>
-    int line = 20;
+    int linesPerPage = 20;
     bool isOnLog = false;
     public bool IsOnLog
     {
@@ -43,7 +43,7 @@ public class MessageLog : MonoBehaviour
             page = Mathf.Clamp(value, 0, pageMax);
 
             logText.text = "";
-            for (int i = page * line; i < Messages.Count && i < (page + 1) * line; i++)
+            for (int i = page * linesPerPage; i < Messages.Count && i < (page + 1) * linesPerPage; i++)
             {
                 logText.text += Messages[i] + "\r\n";
             }
@@ -90,7 +90,7 @@ public class MessageLog : MonoBehaviour
         isOnLog = true;
         // The last page index comes from the message count. For 45 messages, (45-1)/20 = 2, which
         // is three pages. An empty log still gets page 0.
-        pageMax = Mathf.Max(0, (Messages.Count - 1) / line);
+        pageMax = Mathf.Max(0, (Messages.Count - 1) / linesPerPage);
         // The log opens on the newest page.
         Page = pageMax;
         while (isOnLog)
