@@ -183,12 +183,12 @@ public class TextMeshKeyIcon : MonoBehaviour
     void GenerateKeyIcon(Sprite sprite,float posX, float posY, out int wordCount)
     {
         // Icons are children of this object and tracked so the next update destroys them.
-        GameObject itemObj = Instantiate(IconPrefab , transform);
-        keyIcons.Add(itemObj);
-        RectTransform itemTransform = itemObj.GetComponent<RectTransform>();
-        Image itemImage = itemObj.GetComponent<Image>();
-        itemTransform.anchoredPosition = new Vector2(posX, posY);
-        itemImage.sprite = sprite;
+        GameObject iconObj = Instantiate(IconPrefab , transform);
+        keyIcons.Add(iconObj);
+        RectTransform iconTransform = iconObj.GetComponent<RectTransform>();
+        Image iconImage = iconObj.GetComponent<Image>();
+        iconTransform.anchoredPosition = new Vector2(posX, posY);
+        iconImage.sprite = sprite;
         // This is the sprite's pixel width divided by SIZE_FONT, truncated. A 32 px sprite
         // reserves 3 slots, and anything under 10 px reserves none.
         wordCount = (int)(sprite.bounds.size.x * sprite.pixelsPerUnit / SIZE_FONT);
