@@ -41,7 +41,7 @@ public class Shield : Item
         }
     }
 }
-[CreateAssetMenuAttribute(menuName = "Item/Weapon")]
+[CreateAssetMenu(menuName = "Item/Weapon")]
 public class Weapon : Item
 {
 
