@@ -54,7 +54,7 @@ public class SubMenu : MonoBehaviour
             int index = value;
             // The direction comes from comparing with the old index, so assigning Index to itself
             // skips forward to the next active row.
-            bool isUp = value >= _index;
+            bool forward = value >= _index;
             while (true)
             {
                 // Wraps at both ends; if no row is active this loop never exits.
@@ -73,7 +73,7 @@ public class SubMenu : MonoBehaviour
                 {
                     break;
                 }
-                if (isUp)
+                if (forward)
                 {
                     // 下
                     index += 1;
@@ -98,10 +98,10 @@ public class SubMenu : MonoBehaviour
 
     public BattlePlayer TopCharacter => subMenuItems[Index / 2].BattlePlayer;
 
-    public IEnumerator CursorMove(bool isUp)
+    public IEnumerator CursorMove(bool forward)
     {
         AudioManager.PlaySE(cursorMoveSE);
-        if (isUp)
+        if (forward)
         {
             Index++;
         }
