@@ -27,7 +27,7 @@ public class TitleManager : MonoBehaviour
     void Update()
     {
         // Decide loads the game scene, replacing the title scene.
-        if (playerInput.currentActionMap["Decide"].triggered)
+        if (playerInput.currentActionMap[RPGSceneManager.INPUT_DECIDE].triggered)
         {
             SceneManager.LoadScene("RPGScene");
         }
