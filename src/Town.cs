@@ -50,7 +50,7 @@ public class Town : MonoBehaviour
             // while another screen has input switched off.
             if (RPGSceneManager.PlayerInput.enabled)
             {
-                if (RPGSceneManager.PlayerInput.currentActionMap["Menu"].triggered)
+                if (RPGSceneManager.PlayerInput.currentActionMap[RPGSceneManager.INPUT_MENU].triggered)
                 {
                     TownMenu.Close();
                     yield return RPGSceneManager.MainMenu.OpenMenuCo();
