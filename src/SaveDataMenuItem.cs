@@ -36,7 +36,7 @@ public class SaveDataMenuItem : MonoBehaviour
     /// entries from empty party slots hide the row.
     /// </summary>
     void UpdateParamMenus(List<Sprite> partySprite, List<string> partyName, List<int> partyLevel,
-        DateTime now, double time)
+        DateTime saveTime, double playTime)
     {
         DataExists = true;
         for (int i = 0; i < playerParamMenus.Count; i++)
@@ -54,8 +54,8 @@ public class SaveDataMenuItem : MonoBehaviour
             }
         }
 
-        nowTimeText.text = now.ToString("yyyy/MM/dd　HH:mm") + "\r\nプレイじかん";
-        playTimeText.text = GameManager.TimeCounter2Text(time);
+        nowTimeText.text = saveTime.ToString("yyyy/MM/dd　HH:mm") + "\r\nプレイじかん";
+        playTimeText.text = GameManager.TimeCounter2Text(playTime);
     }
 
     public void SaveData()
