@@ -61,7 +61,7 @@ public class AllPlayersMenuRoot : MenuRoot
             // are hidden.
             if (players.Count > i + Scroll * column)
             {
-                menuItem.IsActiveIcon(true);
+                menuItem.SetIconActive(true);
                 BattlePlayer battlePlayer = players[i + Scroll * column];
                 menuItem.UpdateText(battlePlayer);
                 menuItem.CurrentKind = MenuItem.Kind.NextMenu;
@@ -69,7 +69,7 @@ public class AllPlayersMenuRoot : MenuRoot
             }
             else if (players.Count == i + Scroll * column)
             {
-                menuItem.IsActiveIcon(false);
+                menuItem.SetIconActive(false);
                 menuItem.UpdateText(null);
                 menuItem.Text = lastMenuItem;
                 menuItem.CurrentKind = MenuItem.Kind.BackMenu;

@@ -35,7 +35,7 @@ public class MenuItemPlayer : MenuItem
         Icon.GetComponent<SpriteRenderer>().sprite=battlePlayer.PlayerImages.FieldFrontA;
         Icon.SetActive(true);
     }
-    public void IsActiveIcon(bool value)
+    public void SetIconActive(bool value)
     {
         // Hiding clears the level text, and showing again does not bring it back. Only UpdateText
         // restores it.

@@ -43,7 +43,7 @@ public class NowPartyCharaMake : MenuRoot
 
         for (int i = 0; i < MenuItems.Length; i++)
         {
-            ((MenuItemPlayer)MenuItems[i]).IsActiveIcon(true);
+            ((MenuItemPlayer)MenuItems[i]).SetIconActive(true);
             ((MenuItemPlayer)MenuItems[i]).UpdateText(RPGSceneManager.BattleManager.Party[i]);
 
             // An empty slot becomes an Event item with no next menu.

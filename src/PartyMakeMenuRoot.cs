@@ -75,7 +75,7 @@ public class PartyMakeMenuRoot : MenuRoot
             //キャラチップと名前が見られるかどうか
             if (RPGSceneManager.BattleManager.PlayableChara.Count > i + Scroll * column)
             {
-                menuItem.IsActiveIcon(true);
+                menuItem.SetIconActive(true);
                 BattlePlayer battlePlayer = RPGSceneManager.BattleManager.PlayableChara[i + Scroll * column];
                 //メニューのテキストを更新
                 menuItem.UpdateText(battlePlayer);
@@ -88,7 +88,7 @@ public class PartyMakeMenuRoot : MenuRoot
             else if (RPGSceneManager.BattleManager.PlayableChara.Count == i + Scroll * column)
             {
                 //キャラチップと名前を非表示
-                menuItem.IsActiveIcon(false);
+                menuItem.SetIconActive(false);
                 // The back row reuses a player item, with its icon hidden and the lastMenuItem
                 // label.
                 menuItem.Text = lastMenuItem;
