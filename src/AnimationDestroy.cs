@@ -14,8 +14,7 @@ public class AnimationDestroy : MonoBehaviour
     {
 
         var anim = GetComponent<Animator>();
-        var clips = anim.GetCurrentAnimatorStateInfo(0);
-        mLength = clips.length;
+        mLength = anim.GetCurrentAnimatorStateInfo(0).length;
 
         mCur = 0.0f;
     }
@@ -26,13 +25,13 @@ public class AnimationDestroy : MonoBehaviour
     }
     private void OnDisable()
     {
-        Destroy(this.gameObject);
+        Destroy(gameObject);
     }
     void Update()
     {
         mCur += Time.deltaTime;
 
         if (mCur > mLength + Time.deltaTime * 3)
-            Destroy(this.gameObject);
+            Destroy(gameObject);
     }
 }
