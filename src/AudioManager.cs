@@ -119,7 +119,7 @@ public class AudioManager : MonoBehaviour
             // The loop is scheduled on the DSP clock to start exactly when the intro ends (samples
             // / frequency gives the intro length in seconds), so the join has no gap that
             // frame-timed Play calls would leave.
-            AudioSourceLoop.PlayScheduled(AudioSettings.dspTime + ((float)AudioSourceIntro.clip.samples / (float)AudioSourceIntro.clip.frequency));
+            AudioSourceLoop.PlayScheduled(AudioSettings.dspTime + ((float)AudioSourceIntro.clip.samples / AudioSourceIntro.clip.frequency));
         }
     }
 

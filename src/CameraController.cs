@@ -20,7 +20,7 @@ public class CameraController : MonoBehaviour
         var targetAspect = width / height;
 
         //そのままの倍率であてはめた時の高さに対する倍率を求める
-        var currentAspect = (float)Screen.width / (float)Screen.height;
+        var currentAspect = (float)Screen.width / Screen.height;
         // A value below 1 means the screen is narrower than the target. A 4:3 screen against 16:9
         // gives 0.75, so the view gets bars above and below with a height of 0.75 and y at 0.125.
         var scaleHeight = currentAspect / targetAspect;
