@@ -137,7 +137,7 @@ public class AudioManager : MonoBehaviour
     /// Muting rather than pausing keeps the scheduled DSP start in place, so the loop still begins
     /// on time and resumes in step.
     /// </summary>
-    public static void PauseBbm()
+    public static void PauseBgm()
     {
         AudioSourceIntro.mute = true;
         AudioSourceLoop.mute = true;

@@ -96,7 +96,7 @@ public class CommandSage : SpecialCommand
             // waiting for the message to finish.
             Coroutine message2 = RPGSceneManager.StartCoroutine(RPGSceneManager.MessageWindow.ShowMessage(messageSageFriend, null, false, false));
             RPGSceneManager.IsInputEnable = false;
-            AudioManager.PauseBbm();
+            AudioManager.PauseBgm();
             AudioManager.PlaySE(cursedSE);
             yield return new WaitForSeconds(2.5f);
             RPGSceneManager.IsInputEnable = true;

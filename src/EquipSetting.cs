@@ -181,7 +181,7 @@ public class EquipSetting : MenuRoot
     System.Collections.IEnumerator Cursed()
     {
         RPGSceneManager.IsInputEnable = false;
-        AudioManager.PauseBbm();
+        AudioManager.PauseBgm();
         AudioManager.PlaySE(cursedSE);
         yield return new WaitForSeconds(2.5f);
         RPGSceneManager.IsInputEnable = true;

@@ -58,7 +58,7 @@ public class SecondPlayer : NPC
     IEnumerator InputDisable()
     {
         RPGSceneManager.IsInputEnable = false;
-        AudioManager.PauseBbm();
+        AudioManager.PauseBgm();
         yield return new WaitForSeconds(0.8f);
         AudioManager.PlaySE(nakamaSE);
         yield return new WaitForSeconds(7f);

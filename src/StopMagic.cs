@@ -26,7 +26,7 @@ public class StopMagic : Magic
 		RPGSceneManager.BattleSystem.TimeStop = 4;
 		RPGSceneManager.BattleSystem.SystemMessage =
 			battleMessage;
-		AudioManager.PauseBbm();
+		AudioManager.PauseBgm();
 		yield return new WaitForSeconds(1.0f / battleSpeed);
 		yield return null;
     }

@@ -213,7 +213,7 @@ public class Temple : Menu
         Message.text = "サリアは　ねんぶつのような　なにかを　ぶつぶつと　となえている…";
         // Input is blocked while the chant plays and released only at the end of the coroutine.
         IsEnableInput = false;
-        AudioManager.PauseBbm();
+        AudioManager.PauseBgm();
         AudioManager.PlayOneSE(cureME);
         float time = 0;
         bool isTimeOver = false;

@@ -128,7 +128,7 @@ public class ThirdPlayer : NPC
     IEnumerator InputDisable()
     {
         RPGSceneManager.IsInputEnable = false;
-        AudioManager.PauseBbm();
+        AudioManager.PauseBgm();
         yield return new WaitForSeconds(0.8f);
         AudioManager.PlaySE(nakamaSE);
         yield return new WaitForSeconds(7f);
