@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class DungeonLight : MonoBehaviour {
 
-    public float LightRudius {
+    public float LightRadius {
         get {
             // The radius is half the width of the light object, so a 40-unit-wide object gives a
             // radius of 20.
@@ -24,16 +24,16 @@ public class DungeonLight : MonoBehaviour {
     /// </summary>
     public IEnumerator LightUp(float rudius) {
         // Does nothing if the request would not make the light bigger.
-        if (rudius <= LightRudius) {
+        if (rudius <= LightRadius) {
             yield break;
         }
         var targetR = Mathf.Clamp(rudius, rudiusMin, rudiusMax);
         while (true) {
-            LightRudius += 0.1f;
+            LightRadius += 0.1f;
             // Snapping to the target once it is within 0.1 means the loop always ends, even when
             // the target sits at the clamp limit.
-            if(targetR - LightRudius <= 0.1f) {
-                LightRudius = targetR;
+            if(targetR - LightRadius <= 0.1f) {
+                LightRadius = targetR;
                 yield break;
             }
             yield return null;
@@ -45,14 +45,14 @@ public class DungeonLight : MonoBehaviour {
     /// target.
     /// </summary>
     public IEnumerator LightDown(float rudius) {
-        if (rudius >= LightRudius) {
+        if (rudius >= LightRadius) {
             yield break;
         }
         var targetR = Mathf.Clamp(rudius, rudiusMin, rudiusMax);
         while (true) {
-            LightRudius -= 0.1f;
-            if (LightRudius - targetR <= 0.1f) {
-                LightRudius = targetR;
+            LightRadius -= 0.1f;
+            if (LightRadius - targetR <= 0.1f) {
+                LightRadius = targetR;
                 yield break;
             }
             yield return null;

@@ -154,22 +154,22 @@ public class MapManager : MonoBehaviour
         {
             if (GameManager.IsEasyMode)
             {
-                DungeonLight.LightRudius -= 0.0078125f;
+                DungeonLight.LightRadius -= 0.0078125f;
             }
             else
             {
-                DungeonLight.LightRudius -= 0.010416667f;
+                DungeonLight.LightRadius -= 0.010416667f;
             }
         }
         else
         {
             if (GameManager.IsEasyMode)
             {
-                DungeonLight.LightRudius -= 0.015625f;
+                DungeonLight.LightRadius -= 0.015625f;
             }
             else
             {
-                DungeonLight.LightRudius -= 0.03125f;
+                DungeonLight.LightRadius -= 0.03125f;
             }
         }
 
@@ -191,7 +191,7 @@ public class MapManager : MonoBehaviour
             }
             else
             {
-                rudius = DungeonLight.LightRudius;
+                rudius = DungeonLight.LightRadius;
             }
             MappingCheck(i, player.Pos, rudius);
             // On looping floors the grid wraps every 20 squares, so the player is also tested from
@@ -264,7 +264,7 @@ public class MapManager : MonoBehaviour
         // Trap sight and saved NPC positions are per visit and reset on entering the tower.
         MapSaveData.IsVisibleTrap = false;
         MapSaveData.PosNPC.Clear();
-        DungeonLight.LightRudius = 3.5f;
+        DungeonLight.LightRadius = 3.5f;
         SetMap(Floor, player.Pos);
     }
     /// <summary>

@@ -83,7 +83,7 @@ public class SaveManager : MonoBehaviour
         {
             ES3.Save(GameManager.MapSaveDataKey, RPGSceneManager.MapManager.MapSaveData, dataDirectory);
         }
-        ES3.Save(GameManager.LightRudiusKey, RPGSceneManager.MapManager.DungeonLight.LightRudius, dataDirectory);
+        ES3.Save(GameManager.LightRudiusKey, RPGSceneManager.MapManager.DungeonLight.LightRadius, dataDirectory);
     }
 
     private void SaveDataBattleManager(string dataDirectory)
@@ -225,7 +225,7 @@ public class SaveManager : MonoBehaviour
 
             if (ES3.KeyExists(GameManager.LightRudiusKey, dataDirectory))
             {
-                RPGSceneManager.MapManager.DungeonLight.LightRudius = ES3.Load<float>(GameManager.LightRudiusKey, dataDirectory);
+                RPGSceneManager.MapManager.DungeonLight.LightRadius = ES3.Load<float>(GameManager.LightRudiusKey, dataDirectory);
             }
 
             if (RPGSceneManager.MapManager.IsVisibleTrap)

@@ -221,9 +221,9 @@ public class DungeonTests : GameTest
     {
         EnterDungeon();
         DungeonLight light = Find<DungeonLight>();
-        Assert.Equal(3.5f, light.LightRudius);
+        Assert.Equal(3.5f, light.LightRadius);
         Keys("dd");
-        Assert.Equal(3.5f - 1f / 32, light.LightRudius, 3);
+        Assert.Equal(3.5f - 1f / 32, light.LightRadius, 3);
     }
 
     [Fact]
@@ -458,7 +458,7 @@ public class DungeonTests : GameTest
         Keys("dwwwwdddww");
         Assert.Equal("[2F (12,6) north]", Place());
         CloseMessages();
-        Assert.Equal(1.75f, Find<DungeonLight>().LightRudius);
+        Assert.Equal(1.75f, Find<DungeonLight>().LightRadius);
     }
 
     [Fact]

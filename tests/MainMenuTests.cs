@@ -429,13 +429,13 @@ public class FieldMenuTests : GameTest
     {
         EnterTower();
         AddCasters();
-        float radius = Find<DungeonLight>().LightRudius;
+        float radius = Find<DungeonLight>().LightRadius;
         Cast("３", "まほう", 1);
         Assert.False(mainMenu.gameObject.activeSelf);
         Assert.Contains("ダンジョンを　あかるくてらす！", Engine.ScreenText());
         Assert.Equal(2, Find<BattleManager>().Party[2].BattleParameter.MP[0]);
         Keys("z..");
-        Assert.True(Find<DungeonLight>().LightRudius > radius);
+        Assert.True(Find<DungeonLight>().LightRadius > radius);
     }
 
     [Fact]
@@ -444,7 +444,7 @@ public class FieldMenuTests : GameTest
         EnterTower();
         Item torch = Find<ItemListManager>().NormalItems[3];
         Find<BattleManager>().Items.Add(torch);
-        float radius = Find<DungeonLight>().LightRudius;
+        float radius = Find<DungeonLight>().LightRadius;
         Keys("m");
         Choose(mainMenu, "どうぐ");
         Choose(mainMenu, "つかう");
@@ -452,7 +452,7 @@ public class FieldMenuTests : GameTest
         Assert.False(mainMenu.gameObject.activeSelf);
         Assert.Empty(Find<BattleManager>().Items);
         Keys("z..");
-        Assert.True(Find<DungeonLight>().LightRudius > radius);
+        Assert.True(Find<DungeonLight>().LightRadius > radius);
     }
 
     [Fact]
@@ -632,11 +632,11 @@ public class FieldMenuTests : GameTest
         Assert.Contains("ENENT_MESSAGE51", Engine.ScreenText());
         Keys("z");
         battleManager.Items.Add(items.NormalItems[3]);
-        float radius = Find<DungeonLight>().LightRudius;
+        float radius = Find<DungeonLight>().LightRadius;
         Keys("ca");
         Assert.Contains("ENENT_MESSAGE53", Engine.ScreenText());
         Keys("z..");
-        Assert.True(Find<DungeonLight>().LightRudius > radius);
+        Assert.True(Find<DungeonLight>().LightRadius > radius);
         Assert.Empty(battleManager.Items);
 
         // Map: the map paper maps and shows the floor.
