@@ -13,8 +13,8 @@ public class DungeonLight : MonoBehaviour {
         set {
             // The radius is clamped to 1.75..20, so the light object's size stays between 3.5 and
             // 40.
-            var rudius = Mathf.Clamp(value, rudiusMin, rudiusMax);
-            lightObj.sizeDelta = Vector2.one * rudius * 2;
+            var radius = Mathf.Clamp(value, radiusMin, radiusMax);
+            lightObj.sizeDelta = Vector2.one * radius * 2;
         }
     }
 
@@ -22,12 +22,12 @@ public class DungeonLight : MonoBehaviour {
     /// Grows the radius by 0.1 per frame until it is within 0.1 of the clamped target. For example,
     /// going from 2 to 3 takes about ten frames.
     /// </summary>
-    public IEnumerator LightUp(float rudius) {
+    public IEnumerator LightUp(float radius) {
         // Does nothing if the request would not make the light bigger.
-        if (rudius <= LightRadius) {
+        if (radius <= LightRadius) {
             yield break;
         }
-        var targetR = Mathf.Clamp(rudius, rudiusMin, rudiusMax);
+        var targetR = Mathf.Clamp(radius, radiusMin, radiusMax);
         while (true) {
             LightRadius += 0.1f;
             // Snapping to the target once it is within 0.1 means the loop always ends, even when
@@ -44,11 +44,11 @@ public class DungeonLight : MonoBehaviour {
     /// This mirrors LightUp: the radius shrinks by 0.1 per frame and then snaps to the clamped
     /// target.
     /// </summary>
-    public IEnumerator LightDown(float rudius) {
-        if (rudius >= LightRadius) {
+    public IEnumerator LightDown(float radius) {
+        if (radius >= LightRadius) {
             yield break;
         }
-        var targetR = Mathf.Clamp(rudius, rudiusMin, rudiusMax);
+        var targetR = Mathf.Clamp(radius, radiusMin, radiusMax);
         while (true) {
             LightRadius -= 0.1f;
             if (LightRadius - targetR <= 0.1f) {
@@ -62,8 +62,8 @@ public class DungeonLight : MonoBehaviour {
     [SerializeField]
     private RectTransform lightObj;
 
-    private float rudiusMin = 1.75f;
-    private float rudiusMax = 20f;
+    private float radiusMin = 1.75f;
+    private float radiusMax = 20f;
 
     // Start is called before the first frame update
     void Start() {
