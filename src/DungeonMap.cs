@@ -94,18 +94,18 @@ public class DungeonMap : MonoBehaviour {
             description.text = "どこに　ワープしますか？";
         }
 
-        var ie = RightLeft();
+        var rightLeftCo = RightLeft();
         // Both coroutines are kept in variables so the exact same instances can be stopped once
         // the menu returns.
-        var map1 = largeMap.TileMapPos();
+        var tileMapPosCo = largeMap.TileMapPos();
 
-        StartCoroutine(ie);
-        largeMap.StartCoroutine(map1);
+        StartCoroutine(rightLeftCo);
+        largeMap.StartCoroutine(tileMapPosCo);
 
         yield return DungeonMapMenu.OpenMenuCo();
 
-        StopCoroutine(ie);
-        largeMap.StopCoroutine(map1);
+        StopCoroutine(rightLeftCo);
+        largeMap.StopCoroutine(tileMapPosCo);
 
         for(int i = 0; i < Maps.Count; i++) {
             Destroy(Maps[i].gameObject);
@@ -159,8 +159,8 @@ public class DungeonMap : MonoBehaviour {
 
         SetFloor(manager.Floor, true);
 
-        var map1 = largeMap.TileMapPos();
-        largeMap.StartCoroutine(map1);
+        var tileMapPosCo = largeMap.TileMapPos();
+        largeMap.StartCoroutine(tileMapPosCo);
 
         while (true) {
             if (RPGSceneManager.IsInputEnable && RPGSceneManager.PlayerInput.currentActionMap[RPGSceneManager.INPUT_CANCEL].triggered) {
@@ -169,7 +169,7 @@ public class DungeonMap : MonoBehaviour {
             yield return null;
         }
 
-        largeMap.StopCoroutine(map1);
+        largeMap.StopCoroutine(tileMapPosCo);
 
         for (int i = 0; i < Maps.Count; i++) {
             Destroy(Maps[i].gameObject);
@@ -211,7 +211,7 @@ public class DungeonMap : MonoBehaviour {
     /// Out-of-range floors wrap around: 0 goes to FloorMax and FloorMax+1 goes to 1. Only a step of
     /// one past either end is expected.
     /// </summary>
-    public void SetFloor(int floor, bool enbleViewPos) {
+    public void SetFloor(int floor, bool enableViewPos) {
 
         if (floor < 1) {
             ViewFloor = RPGSceneManager.MapManager.FloorMax;
@@ -224,9 +224,9 @@ public class DungeonMap : MonoBehaviour {
         }
 
         // The player's position is shown only on the floor the player is actually on.
-        var isWithinReach = enbleViewPos && ViewFloor == RPGSceneManager.MapManager.Floor;
+        var showPlayerPos = enableViewPos && ViewFloor == RPGSceneManager.MapManager.Floor;
 
-        largeMap.UpdateMiniMap(Map, IsMapped, IsOpenTrap, isWithinReach, RPGSceneManager.Player.Pos);
+        largeMap.UpdateMiniMap(Map, IsMapped, IsOpenTrap, showPlayerPos, RPGSceneManager.Player.Pos);
 
         mapName.text = Map.MapName + "　" + StringWidthConverter.ConvertToFullWidth(ViewFloor.ToString() + "F");
     }
