@@ -79,8 +79,7 @@ public class EventTileElevator : MapEventTile
             //カギがあれば進行可能にする
             if(RPGSceneManager.BattleManager.Items.Contains(itemKey))
             {
-                var str = Localize.Get("ENENT_MESSAGE01").Replace("{name}", RPGSceneManager.TopCharacterName);
-                yield return RPGSceneManager.MessageWindow.ShowMessage(str);
+                yield return RPGSceneManager.MessageWindow.ShowMessage(Localize.Get("ENENT_MESSAGE01").Replace("{name}", RPGSceneManager.TopCharacterName));
                 //進行可能
                 RPGSceneManager.EventFlag.IsEnableUseElevator = true;
             }

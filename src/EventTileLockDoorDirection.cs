@@ -46,8 +46,7 @@ public class EventTileLockDoorDirection : MapEventTile
         if (player.PlayerDirection == openDirection)
         {
             //こっち側に進んでいる
-            string str = Localize.Get("ENENT_MESSAGE03").Replace("{name}", RPGSceneManager.TopCharacterName);
-            yield return RPGSceneManager.MessageWindow.ShowMessage(str);
+            yield return RPGSceneManager.MessageWindow.ShowMessage(Localize.Get("ENENT_MESSAGE03").Replace("{name}", RPGSceneManager.TopCharacterName));
 
             RPGSceneManager.MapManager.PlayDoorSE();
             // Recorded before Destroy, since PosNum cannot be read after the object is gone.
