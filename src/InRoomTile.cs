@@ -70,16 +70,16 @@ public class InRoomTile : MonoBehaviour {
                     d = Vector3Int.left;
                     break;
             }
-            var flag = false;
+            var hasRoomTile = false;
             // Leg lengths go 1,1,2,2,3,3… which traces a square spiral around the start cell.
             for (int i = 0; i < r / 2 + 1; i++) {
                 if (inRoomFlag.GetTile(p) && !_isInRoom) {
-                    flag = true;
+                    hasRoomTile = true;
                     inRoomTile.SetTile(p, inRoomFlag.GetTile(p));
                 }
                 else {
                     if (inRoomFlag.GetTile(p)) {
-                        flag = true;
+                        hasRoomTile = true;
                     }
                     inRoomTile.SetTile(p, null);
                 }
@@ -87,7 +87,7 @@ public class InRoomTile : MonoBehaviour {
             }
             // Only the first 20 legs spread over frames, and only while they touch room tiles.
             // Later legs all finish in the same frame.
-            if (r < 20 & flag) {
+            if (r < 20 && hasRoomTile) {
                 yield return null;
             }
         }
@@ -97,7 +97,7 @@ public class InRoomTile : MonoBehaviour {
     }
 
     public bool IsInRoomPos(Vector3Int pos) {
-        return (bool)inRoomFlag.GetTile(pos);
+        return inRoomFlag.GetTile(pos);
     }
 
     public void InitTile(Vector3Int pos) {
