@@ -23,7 +23,7 @@ public class Map : MonoBehaviour {
 
     private Dictionary<string, Tilemap> _tilemaps;
 
-    private static readonly string BACKGROND_TILEMAP_NAME = "Background";
+    private static readonly string BACKGROUND_TILEMAP_NAME = "Background";
     private static readonly string NONE_OBJECTS_TILEMAP_NAME = "NoneObjects";
     private static readonly string OBJECTS_TILEMAP_NAME = "Objects";
     private static readonly string DUMMY_OBJECTS_TILEMAP_NAME = "DummyObjects";
@@ -225,7 +225,7 @@ public class Map : MonoBehaviour {
         mass.isWall = false;
         mass.isFloor = false;
         mass.isInRoom = InRoomTile.IsInRoomPos(pos);
-        mass.isDoor = (bool)_tilemaps[DOORS_TILEMAP_NAME].GetTile(pos);
+        mass.isDoor = _tilemaps[DOORS_TILEMAP_NAME].GetTile(pos);
         mass.mapEventTile = MapEventTileManager.GetEventTile(pos);
 
         // Precedence runs: event tile, then object wall, then floor tile. A cell with no
@@ -235,9 +235,9 @@ public class Map : MonoBehaviour {
         } else if (_tilemaps[OBJECTS_TILEMAP_NAME].GetTile(pos)) {
             mass.isMovable = false;
             mass.isWall = true;
-        } else if (_tilemaps[BACKGROND_TILEMAP_NAME].GetTile(pos)) {
+        } else if (_tilemaps[BACKGROUND_TILEMAP_NAME].GetTile(pos)) {
             mass.isFloor = true;
-        } else if (_tilemaps[BACKGROND_TILEMAP_NAME].GetTile(pos) == null) {
+        } else if (_tilemaps[BACKGROUND_TILEMAP_NAME].GetTile(pos) == null) {
             mass.isMovable = false;
             mass.isWall = true;
         }
