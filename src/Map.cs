@@ -64,7 +64,7 @@ public class Map : MonoBehaviour {
         }
     }
 
-    public int EncoutNum {
+    public int EncountNum {
         get {
             return _encountNum;
         }

@@ -342,8 +342,8 @@ public class Player : CharacterBase
             // Rerolls so the last encounter is not picked twice in a row, unless the list holds
             // only one entry. With an empty list the index below would fail.
             num = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
-        } while (num == RPGSceneManager.MapManager.ActiveMap.EncoutNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
-        RPGSceneManager.MapManager.ActiveMap.EncoutNum = num;
+        } while (num == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
+        RPGSceneManager.MapManager.ActiveMap.EncountNum = num;
 
         EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[num];
 
@@ -394,8 +394,8 @@ public class Player : CharacterBase
         do
         {
             num = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
-        } while (num == RPGSceneManager.MapManager.ActiveMap.EncoutNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
-        RPGSceneManager.MapManager.ActiveMap.EncoutNum = num;
+        } while (num == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
+        RPGSceneManager.MapManager.ActiveMap.EncountNum = num;
 
         EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[num];
 
