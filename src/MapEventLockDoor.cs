@@ -51,23 +51,23 @@ public class MapEventLockDoor : MapEventTile
     public override IEnumerator InspectTile(Player player = null)
     {
         // 鍵の魔法を習得しているかどうか
-        BattlePlayer opner = null;
+        BattlePlayer opener = null;
         // The first non-null party member able to open doors is chosen, and no item is used.
-        foreach (var item in RPGSceneManager.BattleManager.Party)
+        foreach (var member in RPGSceneManager.BattleManager.Party)
         {
-            if (item == null) continue;
-            if (RPGSceneManager.SkillManager.IsEnableOpenDoor(item.BattleParameter))
+            if (member == null) continue;
+            if (RPGSceneManager.SkillManager.IsEnableOpenDoor(member.BattleParameter))
             {
-                opner = item;
+                opener = member;
                 break;
             }
         }
 
         // 習得している場合は開ける
-        if (opner != null)
+        if (opener != null)
         {
             // Picking the lock needs no confirmation, unlike using the key.
-            string openMessage = opner.charaName + "は　かぎを　こじあけた！";
+            string openMessage = opener.charaName + "は　かぎを　こじあけた！";
             yield return RPGSceneManager.MessageWindow.ShowMessage(openMessage);
             RPGSceneManager.MapManager.PlayDoorSE();
             RPGSceneManager.MapManager.IsBrokenEventMass[PosNum] = true;
