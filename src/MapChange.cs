@@ -98,7 +98,7 @@ public class MapChange : MonoBehaviour
     {
         AudioManager.PlaySE(openSE);
 
-        // Counts down 200, 192, ..., 0, so the bars end fully closed at 0.
+        // Counts down 200, 192, ..., 0, so the bars shrink right back to 0 and the view is open.
         for (int a = 200; a >= 0; a -= 8)
         {
             topHeight = a;
