@@ -183,29 +183,29 @@ public class MapManager : MonoBehaviour
         // Tests every one of the 400 squares against the light circle, not just nearby ones.
         for (int i = 0; i < IsMapped.Length; i++)
         {
-            float rudius;
+            float radius;
             if (ActiveMap.IsOnLight)
             {
                 // Lit floors reveal within a fixed radius of 8 regardless of the current light.
-                rudius = 8;
+                radius = 8;
             }
             else
             {
-                rudius = DungeonLight.LightRadius;
+                radius = DungeonLight.LightRadius;
             }
-            MappingCheck(i, player.Pos, rudius);
+            MappingCheck(i, player.Pos, radius);
             // On looping floors the grid wraps every 20 squares, so the player is also tested from
             // the eight neighbouring copies to reveal squares across the seam.
             if (ActiveMap.IsLoop)
             {
-                MappingCheck(i, player.Pos + Vector3Int.up * 20, rudius);
-                MappingCheck(i, player.Pos + Vector3Int.down * 20, rudius);
-                MappingCheck(i, player.Pos + Vector3Int.left * 20, rudius);
-                MappingCheck(i, player.Pos + Vector3Int.right * 20, rudius);
-                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.left) * 20, rudius);
-                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.right) * 20, rudius);
-                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.left) * 20, rudius);
-                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.right) * 20, rudius);
+                MappingCheck(i, player.Pos + Vector3Int.up * 20, radius);
+                MappingCheck(i, player.Pos + Vector3Int.down * 20, radius);
+                MappingCheck(i, player.Pos + Vector3Int.left * 20, radius);
+                MappingCheck(i, player.Pos + Vector3Int.right * 20, radius);
+                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.left) * 20, radius);
+                MappingCheck(i, player.Pos + (Vector3Int.up + Vector3Int.right) * 20, radius);
+                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.left) * 20, radius);
+                MappingCheck(i, player.Pos + (Vector3Int.down + Vector3Int.right) * 20, radius);
             }
         }
         UpdateMiniMap();
@@ -215,17 +215,16 @@ public class MapManager : MonoBehaviour
     /// </summary>
     /// <param name="posNum"></param>
     /// <param name="playerPos"></param>
-    /// <param name="rudius"></param>
-    private void MappingCheck(int posNum, Vector3Int playerPos, float rudius)
+    /// <param name="radius"></param>
+    private void MappingCheck(int posNum, Vector3Int playerPos, float radius)
     {
         // posNum is a row-major index into the 20-wide grid: 47 gives x 7, y 2.
         int x = posNum % 20;
         int y = posNum / 20;
         Vector3Int pos = new Vector3Int(x, y, playerPos.z);
-        // The 0.2 slack lets squares whose centre lies just beyond the radius still count, so
-        // radius 1 also reaches the diagonal at distance about 1.41 only when radius is at least
-        // 1.21.
-        if (rudius >= (playerPos - pos).magnitude - 0.2f)
+        // The 0.2 slack lets squares whose centre lies just beyond the radius still count, so the
+        // diagonal at distance about 1.41 is reached once the radius is at least 1.21.
+        if (radius >= (playerPos - pos).magnitude - 0.2f)
         {
             MappingMass(posNum);
         }
@@ -334,10 +333,10 @@ public class MapManager : MonoBehaviour
     /// <summary>
     /// Floor is set before the fade so the transition shows the destination name.
     /// </summary>
-    public IEnumerator SetFloorNum(int flootNum)
+    public IEnumerator SetFloorNum(int floorNum)
     {
         AudioManager.DestroyBgm();
-        Floor = flootNum;
+        Floor = floorNum;
         yield return RPGSceneManager.MapChange.ChangeMapCo(MapNameKanji);
         // The player's z coordinate carries the floor number.
         RPGSceneManager.Player.transform.position = new Vector3(
@@ -504,13 +503,11 @@ public class MapManager : MonoBehaviour
 }
 /// <summary>
 /// マップのセーブデータ
+/// Per-floor lists are indexed by floor minus one and each holds 400 flags for the 20 by 20
+/// grid.
 /// </summary>
 public class MapSaveData : MonoBehaviour
 {
-    /// <summary>
-    /// Per-floor lists are indexed by floor minus one and each holds 400 flags for the 20 by 20
-    /// grid.
-    /// </summary>
     public MapManager MapManager;
     /// <summary>
     /// マップで表示した場合のマップが探索済みかどうか
