@@ -39,7 +39,7 @@ public class NPC : CharacterBase
         PlayerDirection = direction;
         MoveAnime(PlayerDirection);
 
-        targetPos = (Vector3)PosFloat + (Vector3)direction;
+        targetPos = PosFloat + direction;
 
         while (true)
         {
@@ -78,7 +78,7 @@ public class NPC : CharacterBase
             yield break;
         }
 
-        Vector3Int newPos = Vector3Int.zero;
+        Vector3Int direction = Vector3Int.zero;
 
         while (true)
         {
@@ -89,33 +89,33 @@ public class NPC : CharacterBase
             switch (Random.Range(0, 8))
             {
                 case 0:
-                    newPos = Vector3Int.up;
+                    direction = Vector3Int.up;
                     break;
                 case 1:
-                    newPos = Vector3Int.down;
+                    direction = Vector3Int.down;
                     break;
                 case 2:
-                    newPos = Vector3Int.left;
+                    direction = Vector3Int.left;
                     break;
                 case 3:
-                    newPos = Vector3Int.right;
+                    direction = Vector3Int.right;
                     break;
                 default:
                     // 歩かないでいいじゃん
-                    newPos = PlayerDirection;
+                    direction = PlayerDirection;
                     break;
             }
 
             if (RPGSceneManager.IsMovableNPC && !stop)
             {
-                massData = RPGSceneManager.ActiveMap.GetMassData(Pos + newPos);
+                massData = RPGSceneManager.ActiveMap.GetMassData(Pos + direction);
 
                 // A move in the current facing only happens when that mass is NPC-movable; a new
                 // direction always calls MoveCo, which then just turns if the character was facing
                 // elsewhere.
-                if (massData.isMovableNPC || (newPos != PlayerDirection))
+                if (massData.isMovableNPC || (direction != PlayerDirection))
                 {
-                    yield return MoveCo(newPos);
+                    yield return MoveCo(direction);
                 }
 
             }
