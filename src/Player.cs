@@ -11,7 +11,7 @@ using UnityEngine.Tilemaps;
 public class Player : CharacterBase
 {
     /// <summary>
-    /// countMove counts every finished step and is never read in the code shown; countMoveBattle
+    /// countMove counts every finished step and is never read; countMoveBattle
     /// counts steps since the last battle; countMayoke counts remaining steps of the Mayoke effect.
     /// </summary>
     int countMove;
@@ -227,7 +227,7 @@ public class Player : CharacterBase
         }
 
         // どくのダメージ判定
-        bool isAOutput = false;
+        bool isPoisonDamaged = false;
         List<string> messageList = new List<string>();
         // Party slots may be null, so each one is checked before it is used.
         for (int i = 0; i < RPGSceneManager.BattleManager.Party.Length; i++)
@@ -236,7 +236,7 @@ public class Player : CharacterBase
             {
                 if (RPGSceneManager.BattleManager.Party[i].BattleParameter.Condition == Condition.どく)
                 {
-                    isAOutput = true;
+                    isPoisonDamaged = true;
                     RPGSceneManager.BattleManager.Party[i].BattleParameter.HP--;
 
                     // Checked right after the HP loss, since one point of poison damage can put
@@ -248,7 +248,7 @@ public class Player : CharacterBase
                 }
             }
         }
-        if (isAOutput)
+        if (isPoisonDamaged)
         {
             StartCoroutine(RPGSceneManager.Flash.FlashPoison(this));
             RPGSceneManager.SubMenu.UpdateSubMenu();
@@ -336,16 +336,16 @@ public class Player : CharacterBase
         StopAnime(PlayerDirection);
 
         // エンカウント敵リストから選出
-        int num;
+        int encounterIndex;
         do
         {
             // Rerolls so the last encounter is not picked twice in a row, unless the list holds
             // only one entry. With an empty list the index below would fail.
-            num = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
-        } while (num == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
-        RPGSceneManager.MapManager.ActiveMap.EncountNum = num;
+            encounterIndex = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
+        } while (encounterIndex == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
+        RPGSceneManager.MapManager.ActiveMap.EncountNum = encounterIndex;
 
-        EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[num];
+        EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[encounterIndex];
 
         bool isAmbush = false;
 
@@ -390,14 +390,14 @@ public class Player : CharacterBase
         StopAnime(PlayerDirection);
 
         // エンカウント敵リストから選出
-        int num;
+        int encounterIndex;
         do
         {
-            num = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
-        } while (num == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
-        RPGSceneManager.MapManager.ActiveMap.EncountNum = num;
+            encounterIndex = Random.Range(0, RPGSceneManager.MapManager.ActiveMap.Encounters.Count);
+        } while (encounterIndex == RPGSceneManager.MapManager.ActiveMap.EncountNum && RPGSceneManager.MapManager.ActiveMap.Encounters.Count > 1);
+        RPGSceneManager.MapManager.ActiveMap.EncountNum = encounterIndex;
 
-        EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[num];
+        EncounterEnemies encounter = RPGSceneManager.MapManager.ActiveMap.Encounters[encounterIndex];
 
 
         // On maps with IsNinjutsu, an encounter whose level is below the party level never takes
