@@ -41,7 +41,6 @@ public class RPGSceneManager : MonoBehaviour
     public CharaMake CharaMake => Town.Guild.CharaMake;
     private Vector3Int oldMove;
     private Vector3Int oldInputXY;
-    Coroutine _someCoroutine;
     [SerializeField] private PlayerInput playerInput;
     public PlayerInput PlayerInput => playerInput;
 
@@ -54,8 +53,8 @@ public class RPGSceneManager : MonoBehaviour
     }
     [SerializeField] private AudioClip returnME;
 
-    public System.Collections.IEnumerator EndMenuCroutine { set { enumerator = value; } }
-    IEnumerator enumerator;
+    public IEnumerator EndMenuCroutine { set { endMenuCoroutine = value; } }
+    IEnumerator endMenuCoroutine;
     public string TopCharacterName => SubMenu.TopCharacter.CharaName;
     public int TopCharacterNum => SubMenu.PartyNum;
 
@@ -93,7 +92,7 @@ public class RPGSceneManager : MonoBehaviour
     /// </summary>
     IEnumerator RPGSceneCoroutine()
     {
-        enumerator = DummyCoroutine();
+        endMenuCoroutine = DummyCoroutine();
         yield return LoadMenu.OpenLoadMenu();
 
         InitializeScene();
@@ -138,8 +137,8 @@ public class RPGSceneManager : MonoBehaviour
                     SubMenu.ResetSubMenu();
                     // Runs whatever coroutine a menu item queued through EndMenuCroutine, then
                     // resets to the default so it runs only once.
-                    yield return enumerator;
-                    enumerator = DummyCoroutine();
+                    yield return endMenuCoroutine;
+                    endMenuCoroutine = DummyCoroutine();
                     // Blocks the shortcut skill key until Cancel has been released for a while, so
                     // the Cancel press that closed the menu does not fire a skill.
                     StartCoroutine(MashCancelCo());
@@ -404,7 +403,7 @@ public class RPGSceneManager : MonoBehaviour
         }
         // This is queued as the end-of-menu coroutine instead of running now, so RPGSceneCoroutine
         // shows it after the menu closes.
-        enumerator = MessageWindow.ShowMessage("ぜんめつした", null, true, false);
+        endMenuCoroutine = MessageWindow.ShowMessage("ぜんめつした", null, true, false);
 
         MainMenu.Close();
         InDungeon = false;
