@@ -59,64 +59,64 @@ public class SaveManager : MonoBehaviour
         // The config is saved with the bare file name, not the directory path used above.
         configManager.SaveData(fileName);
     }
-    private void SaveDataIndex(string dataDirectory)
+    private void SaveDataIndex(string filePath)
     {
-        ES3.Save(GameManager.MonsterIndexKey, RPGSceneManager.MonsterIndex.EnemyIndexList, dataDirectory);
-        ES3.Save(GameManager.MonsterIndexLookKey, RPGSceneManager.MonsterIndex.EnemyIndexLookList, dataDirectory);
+        ES3.Save(GameManager.MonsterIndexKey, RPGSceneManager.MonsterIndex.EnemyIndexList, filePath);
+        ES3.Save(GameManager.MonsterIndexLookKey, RPGSceneManager.MonsterIndex.EnemyIndexLookList, filePath);
     }
 
-    private void SaveDataEventFlag(string dataDirectory)
+    private void SaveDataEventFlag(string filePath)
     {
-        ES3.Save(GameManager.EventFlagKey, RPGSceneManager.EventFlag, dataDirectory);
+        ES3.Save(GameManager.EventFlagKey, RPGSceneManager.EventFlag, filePath);
     }
 
-    private void SaveDataDungeon(string dataDirectory)
+    private void SaveDataDungeon(string filePath)
     {
-        ES3.Save(GameManager.InDugeonKey, RPGSceneManager.InDungeon, dataDirectory);
-        ES3.Save(GameManager.PlayerPosKey, RPGSceneManager.Player.PosFloor, dataDirectory);
+        ES3.Save(GameManager.InDugeonKey, RPGSceneManager.InDungeon, filePath);
+        ES3.Save(GameManager.PlayerPosKey, RPGSceneManager.Player.PosFloor, filePath);
     }
 
-    private void SaveDataMap(string dataDirectory)
+    private void SaveDataMap(string filePath)
     {
         // With no map data the key is not written, so an older value in the same file stays.
         if (RPGSceneManager.MapManager.MapSaveData != null)
         {
-            ES3.Save(GameManager.MapSaveDataKey, RPGSceneManager.MapManager.MapSaveData, dataDirectory);
+            ES3.Save(GameManager.MapSaveDataKey, RPGSceneManager.MapManager.MapSaveData, filePath);
         }
-        ES3.Save(GameManager.LightRudiusKey, RPGSceneManager.MapManager.DungeonLight.LightRadius, dataDirectory);
+        ES3.Save(GameManager.LightRudiusKey, RPGSceneManager.MapManager.DungeonLight.LightRadius, filePath);
     }
 
-    private void SaveDataBattleManager(string dataDirectory)
+    private void SaveDataBattleManager(string filePath)
     {
-        ES3.Save(GameManager.MoneyKey, battleManager.Money, dataDirectory);
-        ES3.Save(GameManager.PartyKey, battleManager.Party, dataDirectory);
-        ES3.Save(GameManager.ItemsKey, battleManager.Items, dataDirectory);
-        ES3.Save(GameManager.CursedItemsKey, battleManager.CursedItems, dataDirectory);
-        ES3.Save(GameManager.PlayableCharaKey, battleManager.PlayableChara, dataDirectory);
-        ES3.Save(GameManager.FormationFrontThreeKey, battleManager.FormationFrontThree, dataDirectory);
+        ES3.Save(GameManager.MoneyKey, battleManager.Money, filePath);
+        ES3.Save(GameManager.PartyKey, battleManager.Party, filePath);
+        ES3.Save(GameManager.ItemsKey, battleManager.Items, filePath);
+        ES3.Save(GameManager.CursedItemsKey, battleManager.CursedItems, filePath);
+        ES3.Save(GameManager.PlayableCharaKey, battleManager.PlayableChara, filePath);
+        ES3.Save(GameManager.FormationFrontThreeKey, battleManager.FormationFrontThree, filePath);
     }
 
-    private void SaveDataShop(string dataDirectory)
+    private void SaveDataShop(string filePath)
     {
-        ES3.Save(GameManager.ShopItemsStockKey, shop.ShopItemsStock, dataDirectory);
+        ES3.Save(GameManager.ShopItemsStockKey, shop.ShopItemsStock, filePath);
     }
 
-    private void SaveDataOthers(string dataDirectory)
+    private void SaveDataOthers(string filePath)
     {
-        ES3.Save(GameManager.IsEasyModeKey, GameManager.IsEasyMode, dataDirectory);
-        ES3.Save(GameManager.ShortCutCommandKey, RPGSceneManager.ShortCutCommand.SpecialCommand, dataDirectory);
-        ES3.Save(GameManager.LastSaveTimeKey, GameManager.LastSaveTime, dataDirectory);
-        ES3.Save(GameManager.TimeCounterKey, GameManager.TimeCounter, dataDirectory);
-        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, dataDirectory);
+        ES3.Save(GameManager.IsEasyModeKey, GameManager.IsEasyMode, filePath);
+        ES3.Save(GameManager.ShortCutCommandKey, RPGSceneManager.ShortCutCommand.SpecialCommand, filePath);
+        ES3.Save(GameManager.LastSaveTimeKey, GameManager.LastSaveTime, filePath);
+        ES3.Save(GameManager.TimeCounterKey, GameManager.TimeCounter, filePath);
+        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, filePath);
     }
 
-    private void SaveDataMenu(string dataDirectory)
+    private void SaveDataMenu(string filePath)
     {
-        ES3.Save(GameManager.PartySpriteKey, PartySprite, dataDirectory);
-        ES3.Save(GameManager.PartyNameKey, PartyName, dataDirectory);
-        ES3.Save(GameManager.PartyLevelKey, PartyLevel, dataDirectory);
+        ES3.Save(GameManager.PartySpriteKey, PartySprite, filePath);
+        ES3.Save(GameManager.PartyNameKey, PartyName, filePath);
+        ES3.Save(GameManager.PartyLevelKey, PartyLevel, filePath);
         // LoadDataNum is also written in SaveDataOthers under the same key, with the same value.
-        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, dataDirectory);
+        ES3.Save(GameManager.LoadDataNumKey, GameManager.LoadDataNum, filePath);
     }
 
     /// <summary>
@@ -128,34 +128,34 @@ public class SaveManager : MonoBehaviour
         // config
         configManager.LoadData(fileName);
 
-        string dataDirectory = GameManager.SaveDirectory + fileName;
+        string filePath = GameManager.SaveDirectory + fileName;
 
-        if (ES3.KeyExists(GameManager.IsEasyModeKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.IsEasyModeKey, filePath))
         {
-            GameManager.IsEasyMode = ES3.Load<bool>(GameManager.IsEasyModeKey, dataDirectory);
+            GameManager.IsEasyMode = ES3.Load<bool>(GameManager.IsEasyModeKey, filePath);
         }
 
-        if (ES3.KeyExists(GameManager.ShortCutCommandKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.ShortCutCommandKey, filePath))
         {
             RPGSceneManager.ShortCutCommand.SpecialCommand
-                = ES3.Load<SpecialCommand>(GameManager.ShortCutCommandKey, dataDirectory);
+                = ES3.Load<SpecialCommand>(GameManager.ShortCutCommandKey, filePath);
         }
 
-        if (ES3.KeyExists(GameManager.MonsterIndexKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.MonsterIndexKey, filePath))
         {
             RPGSceneManager.MonsterIndex.EnemyIndexList
-                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexKey, dataDirectory);
+                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.MonsterIndexLookKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.MonsterIndexLookKey, filePath))
         {
             RPGSceneManager.MonsterIndex.EnemyIndexLookList
-                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexLookKey, dataDirectory);
+                = ES3.Load<List<Enemy>>(GameManager.MonsterIndexLookKey, filePath);
         }
 
         // RPGScene
-        if (ES3.KeyExists(GameManager.EventFlagKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.EventFlagKey, filePath))
         {
-            RPGSceneManager.EventFlag = ES3.Load<EventFlag>(GameManager.EventFlagKey, dataDirectory);
+            RPGSceneManager.EventFlag = ES3.Load<EventFlag>(GameManager.EventFlagKey, filePath);
             if (RPGSceneManager.EventFlag == null)
             {
                 RPGSceneManager.EventFlag = new EventFlag();
@@ -167,55 +167,53 @@ public class SaveManager : MonoBehaviour
         }
 
         MapSaveData mapSaveData = null;
-        if (ES3.KeyExists(GameManager.MapSaveDataKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.MapSaveDataKey, filePath))
         {
-            mapSaveData = ES3.Load<MapSaveData>(GameManager.MapSaveDataKey, dataDirectory);
+            mapSaveData = ES3.Load<MapSaveData>(GameManager.MapSaveDataKey, filePath);
         }
         // This runs before the party and dungeon state are restored, and always, even with null
         // data.
         RPGSceneManager.MapManager.LoadData(mapSaveData);
 
-        if (ES3.KeyExists(GameManager.MoneyKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.MoneyKey, filePath))
         {
-            battleManager.Money = ES3.Load<int>(GameManager.MoneyKey, dataDirectory);
+            battleManager.Money = ES3.Load<int>(GameManager.MoneyKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.PartyKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.PartyKey, filePath))
         {
-            battleManager.Party = ES3.Load<BattlePlayer[]>(GameManager.PartyKey, dataDirectory);
+            battleManager.Party = ES3.Load<BattlePlayer[]>(GameManager.PartyKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.ItemsKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.ItemsKey, filePath))
         {
-            battleManager.Items = ES3.Load<List<Item>>(GameManager.ItemsKey, dataDirectory);
+            battleManager.Items = ES3.Load<List<Item>>(GameManager.ItemsKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.CursedItemsKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.CursedItemsKey, filePath))
         {
-            battleManager.CursedItems = ES3.Load<List<Item>>(GameManager.CursedItemsKey, dataDirectory);
+            battleManager.CursedItems = ES3.Load<List<Item>>(GameManager.CursedItemsKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.PlayableCharaKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.PlayableCharaKey, filePath))
         {
-            battleManager.PlayableChara = ES3.Load<List<BattlePlayer>>(GameManager.PlayableCharaKey, dataDirectory);
+            battleManager.PlayableChara = ES3.Load<List<BattlePlayer>>(GameManager.PlayableCharaKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.FormationFrontThreeKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.FormationFrontThreeKey, filePath))
         {
-            battleManager.FormationFrontThree = ES3.Load<bool>(GameManager.FormationFrontThreeKey, dataDirectory);
+            battleManager.FormationFrontThree = ES3.Load<bool>(GameManager.FormationFrontThreeKey, filePath);
         }
         // Runs after all party-related keys have loaded, so it sees the final Party and
         // PlayableChara.
         battleManager.InitParty();
 
         //ダンジョン関連
-        if (ES3.KeyExists(GameManager.InDugeonKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.InDugeonKey, filePath))
         {
-            RPGSceneManager.InDungeon = ES3.Load<bool>(GameManager.InDugeonKey, dataDirectory);
+            RPGSceneManager.InDungeon = ES3.Load<bool>(GameManager.InDugeonKey, filePath);
         }
         if (RPGSceneManager.InDungeon)
         {
-            // startPos is never used; without a saved position the player keeps its current
-            // position.
-            var startPos = RPGSceneManager.Player.StartPos;
-            if (ES3.KeyExists(GameManager.PlayerPosKey, dataDirectory))
+            // Without a saved position the player keeps its current position.
+            if (ES3.KeyExists(GameManager.PlayerPosKey, filePath))
             {
-                RPGSceneManager.SetPlayer(ES3.Load<Vector3Int>(GameManager.PlayerPosKey, dataDirectory));
+                RPGSceneManager.SetPlayer(ES3.Load<Vector3Int>(GameManager.PlayerPosKey, filePath));
             }
             // The map is built from the restored floor and position, and only then is the light
             // radius and trap visibility applied.
@@ -223,9 +221,9 @@ public class SaveManager : MonoBehaviour
                 RPGSceneManager.Player.Floor,
                 RPGSceneManager.Player.Pos);
 
-            if (ES3.KeyExists(GameManager.LightRudiusKey, dataDirectory))
+            if (ES3.KeyExists(GameManager.LightRudiusKey, filePath))
             {
-                RPGSceneManager.MapManager.DungeonLight.LightRadius = ES3.Load<float>(GameManager.LightRudiusKey, dataDirectory);
+                RPGSceneManager.MapManager.DungeonLight.LightRadius = ES3.Load<float>(GameManager.LightRudiusKey, filePath);
             }
 
             if (RPGSceneManager.MapManager.IsVisibleTrap)
@@ -234,17 +232,17 @@ public class SaveManager : MonoBehaviour
             }
         }
 
-        if (ES3.KeyExists(GameManager.ShopItemsStockKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.ShopItemsStockKey, filePath))
         {
-            shop.ShopItemsStock = ES3.Load<List<Item>>(GameManager.ShopItemsStockKey, dataDirectory);
+            shop.ShopItemsStock = ES3.Load<List<Item>>(GameManager.ShopItemsStockKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.TimeCounterKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.TimeCounterKey, filePath))
         {
-            GameManager.TimeCounter = ES3.Load<double>(GameManager.TimeCounterKey, dataDirectory);
+            GameManager.TimeCounter = ES3.Load<double>(GameManager.TimeCounterKey, filePath);
         }
-        if (ES3.KeyExists(GameManager.LoadDataNumKey, dataDirectory))
+        if (ES3.KeyExists(GameManager.LoadDataNumKey, filePath))
         {
-            GameManager.LoadDataNum = ES3.Load<int>(GameManager.LoadDataNumKey, dataDirectory);
+            GameManager.LoadDataNum = ES3.Load<int>(GameManager.LoadDataNumKey, filePath);
         }
 
 
