@@ -64,7 +64,7 @@ public class EscapeMagic : Magic
     {
         if (RPGSceneManager.InDungeon)
         {
-            RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+            RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
             yield return true;
         }
         else

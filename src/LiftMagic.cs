@@ -75,7 +75,7 @@ public class LiftMagic : Magic
 
         // The effect runs after the menu closes; FieldAction only reports success by yielding
         // true.
-        RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
         yield return true;
     }
 

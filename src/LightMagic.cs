@@ -32,7 +32,7 @@ public class LightMagic : Magic
         }
 
         // The message and light run after the menu closes; this yields only the success flag.
-        RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
         yield return true;
     }
 

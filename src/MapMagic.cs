@@ -23,7 +23,7 @@ public class MapMagic : Magic
             yield break;
         }
 
-        RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
         yield return true;
     }
 

@@ -29,7 +29,7 @@ public class MayokeMagic : Magic
             yield break;
         }
 
-        RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
         yield return true;
     }
 

@@ -53,7 +53,7 @@ public class RPGSceneManager : MonoBehaviour
     }
     [SerializeField] private AudioClip returnME;
 
-    public IEnumerator EndMenuCroutine { set { endMenuCoroutine = value; } }
+    public IEnumerator EndMenuCoroutine { set { endMenuCoroutine = value; } }
     IEnumerator endMenuCoroutine;
     public string TopCharacterName => SubMenu.TopCharacter.CharaName;
     public int TopCharacterNum => SubMenu.PartyNum;
@@ -135,7 +135,7 @@ public class RPGSceneManager : MonoBehaviour
                     MapManager.UpdatePosNPC();
                     yield return MainMenu.OpenMenuCo();
                     SubMenu.ResetSubMenu();
-                    // Runs whatever coroutine a menu item queued through EndMenuCroutine, then
+                    // Runs whatever coroutine a menu item queued through EndMenuCoroutine, then
                     // resets to the default so it runs only once.
                     yield return endMenuCoroutine;
                     endMenuCoroutine = DummyCoroutine();

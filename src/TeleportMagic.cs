@@ -103,7 +103,7 @@ public class TeleportMagic : Magic
                 // taken from ViewFloor.
                 Vector3Int targetPos = new Vector3Int(RPGSceneManager.DungeonMap.PosNum % 20,
                     RPGSceneManager.DungeonMap.PosNum / 20, RPGSceneManager.DungeonMap.ViewFloor);
-                RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager, targetPos);
+                RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager, targetPos);
                 yield return true;
             }
         }

@@ -20,7 +20,7 @@ public class ToushiMagic : Magic
     {
         if (RPGSceneManager.InDungeon)
         {
-            RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager);
+            RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
             yield return true;
         }
         else

@@ -31,7 +31,7 @@ public class UnlockMagic : Magic
             {
                 // The tile action is deferred to EndMenuCroutine, so it runs after the menu
                 // closes, not from inside the menu.
-                RPGSceneManager.EndMenuCroutine = EndMenuCroutine(RPGSceneManager,frontPosTile);
+                RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager,frontPosTile);
                 yield return true;
             }
         }
