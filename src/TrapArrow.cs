@@ -14,26 +14,26 @@ public class TrapArrow : Trap
             yield break;
         }
         // Picks a random living member from five slots; loops forever if all are null or dead.
-        int party = 0;
+        int slot = 0;
         do
         {
-            party = Random.Range(0, 5);
-        } while (manager.BattleManager.Party[party] == null || manager.BattleManager.Party[party].BattleParameter.Dead);
+            slot = Random.Range(0, 5);
+        } while (manager.BattleManager.Party[slot] == null || manager.BattleManager.Party[slot].BattleParameter.Dead);
         yield return new WaitForSeconds(0.2f);
 
         // Damage runs from 1 to Floor*5 - 1, the upper bound being exclusive: floor 3 gives 1 to
         // 14.
         int damage = Random.Range(1, manager.MapManager.Floor * 5);
-        manager.BattleManager.Party[party].BattleParameter.HP -= damage;
+        manager.BattleManager.Party[slot].BattleParameter.HP -= damage;
         yield return manager.Flash.FlashPoison(manager.Player);
         manager.SubMenu.UpdateSubMenu();
 
         yield return new WaitForSeconds(0.8f);
         List<string> messageList = new List<string>();
-        messageList.Add(manager.BattleManager.Party[party].CharaName + "は　" + StringWidthConverter.ConvertToFullWidth(damage.ToString()) + "ダメージをうけた！");
-        if (manager.BattleManager.Party[party].BattleParameter.Condition == Condition.し)
+        messageList.Add(manager.BattleManager.Party[slot].CharaName + "は　" + StringWidthConverter.ConvertToFullWidth(damage.ToString()) + "ダメージをうけた！");
+        if (manager.BattleManager.Party[slot].BattleParameter.Condition == Condition.し)
         {
-            messageList.Add(manager.BattleManager.Party[party].CharaName + "は　ちからつきた…");
+            messageList.Add(manager.BattleManager.Party[slot].CharaName + "は　ちからつきた…");
         }
         // The party-wiped line is skipped for a lone member, whose fall message already says it.
         if (manager.BattleManager.IsZenmetsu && manager.BattleManager.NumberPartyMember != 1)

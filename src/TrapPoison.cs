@@ -21,35 +21,35 @@ public class TrapPoison : Trap
             yield break;
         }
 
-        bool isTrigered = false;
-        int party = 0;
+        bool isTriggered = false;
+        int slot = 0;
 
         // Only five draws, so even with an eligible member the trap can still miss and show the
         // no-effect message.
         for (int a = 0; a < 5; a++)
         {
-            party = Random.Range(0, 5);
+            slot = Random.Range(0, 5);
 
-            if (manager.BattleManager.Party[party] != null && manager.BattleManager.Party[party].BattleParameter.Condition == Condition.ふつう)
+            if (manager.BattleManager.Party[slot] != null && manager.BattleManager.Party[slot].BattleParameter.Condition == Condition.ふつう)
             {
-                isTrigered = true;
+                isTriggered = true;
                 break;
             }
         }
 
         yield return new WaitForSeconds(0.2f);
 
-        if (isTrigered)
+        if (isTriggered)
         {
-            // party still holds the slot the loop broke on, which is only valid when isTrigered is
+            // slot still holds the index the loop broke on, which is only valid when isTriggered is
             // true.
-            manager.BattleManager.Party[party].BattleParameter.Condition = Condition.どく;
+            manager.BattleManager.Party[slot].BattleParameter.Condition = Condition.どく;
 
             yield return manager.Flash.FlashPoison(manager.Player);
             manager.SubMenu.UpdateSubMenu();
 
             yield return new WaitForSeconds(0.8f);
-            yield return manager.MessageWindow.ShowMessage(Localize.Get("TRAP_MESSAGE13").Replace("{name}", manager.BattleManager.Party[party].CharaName), null, false);
+            yield return manager.MessageWindow.ShowMessage(Localize.Get("TRAP_MESSAGE13").Replace("{name}", manager.BattleManager.Party[slot].CharaName), null, false);
         }
         else
         {
