@@ -12,7 +12,7 @@ public class TrapIce : Trap
         {
             yield break;
         }
-        Vector3 targetPos = manager.Player.PosFloat + (Vector3)manager.Player.PlayerDirection;
+        Vector3 targetPos = manager.Player.PosFloat + manager.Player.PlayerDirection;
 
         float speed = 12;
         while (true)
