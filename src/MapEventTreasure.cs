@@ -5,12 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// 宝箱クラス
+/// Treasure chest that gives either money or one item and records the square as opened.
 /// </summary>
 public class MapEventTreasure : MapEventTile
 {
-    /// <summary>
-    /// Treasure chest that gives either money or one item and records the square as opened.
-    /// </summary>
     [SerializeField]
     private Sprite openSprite;
 
@@ -109,11 +107,11 @@ public class MapEventTreasure : MapEventTile
             RPGSceneManager.MapManager.IsBrokenEventMass[PosNum] = true;
         }
         // かばんいっぱいなら入らないよメッセージ
-        else if (RPGSceneManager.BattleManager.Items.Where(obj => obj == item).Count() >= 9)
+        else if (RPGSceneManager.BattleManager.Items.Where(heldItem => heldItem == item).Count() >= 9)
         {
             // The open sprite is shown only while the message is up and then restored, so the
             // chest stays closed and can be tried again.
-            var spriteTemp = SpriteRenderer.sprite;
+            var previousSprite = SpriteRenderer.sprite;
             SpriteRenderer.sprite = openSprite;
             var messages = new List<string>();
             messages.Add(Localize.Get("ENENT_MESSAGE18").Replace("{item}", item.NameItem));
@@ -121,7 +119,7 @@ public class MapEventTreasure : MapEventTile
             AudioManager.PlaySE(SE);
             // 開けれませんでしたメッセージ
             yield return RPGSceneManager.MessageWindow.ShowMessage("", messages, false);
-            SpriteRenderer.sprite = spriteTemp;
+            SpriteRenderer.sprite = previousSprite;
         }
         // 通常の場合
         else

@@ -5,12 +5,10 @@ using UnityEngine.Tilemaps;
 
 /// <summary>
 /// 罠
+/// Base asset for floor traps; each subclass defines what happens when the player steps on it.
 /// </summary>
 public abstract class Trap : ScriptableObject
 {
-    /// <summary>
-    /// Base asset for floor traps; each subclass defines what happens when the player steps on it.
-    /// </summary>
     [SerializeField] TileBase tileBase;
     [SerializeField] bool isOpen;
     /// <summary>
