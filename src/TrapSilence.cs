@@ -22,15 +22,15 @@ public class TrapSilence : Trap
 
         for (int a = 0; a < manager.BattleManager.Party.Length; a++)
         {
-            var data = manager.BattleManager.Party[a];
+            var chara = manager.BattleManager.Party[a];
 
             // Members already in any condition are skipped, so silence never replaces poison or a
             // curse.
-            if (data != null && data.BattleParameter.Condition == Condition.ふつう && !data.BattleParameter.IsGuardCondition(Condition.ちんもく))
+            if (chara != null && chara.BattleParameter.Condition == Condition.ふつう && !chara.BattleParameter.IsGuardCondition(Condition.ちんもく))
             {
-                messageList.Add(Localize.Get("TRAP_MESSAGE16").Replace("{name}", data.charaName));
+                messageList.Add(Localize.Get("TRAP_MESSAGE16").Replace("{name}", chara.charaName));
 
-                data.BattleParameter.Condition = Condition.ちんもく;
+                chara.BattleParameter.Condition = Condition.ちんもく;
             }
         }
 
