@@ -76,8 +76,8 @@ public class AllRebornMagic : Magic
         yield return new WaitForSeconds(1.5f / battleSpeed);
         // Status and condition are refreshed only after the final wait so the recovery animations
         // have played out.
-        RPGSceneManager.BattleSystem.RefleshBattleStatusWindow();
-        RPGSceneManager.BattleSystem.RefleshCondition();
+        RPGSceneManager.BattleSystem.RefreshBattleStatusWindow();
+        RPGSceneManager.BattleSystem.RefreshCondition();
 
         yield return null;
     }

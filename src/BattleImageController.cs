@@ -18,10 +18,10 @@ public class BattleImageController : MonoBehaviour
 
     private void OnEnable()
     {
-        Reflesh(0);
+        Refresh(0);
     }
 
-    public void Reflesh(float speed)
+    public void Refresh(float speed)
     {
         BattleManager battleManager = RPGSceneManager.BattleManager;
 
@@ -78,7 +78,7 @@ public class BattleImageController : MonoBehaviour
             if (battlePlayerImages[i].gameObject.activeInHierarchy)
             {
                 // Only active images reach this point, and those have a party member because of
-                // Reflesh.
+                // Refresh.
                 if (battleManager.Party[i].BattleParameter.Condition == Condition.し)
                 {
                     Dead(i);

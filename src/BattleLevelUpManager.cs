@@ -126,7 +126,7 @@ public class BattleLevelUpManager : MonoBehaviour
         // counts up one step per screen.
         tempLevel = battleParameterParty.Level;
         battleParameterParty.Exp += exp;
-        battleParameterParty.ExpReflesh();
+        battleParameterParty.ExpRefresh();
 
         // If no level was gained, no screen is shown.
         if (tempLevel == battleParameterParty.Level)

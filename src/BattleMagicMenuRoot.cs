@@ -27,7 +27,7 @@ public class BattleMagicMenuRoot : MenuRoot
     {
         base.OnEnable();
         Description.text = "";
-        MagicReflesh();
+        MagicRefresh();
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ public class BattleMagicMenuRoot : MenuRoot
         if (battleManager.Party[party].BattleParameter.MP[Index/3] == 0)
         {
             // These checks only ever set the error target. The normal target is set again by
-            // MagicReflesh, so a stale error stays until it runs.
+            // MagicRefresh, so a stale error stays until it runs.
             MenuItems[Index].MoveTargetObj = ErrorMessage;
             ErrorMessage.MenuItems[0].Text = NoMP;
         }
@@ -156,7 +156,7 @@ public class BattleMagicMenuRoot : MenuRoot
     /// Rebuilds the names, colours and targets for the chosen class. Entries start grey and turn
     /// white only when the spell is learned and usable in the current place.
     /// </summary>
-    public void MagicReflesh()
+    public void MagicRefresh()
     {
         BattleManager battleManager = RPGSceneManager.BattleManager;
         MagicManager magicManager = RPGSceneManager.MagicManager;
@@ -326,10 +326,10 @@ public class BattleMagicMenuRoot : MenuRoot
                 }
                 break;
         }
-        MpTextReflesh(party);
+        MpTextRefresh(party);
     }
 
-    void MpTextReflesh(int party)
+    void MpTextRefresh(int party)
     {
         for (int i = 0; i < mpText.Length; i++)
         {

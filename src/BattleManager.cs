@@ -571,7 +571,7 @@ public class BattleManager : MonoBehaviour
         }
     }
 
-    public void RefleshMaxHP(BattleParameterBase BattleParameterBase)
+    public void RefreshMaxHP(BattleParameterBase BattleParameterBase)
     {
         int N = (int)BattleParameterBase.ClassParameter.hpGrowthRate;
         int ret = 0;

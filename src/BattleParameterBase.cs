@@ -19,7 +19,7 @@ public class BattleParameterBase : ParameterBase
     public Race Race;
     public ClassJob ClassJob;
     /// <summary>
-    /// Experience taken by level drain and not yet given back; ExpReflesh returns it.
+    /// Experience taken by level drain and not yet given back; ExpRefresh returns it.
     /// </summary>
     public int ExpDrain = 0;
 
@@ -181,7 +181,7 @@ public class BattleParameterBase : ParameterBase
     /// <summary>
     /// Run after experience is gained: drained experience comes back with it.
     /// </summary>
-    public void ExpReflesh()
+    public void ExpRefresh()
     {
         Exp += ExpDrain;
         ExpDrain = 0;

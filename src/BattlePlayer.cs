@@ -515,14 +515,14 @@ public class BattlePlayer : MonoBehaviour
             BattleParameter.Skills.Add(BattleParameter.SkillsKeisho[i]);
         }
 
-        RefleshStatus();
+        RefreshStatus();
         // The new class may not allow the old gear; cursed pieces stay on.
         RemoveEquip();
 
         playerImages = null;
     }
 
-    public void RefleshStatus()
+    public void RefreshStatus()
     {
         // SkillList is indexed without a bounds check here, unlike Init, so it must have more than
         // Level entries.

@@ -227,7 +227,7 @@ public class BattleSystem : MonoBehaviour
 
         UpdateFormation();
         UpdateTargetMenu();
-        RefleshCondition();
+        RefreshCondition();
         ResetBuffTurn();
         ResetBuffBattle();
         for (int i = 0; i < RPGSceneManager.BattleManager.Party.Length; i++)
@@ -355,7 +355,7 @@ public class BattleSystem : MonoBehaviour
         yield return null;
     }
 
-    public void RefleshBattleStatusWindow()
+    public void RefreshBattleStatusWindow()
     {
         BattleStatusWindow.UpdateStatus();
     }
@@ -614,7 +614,7 @@ public class BattleSystem : MonoBehaviour
         var isPlaySound = false;
 
         InputCommands.Clear();
-        RefleshBattleStatusWindow();
+        RefreshBattleStatusWindow();
         UpdateTargetMenu();
         BattleWindow.Init();
         yield return new WaitForSeconds(0.2f / battleSpeed);
@@ -880,7 +880,7 @@ public class BattleSystem : MonoBehaviour
                                 message = message.Replace("{name}", BattleManager.Party[i].CharaName);
                                 SystemMessage = message;
                                 yield return new WaitForSeconds(0.8f);
-                                RefleshCondition();
+                                RefreshCondition();
                             }
                             break;
                         case Condition.ねむり:
@@ -891,7 +891,7 @@ public class BattleSystem : MonoBehaviour
                                 message = message.Replace("{name}", BattleManager.Party[i].CharaName);
                                 SystemMessage = message;
                                 yield return new WaitForSeconds(0.8f);
-                                RefleshCondition();
+                                RefreshCondition();
                             }
                             break;
                     }
@@ -909,7 +909,7 @@ public class BattleSystem : MonoBehaviour
                             message = message.Replace("{name}", Encounter.Enemies[i].Name);
                             SystemMessage = message;
                             yield return new WaitForSeconds(0.8f);
-                            RefleshCondition();
+                            RefreshCondition();
                         }
                         break;
                     case Condition.ねむり:
@@ -921,13 +921,13 @@ public class BattleSystem : MonoBehaviour
 
                             SystemMessage = message;
                             yield return new WaitForSeconds(0.8f);
-                            RefleshCondition();
+                            RefreshCondition();
                         }
                         break;
                 }
             }
 
-            RefleshCondition();
+            RefreshCondition();
             for (i = 0; i < Encounter.Enemies.Count; i++)
             {
                 if (Encounter.Enemies[i].Data.Condition == Condition.どく)
@@ -1297,7 +1297,7 @@ public class BattleSystem : MonoBehaviour
                             SystemMessage = message;
                             yield return new WaitForSeconds(1.0f / battleSpeed);
                             Encounter.Enemies[targetNumber].Data.Condition = condition;
-                            RefleshCondition();
+                            RefreshCondition();
                         }
                     }
                 }
@@ -1503,7 +1503,7 @@ public class BattleSystem : MonoBehaviour
         }
 
         RPGSceneManager.BattleManager.Party[party].BattleParameter.HP -= damage;
-        RefleshBattleStatusWindow();
+        RefreshBattleStatusWindow();
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
         BattleImageController.PlayDamage(party, damage, isResist);
@@ -1519,7 +1519,7 @@ public class BattleSystem : MonoBehaviour
     {
         RPGSceneManager.BattleManager.Party[party].BattleParameter.HP += recover;
 
-        RefleshBattleStatusWindow();
+        RefreshBattleStatusWindow();
 
         yield return new WaitForSeconds(0.3f / battleSpeed);
         BattleImageController.PlayRecover(party, recover);
@@ -1560,11 +1560,11 @@ public class BattleSystem : MonoBehaviour
         }
     }
     //呪い、毒、麻痺等が付与されたとき
-    public void RefleshCondition()
+    public void RefreshCondition()
     {
         BattleImageController.SetCondition();
         EnemyImageController.SetCondition();
-        RefleshBattleStatusWindow();
+        RefreshBattleStatusWindow();
     }
     private void CheckVictory()
     {

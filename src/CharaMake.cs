@@ -409,10 +409,10 @@ public class CharaMake : Menu
     {
         newBattlePlayer.BattleParameter.ClassJob = CharaClassMenuRoot.TempClass;
         // Max HP is worked out from the chosen class first, and HP is then filled to it.
-        RPGSceneManager.BattleManager.RefleshMaxHP(newBattlePlayer.BattleParameter);
+        RPGSceneManager.BattleManager.RefreshMaxHP(newBattlePlayer.BattleParameter);
         newBattlePlayer.BattleParameter.HP = newBattlePlayer.BattleParameter.MaxHP;
         newBattlePlayer.InitialBattleParameter = null;
-        newBattlePlayer.RefleshStatus();
+        newBattlePlayer.RefreshStatus();
         newBattlePlayer.BattleParameter.SkillManager = RPGSceneManager.SkillManager;
 
         var registered = Instantiate(defaultBattlePlayer, RPGSceneManager.BattleManager.transform);

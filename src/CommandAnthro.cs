@@ -46,7 +46,7 @@ public class CommandAnthro : SpecialCommand
             effect.GetComponent<Animator>().SetFloat("speed", battleSpeed);
             yield return new WaitForSeconds(1 / battleSpeed);
             RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].Data.Condition = Condition.まひ;
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
             RPGSceneManager.BattleSystem.SystemMessage = RPGSceneManager.BattleSystem.Encounter.Enemies[randomTarget].Name + "は　からだがしびれた！";
             yield return new WaitForSeconds(1 / battleSpeed);
         }

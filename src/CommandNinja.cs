@@ -86,7 +86,7 @@ public class CommandNinja : SpecialCommand
         {
             RPGSceneManager.BattleSystem.SystemMessage = "モンスターの　たいちょうが　わるそうだ…";
             // The condition display is refreshed only when at least one enemy was hit.
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
         }
         else
         {

@@ -88,7 +88,7 @@ public class EnemyActionNoise : EnemyAction
 
         yield return new WaitForSeconds(1.5f / battleSpeed);
         if (isHit)
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
         yield return RPGSceneManager.BattleSystem.PlayerDead();
     }
 }

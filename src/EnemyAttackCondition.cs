@@ -61,7 +61,7 @@ public class EnemyAttackCondition : EnemyAction
                 var mes = Localize.Get(messageKey);
                 mes = mes.Replace("{name}", targetPlayer.CharaName);
                 RPGSceneManager.BattleSystem.SystemMessage = mes;
-                RPGSceneManager.BattleSystem.RefleshCondition();
+                RPGSceneManager.BattleSystem.RefreshCondition();
                 yield return new WaitForSeconds(1.0f / battleSpeed);
             }
             else if (targetPlayer.BattleParameter.IsGuardCondition(condition) && targetPlayer.BattleParameter.Condition == Condition.ふつう)

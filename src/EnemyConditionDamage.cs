@@ -98,7 +98,7 @@ public class EnemyConditionDamage : EnemyAction
         yield return new WaitForSeconds(1.5f / battleSpeed);
         // Condition icons refresh only if someone was afflicted.
         if (isHit)
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
         yield return RPGSceneManager.BattleSystem.PlayerDead();
     }
 }

@@ -71,7 +71,7 @@ public class EnemyFukitobashi : EnemyAction
             RPGSceneManager.BattleSystem.SystemMessage = message;
 
             // Redraws conditions so the emptied slot is shown at once.
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
             yield return new WaitForSeconds(1.0f / battleSpeed);
         }
         else

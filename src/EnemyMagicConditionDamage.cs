@@ -117,7 +117,7 @@ public class EnemyMagicConditionDamage : EnemyAction
         // The condition display is redrawn only when at least one condition changed.
         if (message_flg)
         {
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshCondition();
         }
 
         yield return RPGSceneManager.BattleSystem.PlayerDead();

@@ -115,6 +115,6 @@ public class MagicClassMenuRoot : MenuRoot
     protected override void IndexSetting()
     {
         base.IndexSetting();
-        ((BattleMagicMenuRoot)MenuItems[Index].MoveTargetObj).MagicReflesh();
+        ((BattleMagicMenuRoot)MenuItems[Index].MoveTargetObj).MagicRefresh();
     }
 }

@@ -21,17 +21,17 @@ public class MagicMenuField : MonoBehaviour
     {
         get
         {
-            // Always read from the main menu, so Reflesh shows whichever member is chosen now.
+            // Always read from the main menu, so Refresh shows whichever member is chosen now.
             return RPGSceneManager.MainMenu.Party;
         }
     }
 
     private void OnEnable()
     {
-        Reflesh();
+        Refresh();
     }
 
-    public void Reflesh()
+    public void Refresh()
     {
         // An empty party slot leaves the earlier text and portrait in place.
         if (RPGSceneManager.BattleManager.Party[Party] == null) return;

@@ -377,7 +377,7 @@ public class MainMenu : Menu
             {
                 BattleManager.Party[Party].BattleParameter.MP[magicLevel]--;
                 UpdateParameters();
-                tempBattleMagicMenuRoot.MagicReflesh();
+                tempBattleMagicMenuRoot.MagicRefresh();
                 if (listMagic[magicNumber].IsCloseMenu)
                 {
                     // A closing spell flashes the screen before closing, and leaves without the
@@ -529,7 +529,7 @@ public class MainMenu : Menu
                 {
                     Party--;
                     current.Index = current.Index;
-                    ((BattleMagicMenuRoot)current).MagicReflesh();
+                    ((BattleMagicMenuRoot)current).MagicRefresh();
                     UpdateParameters();
                     ChangeMenuItem(current);
                     countH++;
@@ -572,7 +572,7 @@ public class MainMenu : Menu
                 {
                     Party++;
                     current.Index = current.Index;
-                    ((BattleMagicMenuRoot)current).MagicReflesh();
+                    ((BattleMagicMenuRoot)current).MagicRefresh();
                     UpdateParameters();
                     ChangeMenuItem(current);
                     countH++;
@@ -585,17 +585,17 @@ public class MainMenu : Menu
 
     public void UpdateParameters()
     {
-        CharacterImage.Reflesh(1);
-        MagicImage.Reflesh(1);
+        CharacterImage.Refresh(1);
+        MagicImage.Refresh(1);
         MagicStatus.UpdateStatus();
-        MagicMenuField.Reflesh();
+        MagicMenuField.Refresh();
 
         moneyText.text = StringWidthConverter.ConvertToFullWidth(RPGSceneManager.BattleManager.Money.ToString() + "G");
         timeText.text = "プレイじかん\r\n" + GameManager.TimeCounter2Text(GameManager.TimeCounter);
 
         if (tempBattleMagicMenuRoot != null)
         {
-            tempBattleMagicMenuRoot.MagicReflesh();
+            tempBattleMagicMenuRoot.MagicRefresh();
         }
         
         // CharacterMenu must have at least as many entries as Party, because each slot is filled

@@ -41,8 +41,8 @@ public class RebornMagic : Magic
             // target's recovery.
             RPGSceneManager.StartCoroutine(RPGSceneManager.BattleSystem.PlayerDamage(party, BattleManager.Party[party].BattleParameter.HP, false));
             yield return RPGSceneManager.BattleSystem.PlayerRecover(targetNumber, BattleManager.Party[targetNumber].BattleParameter.MaxHP);
-            RPGSceneManager.BattleSystem.RefleshBattleStatusWindow();
-            RPGSceneManager.BattleSystem.RefleshCondition();
+            RPGSceneManager.BattleSystem.RefreshBattleStatusWindow();
+            RPGSceneManager.BattleSystem.RefreshCondition();
         }
         else
         {

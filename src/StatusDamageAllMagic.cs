@@ -47,7 +47,7 @@ public class StatusDamageAllMagic : Magic
         }
         RPGSceneManager.BattleSystem.SystemMessage = battleMessage;
         yield return new WaitForSeconds(1.5f / battleSpeed);
-        RPGSceneManager.BattleSystem.RefleshCondition();
+        RPGSceneManager.BattleSystem.RefreshCondition();
 
         // Deaths are checked after the refresh, in case the condition can kill.
         yield return RPGSceneManager.BattleSystem.EnemyDead();

@@ -102,7 +102,7 @@ public class StatusDamageMagic : Magic
 		if (isHit)
 		{
 			// Refreshed only when some condition actually changed.
-			RPGSceneManager.BattleSystem.RefleshCondition();
+			RPGSceneManager.BattleSystem.RefreshCondition();
 		}
 		yield return RPGSceneManager.BattleSystem.EnemyDead();
 		yield return null;

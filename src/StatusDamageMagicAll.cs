@@ -102,7 +102,7 @@ public class StatusDamageMagicAll : Magic
 		if (isHit)
 		{
 			// Skipped when nothing changed.
-			RPGSceneManager.BattleSystem.RefleshCondition();
+			RPGSceneManager.BattleSystem.RefreshCondition();
 		}
 		yield return RPGSceneManager.BattleSystem.EnemyDead();
 		yield return null;

@@ -74,8 +74,8 @@ public class StatusRecoveryAllMagic : Magic
 		}
 
 		yield return new WaitForSeconds(1.5f / battleSpeed);
-		RPGSceneManager.BattleSystem.RefleshBattleStatusWindow();
-		RPGSceneManager.BattleSystem.RefleshCondition();
+		RPGSceneManager.BattleSystem.RefreshBattleStatusWindow();
+		RPGSceneManager.BattleSystem.RefreshCondition();
 		yield return null;
 	}
 

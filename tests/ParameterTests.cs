@@ -143,7 +143,7 @@ public class ParameterTests : GameTest
         raceParameter.InitialParameter = Make<BattleParameter>("raceBase");
         classParameter.SkillList = new List<Skill> { null, null };
         member.ClassChange(ClassJob.そうりょ, null);
-        param.ExpReflesh();
+        param.ExpRefresh();
         Assert.Equal(0, param.Exp);
         Assert.Equal(1, param.Level);
     }
