@@ -64,14 +64,14 @@ public class EscapeMagic : Magic
     {
         if (RPGSceneManager.InDungeon)
         {
-            RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+            RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
             yield return true;
         }
         else
             yield return false;
     }
 
-    private IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    private IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         // This wait is not scaled by battleSpeed because it runs on the field, not in battle.
         yield return new WaitForSeconds(0.3f);

@@ -75,12 +75,12 @@ public class LiftMagic : Magic
 
         // The effect runs after the menu closes; FieldAction only reports success by yielding
         // true.
-        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
         yield return true;
     }
 
 
-    IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         string msg = Localize.Get("MAGIC_FIELD_MESSAGE01");
         yield return new WaitForSeconds(0.3f);

@@ -32,11 +32,11 @@ public class LightMagic : Magic
         }
 
         // The message and light run after the menu closes; this yields only the success flag.
-        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
         yield return true;
     }
 
-    IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         yield return new WaitForSeconds(0.3f);
         yield return RPGSceneManager.MessageWindow.ShowMessage("ダンジョンを\u3000あかるくてらす！", null, true, false);

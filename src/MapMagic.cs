@@ -23,11 +23,11 @@ public class MapMagic : Magic
             yield break;
         }
 
-        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
         yield return true;
     }
 
-    IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         yield return new WaitForSeconds(0.3f);
         // Mapping is done before the message so the map view that follows already includes it.

@@ -29,11 +29,11 @@ public class MayokeMagic : Magic
             yield break;
         }
 
-        RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+        RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
         yield return true;
     }
 
-    IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         yield return new WaitForSeconds(0.3f);
         yield return RPGSceneManager.MessageWindow.ShowMessage(Localize.Get("ENENT_MESSAGE13"), null, true, false);

@@ -103,7 +103,7 @@ public class TeleportMagic : Magic
                 // taken from ViewFloor.
                 Vector3Int targetPos = new Vector3Int(RPGSceneManager.DungeonMap.PosNum % 20,
                     RPGSceneManager.DungeonMap.PosNum / 20, RPGSceneManager.DungeonMap.ViewFloor);
-                RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager, targetPos);
+                RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager, targetPos);
                 yield return true;
             }
         }
@@ -116,7 +116,7 @@ public class TeleportMagic : Magic
     /// <summary>
     /// Floors 10 and up refuse the warp after the message and leave the player in place.
     /// </summary>
-    IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager, Vector3Int pos)
+    IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager, Vector3Int pos)
     {
         yield return new WaitForSeconds(0.3f);
         yield return RPGSceneManager.MessageWindow.ShowMessage("ワープ！", null, true, false);

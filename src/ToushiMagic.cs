@@ -20,7 +20,7 @@ public class ToushiMagic : Magic
     {
         if (RPGSceneManager.InDungeon)
         {
-            RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager);
+            RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager);
             yield return true;
         }
         else
@@ -29,7 +29,7 @@ public class ToushiMagic : Magic
         }
     }
 
-    private IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager)
+    private IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager)
     {
         yield return new WaitForSeconds(0.3f);
         

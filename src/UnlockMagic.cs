@@ -29,9 +29,9 @@ public class UnlockMagic : Magic
             }
             else
             {
-                // The tile action is deferred to EndMenuCroutine, so it runs after the menu
+                // The tile action is deferred to EndMenuCoroutine, so it runs after the menu
                 // closes, not from inside the menu.
-                RPGSceneManager.EndMenuCoroutine = EndMenuCroutine(RPGSceneManager,frontPosTile);
+                RPGSceneManager.EndMenuCoroutine = EndMenuCoroutine(RPGSceneManager,frontPosTile);
                 yield return true;
             }
         }
@@ -41,7 +41,7 @@ public class UnlockMagic : Magic
         }
     }
 
-    private IEnumerator EndMenuCroutine(RPGSceneManager RPGSceneManager, MapEventTile mapEventTile)
+    private IEnumerator EndMenuCoroutine(RPGSceneManager RPGSceneManager, MapEventTile mapEventTile)
     {
         yield return new WaitForSeconds(0.3f);
 
